@@ -1,0 +1,41 @@
+/*
+ * Spins the object each frame with an angular speed that ramps linearly from zero up to the full
+ * speed vector over accelerationTime seconds. Reset zeroes its rotation.
+ */
+using UnityEngine;
+
+namespace ZalmeRa
+{
+    public class ContinousMovement : MonoBehaviour
+    {
+        public float accelerationTime;
+        public Vector3 speed;
+        private float currentSpeed;
+
+        public bool isRotation;
+
+        // Update is called once per frame
+        void Update()
+        {
+            if (isRotation)
+            {
+                // The ramp factor climbs by deltaTime/accelerationTime each frame. With
+                // accelerationTime 2 it passes 1 after about two seconds and is then pinned at 1.
+                if (currentSpeed < 1)
+                {
+                    currentSpeed += Time.deltaTime / accelerationTime;
+                }
+                else
+                {
+                    currentSpeed = 1;
+                }
+                transform.eulerAngles += currentSpeed * speed * Time.deltaTime;
+            }
+        }
+
+        public void Reset()
+        {
+            transform.eulerAngles = Vector3.zero;
+        }
+    }
+}

@@ -1,0 +1,104 @@
+/*
+ * Static helpers that replace a caller's array with a rebuilt one through ref parameters, return
+ * name-sorted copies of object arrays, and log a transform's name with its ancestors.
+ */
+using UnityEngine;
+using System.Collections.Generic;
+
+namespace ZalmeRa
+{
+	public class Framework
+	{
+	
+		#region array manipulation
+		public static void ResizeArray<T>(ref T[,] original, int x, int y) {
+			var newArray = new T[x,y];
+			var minDim0 = Mathf.Min (original.GetLength (0), newArray.GetLength (0));
+			var minDim1 = Mathf.Min (original.GetLength (1), newArray.GetLength (1));
+			
+			for(var j=0; j<minDim1; ++j)
+				System.Array.Copy(original, j * original.GetLength (0), newArray, j * newArray.GetLength (0), minDim0);
+			// Only the caller's variable is replaced; other references still see the old array.
+			original = newArray;
+		}
+
+		public static void RemoveFromArray<T>(ref T[] input, int indexToRemove)
+		{
+			List<T> tmpList = new List<T>();
+			
+			for (int i = 0; i < input.Length; i++)
+			{
+				// An index outside 0..Length-1 removes nothing and still returns a new copy.
+				if (indexToRemove != i)
+				{
+					tmpList.Add(input[i]);
+				}
+			}
+			input = tmpList.ToArray();
+		}
+
+		#endregion
+
+		#region Sorting
+
+		public static GameObject[] SortAlphabetically(GameObject[] input)
+		{
+			return SortAlphabetically(input, true);
+		}
+
+		public static GameObject[] SortAlphabetically(GameObject[] input, bool sortAscending)
+		{
+			string[] stringArray = new string[input.Length];
+			GameObject[] returnValue = new GameObject[input.Length];
+
+			for (int i = 0; i < input.Length; i++)
+			{
+				stringArray[i] = input[i].name;
+			}
+
+			System.Array.Sort(stringArray);
+
+			if (!sortAscending)
+				System.Array.Reverse(stringArray);
+
+			for (int i = 0; i < input.Length; i++)
+			{
+				for (int j = 0; j < input.Length; j++)
+				{
+					// With duplicate names, every slot for that name gets the first matching
+					// object, because the search restarts from zero and stops at the first hit.
+					if (stringArray[i].Equals(input[j].name))
+					{
+						returnValue[i] = input[j];
+						break;
+					}
+				}
+			}
+			return returnValue;
+		}
+		#endregion
+
+		//this function is useful for debugging, but I don't know exactly where to put it.
+		public static void PrintHeirarchy(Transform transform)
+		{			
+			string debugString = transform.name + ": ";
+			Transform temporary = transform;
+			Transform oldTransform = transform.parent;
+
+			// Without a parent, the log is just the name and a colon; ancestor names are appended
+			// with no separator.
+			if (temporary.parent != null)
+			{
+				debugString += temporary.parent.name;
+				while (temporary.parent.parent != null) 
+				{
+					temporary.parent = temporary.parent.parent;
+					debugString += temporary.parent.name;
+				}
+			}
+			transform.parent = oldTransform;
+
+			Debug.Log(debugString);
+		}
+	}
+}
