@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Braroria.Enums;
+using Enums;
 
 namespace Braroria
 {

@@ -89,7 +89,7 @@ namespace Braroria
                 if(quickbarSlots[selectedObject] != null && quickbarSlots[selectedObject].attachedChild != null)
                 Player.Instance.SetCurrentTool(ToolManager.Instance.GetTool(((InventoryUIItem)quickbarSlots[selectedObject].attachedChild).data), ((InventoryUIItem)quickbarSlots[selectedObject].attachedChild).data);
                 else
-                    Player.Instance.SetCurrentTool(ToolManager.Instance.toolBaseValues[(int)Enums.ItemType.Null], null);
+                    Player.Instance.SetCurrentTool(ToolManager.Instance.toolBaseValues[(int)Enums.ItemType.None], null);
             }
 
             public ItemData GetCurrentItem()
