@@ -80,14 +80,18 @@ namespace UnityEngine
 			List<T> found = new List<T>();
 			foreach (GameObject go in Host.all)
 			{
-				if (go.destroyed || !go.activeInHierarchy)
+				if (go.destroyed)
 					continue;
 				if (go is T g)
-					found.Add(g);
-				else
-					foreach (Component c in go.components)
-						if (c is T t && !c.destroyed)
-							found.Add(t);
+				{
+					if (go.activeInHierarchy)
+						found.Add(g);
+					continue;
+				}
+				bool? active = null;
+				foreach (Component c in go.components)
+					if (c is T t && !c.destroyed && (active ?? (active = go.activeInHierarchy)).Value)
+						found.Add(t);
 			}
 			return found.ToArray();
 		}
@@ -157,7 +161,10 @@ namespace UnityEngine
 				return true;
 			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
 				return IsReference(t.GetGenericArguments()[0]);
-			return t.IsClass && t.Namespace == "UnityEngine.Events";
+			for (; t != null && t.IsClass; t = t.BaseType)
+				if (t.Namespace == "UnityEngine.Events")
+					return true;
+			return false;
 		}
 
 		// Fields of a component type (below the engine base classes) that can hold references into the clone.
@@ -201,7 +208,7 @@ namespace UnityEngine
 					copy.Add(Repoint(item, map));
 				return copy;
 			}
-			// An event object (UnityEvent): its own copy, with listeners on cloned components re-pointed.
+			// An event object (a UnityEvent or a subclass such as Button.ButtonClickedEvent): its own copy, with listeners on cloned components re-pointed.
 			object eventCopy = memberwiseClone.Invoke(value, null);
 			for (Type t = eventCopy.GetType(); t != null && t != typeof(object); t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(Declared))
