@@ -107,7 +107,7 @@ public class TransitionalObject : MonoBehaviour
 				if (onFinished != null)
 					onFinished.Invoke();
 				if (!string.IsNullOrEmpty(finishedMessage))
-					(finishedReceiver != null ? finishedReceiver : gameObject).SendMessage(finishedMessage, null);
+					(finishedReceiver != null ? finishedReceiver : gameObject).SendMessage(finishedMessage);
 			}
 		}
 		else if (state == BaseTransition.TransitionState.TransitionOut)
