@@ -1,0 +1,138 @@
+using UnityEngine;
+using CnControls;
+using Braroria.Screens;
+
+namespace Braroria
+{
+	/// <summary>
+	/// Turns the player's input into block actions. A ray from the camera finds the block looked
+	/// at: holding "Destroy" hits it, "Place" uses its event (chest, crafting bench, furnace) or
+	/// places the held item in the cell beside it.
+	/// </summary>
+	public class BlockEvents : MonoBehaviour
+	{
+		public static BlockEvents Instance;
+
+		// True while a GUI is open; set by UIManager.
+		public static bool clickingDisabled;
+
+		public float reach = 6;
+		public int blockLayers = ~0;
+
+		private float destroyWait;
+		private float clickWait;
+		private float holdWait;
+
+		void Start()
+		{
+			Instance = this;
+		}
+
+		void Update()
+		{
+			destroyWait -= Time.deltaTime;
+			clickWait -= Time.deltaTime;
+			holdWait -= Time.deltaTime;
+
+			if (clickingDisabled || Player.Instance == null || !Player.Instance.enabled)
+			{
+				return;
+			}
+
+			// Hits repeat at the max clicking speed while Destroy is held.
+			if (CnInputManager.GetButton("Destroy") && destroyWait <= 0)
+			{
+				destroyWait = Player.Instance.clickingDelay;
+				BlockInfo target = GetTarget(false);
+				if (target != null && target.GetBlockType() > BlockType.CheckNeighbour)
+				{
+					Player.Instance.BlockClicked(target);
+				}
+			}
+
+			// A new press is limited by clickingDelay; holding repeats every holdingDelay.
+			if ((CnInputManager.GetButtonDown("Place") && clickWait <= 0) || (CnInputManager.GetButton("Place") && holdWait <= 0))
+			{
+				clickWait = Player.Instance.clickingDelay;
+				holdWait = Player.Instance.holdingDelay;
+				Use();
+			}
+		}
+
+		void Use()
+		{
+			BlockInfo target = GetTarget(false);
+			if (target == null)
+			{
+				return;
+			}
+
+			switch (target.GetBlock().eventType)
+			{
+			case BlockEventType.Chest:
+				OpenChest(target);
+				return;
+			case BlockEventType.CraftingBench:
+				Crafting.Instance.Show(true);
+				return;
+			case BlockEventType.Furnace:
+				FurnaceManager.Instance.OpenFurnace(target);
+				return;
+			}
+
+			HUDScreen.Instance.PlaceBlock(GetTarget(true));
+		}
+
+		/// <summary>
+		/// The chest turns into its opened block while its screen is open; CloseChest turns it
+		/// back. A chest not yet known to ChestManager is registered first.
+		/// </summary>
+		void OpenChest(BlockInfo target)
+		{
+			if (ChestManager.Instance.GetContents(target.index) == null)
+			{
+				ChestManager.Instance.RegisterChest(target);
+			}
+
+			BlockType type = target.GetBlockType();
+			if (type == BlockType.OakChest)
+			{
+				target.SetBlock(BlockType.OpenedOakChest, true, true);
+			}
+			else if (type == BlockType.StoneChest)
+			{
+				target.SetBlock(BlockType.OpenedStoneChest, true, true);
+			}
+			ChestManager.Instance.OpenChest(target);
+		}
+
+		/// <summary>
+		/// The block hit by the camera ray, or with beside the cell in front of the face that was
+		/// hit; null when the ray meets no chunk.
+		/// </summary>
+		BlockInfo GetTarget(bool beside)
+		{
+			Transform view = Camera.main.transform;
+			RaycastHit hit;
+			if (!Physics.Raycast(new Ray(view.position, view.forward), out hit, reach, blockLayers))
+			{
+				return null;
+			}
+
+			// Trigger blocks have their collider on a child of the chunk.
+			Chunk chunk = hit.collider.GetComponent<Chunk>();
+			if (chunk == null && hit.collider.transform.parent != null)
+			{
+				chunk = hit.collider.transform.parent.GetComponent<Chunk>();
+			}
+			if (chunk == null)
+			{
+				return null;
+			}
+
+			// The reversed normal moves the point out of the hit block into its neighbour.
+			Index index = chunk.PositionToBlockIndex(hit.point, beside ? -hit.normal : hit.normal);
+			return new BlockInfo(index, chunk, true);
+		}
+	}
+}
