@@ -287,7 +287,7 @@ namespace Braroria {
                 chestsData[currentData].contents[index].type = Enums.ItemType.None;
                 chestsData[currentData].contents[index].blockType = BlockType.Uncalculated;
                 chestsData[currentData].contents[index].count = 0;
-                DeleteSaveData(currentData);
+                SaveData(currentData);
             }
         }
 
