@@ -51,15 +51,20 @@ namespace Braroria
 			}
 
 			// A new press is limited by clickingDelay; holding repeats every holdingDelay.
-			if ((CnInputManager.GetButtonDown("Place") && clickWait <= 0) || (CnInputManager.GetButton("Place") && holdWait <= 0))
+			bool pressed = CnInputManager.GetButtonDown("Place") && clickWait <= 0;
+			if (pressed || (CnInputManager.GetButton("Place") && holdWait <= 0))
 			{
 				clickWait = Player.Instance.clickingDelay;
 				holdWait = Player.Instance.holdingDelay;
-				Use();
+				Use(pressed);
 			}
 		}
 
-		void Use()
+		/// <summary>
+		/// A block event runs only on a new press, so holding the button does not reopen its
+		/// screen; placing repeats while held.
+		/// </summary>
+		void Use(bool pressed)
 		{
 			BlockInfo target = GetTarget(false);
 			if (target == null)
@@ -67,7 +72,13 @@ namespace Braroria
 				return;
 			}
 
-			switch (target.GetBlock().eventType)
+			BlockEventType eventType = target.GetBlock().eventType;
+			if (!pressed && (eventType == BlockEventType.Chest || eventType == BlockEventType.CraftingBench || eventType == BlockEventType.Furnace))
+			{
+				return;
+			}
+
+			switch (eventType)
 			{
 			case BlockEventType.Chest:
 				OpenChest(target);
@@ -89,7 +100,10 @@ namespace Braroria
 		/// </summary>
 		void OpenChest(BlockInfo target)
 		{
-			if (ChestManager.Instance.GetContents(target.index) == null)
+			// GetContents matches on the position in the chunk only, so the chunk and region are
+			// checked here too.
+			ChestData known = ChestManager.Instance.GetContents(target.index);
+			if (known == null || !known.chunkIndex.Equals(target.chunk.chunkIndex) || !known.regionIndex.Equals(target.chunk.regionIndex))
 			{
 				ChestManager.Instance.RegisterChest(target);
 			}
