@@ -45,10 +45,17 @@ namespace UnityEngine.Events
 	public class UnityEvent<T0> : UnityEventBase
 	{
 		List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
+		// Calls that take no argument, as the inspector can set up on an event with one.
+		List<UnityAction> calls = new List<UnityAction>();
 
 		public void AddListener(UnityAction<T0> call)
 		{
 			listeners.Add(call);
+		}
+
+		public void AddListener(UnityAction call)
+		{
+			calls.Add(call);
 		}
 
 		public void RemoveListener(UnityAction<T0> call)
@@ -63,13 +70,15 @@ namespace UnityEngine.Events
 
 		public override int GetListenerCount()
 		{
-			return listeners.Count;
+			return listeners.Count + calls.Count;
 		}
 
 		public void Invoke(T0 arg0)
 		{
 			foreach (UnityAction<T0> call in listeners.ToArray())
 				call(arg0);
+			foreach (UnityAction call in calls.ToArray())
+				call();
 		}
 	}
 }

@@ -1,0 +1,57 @@
+// Prints the screen as text: every active UI object with its text, count or sprite, then what the scene adds.
+using System;
+using System.Collections.Generic;
+using System.Text;
+using UnityEngine;
+using UnityEngine.UI;
+
+public static class ScreenText
+{
+	// Lines a scene adds below the UI (the player's state in the game).
+	public static Func<string> status;
+
+	public static string Print()
+	{
+		StringBuilder text = new StringBuilder();
+		foreach (GameObject root in Host.Roots())
+		{
+			if (root.activeInHierarchy)
+				Print(root.transform, 0, text);
+		}
+		foreach (string label in Host.guiLabels)
+			text.Append("gui: ").Append(label).Append('\n');
+		if (status != null)
+			text.Append(status());
+		return text.ToString();
+	}
+
+	static void Print(Transform t, int depth, StringBuilder text)
+	{
+		string details = Details(t.gameObject);
+		if (details != null)
+			text.Append(' ', depth * 2).Append(t.name).Append(details).Append('\n');
+		for (int i = 0; i < t.childCount; i++)
+		{
+			Transform child = t.GetChild(i);
+			if (child.gameObject.activeSelf)
+				Print(child, details != null ? depth + 1 : depth, text);
+		}
+	}
+
+	static string Details(GameObject go)
+	{
+		List<string> parts = new List<string>();
+		if (go.GetComponent<Button>() != null)
+			parts.Add("[button]");
+		Text label = go.GetComponent<Text>();
+		if (label != null && label.text.Length > 0)
+			parts.Add("\"" + label.text + "\"");
+		InputField field = go.GetComponent<InputField>();
+		if (field != null)
+			parts.Add("[input \"" + field.text + "\"]");
+		Image image = go.GetComponent<Image>();
+		if (image != null && image.sprite != null)
+			parts.Add("[" + image.sprite.name + "]");
+		return parts.Count == 0 ? null : ": " + string.Join(" ", parts);
+	}
+}
