@@ -127,6 +127,13 @@ namespace Braroria
 
         void SnapBackFinished()
         {
+            // FollowMouse still uses currentObject after this delegate returns, so the release
+            // waits until later in the frame.
+            Invoke("ReleaseFromFollower", 0f);
+        }
+
+        void ReleaseFromFollower()
+        {
             // A snap-back started by the Destroy button leaves the icon recorded as carried.
             if (FollowMouse.Instance.currentObject == transform)
             {

@@ -82,6 +82,7 @@ namespace Braroria
     		} 
             else
             {
+    			currentObject.SetParent (oldParent);
     			currentObject.localPosition = Vector3.zero;
                 if (snapFinishedDelegate != null)
                 {

@@ -34,13 +34,16 @@ namespace Braroria
             void Start()
             {
                 Instance = this;
-                transition.gameObject.SetActive(false);
             }
 
+            /// <summary>
+            /// Runs once. Hiding waits until now so that every panel inside has run its Start.
+            /// </summary>
             void Update()
             {
-                LoadItems();
                 enabled = false;
+                transition.gameObject.SetActive(false);
+                LoadItems();
             }
 
             void LoadItems()

@@ -240,6 +240,10 @@ namespace Braroria
                 FollowMouse.Instance.StopFollowing(false);
                 source.attachedChild = null;
                 Destroy(gameObject);
+                if (data.visuals != null)
+                {
+                    data.visuals.sprite.color = Color.white;
+                }
                 source.ItemLost(this);
             }
             else if (slot.slotType == InventoryType.Inventory || slot.slotType == InventoryType.QuickBar)
