@@ -98,6 +98,7 @@ namespace Braroria
 			int lenient = data[4];
 			int read = 5;
 			int block = 0;
+			int highest = -1;
 			for (int i = 0; i < established; i++)
 			{
 				int entry = data[read++];
@@ -110,6 +111,16 @@ namespace Braroria
 					chunk.blockDirections[block] = direction;
 					block++;
 				}
+				if (type != BlockType.Air)
+				{
+					highest = block - 1;
+				}
+			}
+			// Blocks are stored layer by layer, so the last one that is not air is in the highest
+			// layer that needs meshing.
+			if (highest >= 0)
+			{
+				chunk.MaxBlockHeight = highest / ChunkManager.Instance.squaredWidth + 1;
 			}
 			for (int i = 0; i < lenient; i += 2)
 			{
