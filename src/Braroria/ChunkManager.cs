@@ -44,16 +44,13 @@ namespace Braroria
 			public int x, y, z, priority;
 		}
 
-		private struct StrayBlock
+		// A block write, or a facing when isDirection is set, waiting for its chunk's terrain.
+		private struct Stray
 		{
 			public int x, y, z;
 			public BlockType data;
 			public bool overwriteExisting;
-		}
-
-		private struct StrayDirection
-		{
-			public int x, y, z;
+			public bool isDirection;
 			public Direction direction;
 		}
 
@@ -67,8 +64,7 @@ namespace Braroria
 		private HashSet<Chunk> updateSet = new HashSet<Chunk>();
 
 		private Dictionary<(long, long), HeightMapData> heightMaps = new Dictionary<(long, long), HeightMapData>();
-		private Dictionary<(long, long), List<StrayBlock>> strayBlocks = new Dictionary<(long, long), List<StrayBlock>>();
-		private Dictionary<(long, long), List<StrayDirection>> strayDirections = new Dictionary<(long, long), List<StrayDirection>>();
+		private Dictionary<(long, long), List<Stray>> strays = new Dictionary<(long, long), List<Stray>>();
 		private HashSet<long> loadedRegions = new HashSet<long>();
 
 		private List<SpawnRequest> pendingSpawns = new List<SpawnRequest>();
@@ -354,26 +350,25 @@ namespace Braroria
 		private void ApplyStrays(Chunk chunk)
 		{
 			(long, long) key = (chunk.regionIndex.HashIndex, chunk.chunkIndex.HashIndex);
-
-			List<StrayBlock> blocks;
-			if (strayBlocks.TryGetValue(key, out blocks))
+			List<Stray> waiting;
+			if (!strays.TryGetValue(key, out waiting))
 			{
-				strayBlocks.Remove(key);
-				// The full SetBlock sends coordinates that are still out of range on to the right
-				// chunk.
-				for (int i = 0; i < blocks.Count; i++)
-				{
-					chunk.SetBlock(blocks[i].x, blocks[i].y, blocks[i].z, blocks[i].data, false, false, blocks[i].overwriteExisting, false);
-				}
+				return;
 			}
+			strays.Remove(key);
 
-			List<StrayDirection> directions;
-			if (strayDirections.TryGetValue(key, out directions))
+			// Applied in the order they were made; the full SetBlock sends coordinates that are
+			// still out of range on to the right chunk.
+			for (int i = 0; i < waiting.Count; i++)
 			{
-				strayDirections.Remove(key);
-				for (int i = 0; i < directions.Count; i++)
+				Stray stray = waiting[i];
+				if (stray.isDirection)
 				{
-					chunk.SetBlockDirectionSimple(directions[i].x, directions[i].y, directions[i].z, directions[i].direction);
+					chunk.SetBlockDirectionSimple(stray.x, stray.y, stray.z, stray.direction);
+				}
+				else
+				{
+					chunk.SetBlock(stray.x, stray.y, stray.z, stray.data, false, false, stray.overwriteExisting, false);
 				}
 			}
 		}
@@ -518,30 +513,26 @@ namespace Braroria
 		/// </summary>
 		public void RegisterStrayBlock(Index regionIndex, Index chunkIndex, int x, int y, int z, BlockType data, bool overwriteExisting)
 		{
-			Normalise(ref regionIndex, ref chunkIndex);
-			(long, long) key = (regionIndex.HashIndex, chunkIndex.HashIndex);
-
-			List<StrayBlock> blocks;
-			if (!strayBlocks.TryGetValue(key, out blocks))
-			{
-				blocks = new List<StrayBlock>();
-				strayBlocks.Add(key, blocks);
-			}
-			blocks.Add(new StrayBlock { x = x, y = y, z = z, data = data, overwriteExisting = overwriteExisting });
+			AddStray(regionIndex, chunkIndex, new Stray { x = x, y = y, z = z, data = data, overwriteExisting = overwriteExisting });
 		}
 
 		public void RegisterStrayDirectionData(Index regionIndex, Index chunkIndex, int x, int y, int z, Direction direction)
 		{
+			AddStray(regionIndex, chunkIndex, new Stray { x = x, y = y, z = z, isDirection = true, direction = direction });
+		}
+
+		private void AddStray(Index regionIndex, Index chunkIndex, Stray stray)
+		{
 			Normalise(ref regionIndex, ref chunkIndex);
 			(long, long) key = (regionIndex.HashIndex, chunkIndex.HashIndex);
 
-			List<StrayDirection> directions;
-			if (!strayDirections.TryGetValue(key, out directions))
+			List<Stray> waiting;
+			if (!strays.TryGetValue(key, out waiting))
 			{
-				directions = new List<StrayDirection>();
-				strayDirections.Add(key, directions);
+				waiting = new List<Stray>();
+				strays.Add(key, waiting);
 			}
-			directions.Add(new StrayDirection { x = x, y = y, z = z, direction = direction });
+			waiting.Add(stray);
 		}
 
 		/// <summary>
