@@ -198,14 +198,23 @@ namespace Braroria
 			centreZ = z;
 			centreRange = MaxSpawnRange;
 
+			// Chunks still in range take their new distance as priority.
 			List<Chunk> outOfRange = new List<Chunk>();
 			foreach (Dictionary<long, Chunk> region in allChunkData.Values)
 			{
 				foreach (Chunk chunk in region.Values)
 				{
-					if (!chunk.needsRemoved && Distance(chunk) > MaxSpawnRange)
+					if (chunk.needsRemoved)
+					{
+						continue;
+					}
+					if (Distance(chunk) > MaxSpawnRange)
 					{
 						outOfRange.Add(chunk);
+					}
+					else
+					{
+						chunk.spawnPriority = Distance(chunk);
 					}
 				}
 			}
