@@ -110,9 +110,25 @@ public static class Commands
 		throw new ArgumentException("no active object at " + path);
 	}
 
+	// Names joined by '/'; a name that siblings share gets "#n", its place among them.
 	public static string Path(Transform t)
 	{
-		return t.parent == null ? t.name : Path(t.parent) + "/" + t.name;
+		string name = t.name;
+		if (t.parent != null)
+		{
+			int same = 0, place = 0;
+			for (int i = 0; i < t.parent.childCount; i++)
+			{
+				Transform sibling = t.parent.GetChild(i);
+				if (sibling.name == name)
+					same++;
+				if (sibling == t)
+					place = same;
+			}
+			if (same > 1)
+				name += "#" + place;
+		}
+		return t.parent == null ? name : Path(t.parent) + "/" + name;
 	}
 
 	// Drags the icon in slot FROM onto slot TO as the EventSystem would: begin, drag, drop on the slot, end.

@@ -13,9 +13,14 @@ public static class Program
 		string line;
 		while (!Host.quitRequested && (line = Console.ReadLine()) != null)
 		{
-			string output = Commands.Run(line);
-			if (output.Length > 0)
-				Console.Write(output);
+			try
+			{
+				Console.Write(Commands.Run(line));
+			}
+			catch (Exception e)
+			{
+				Console.WriteLine(e.Message);
+			}
 		}
 		if (!Host.quitRequested)
 			Host.Quit();

@@ -16,7 +16,7 @@ public static class ScreenText
 		foreach (GameObject root in Host.Roots())
 		{
 			if (root.activeInHierarchy)
-				Print(root.transform, 0, text);
+				Print(root.transform, text);
 		}
 		foreach (string label in Host.guiLabels)
 			text.Append("gui: ").Append(label).Append('\n');
@@ -25,16 +25,16 @@ public static class ScreenText
 		return text.ToString();
 	}
 
-	static void Print(Transform t, int depth, StringBuilder text)
+	static void Print(Transform t, StringBuilder text)
 	{
 		string details = Details(t.gameObject);
 		if (details != null)
-			text.Append(' ', depth * 2).Append(t.name).Append(details).Append('\n');
+			text.Append(Commands.Path(t)).Append(details).Append('\n');
 		for (int i = 0; i < t.childCount; i++)
 		{
 			Transform child = t.GetChild(i);
 			if (child.gameObject.activeSelf)
-				Print(child, details != null ? depth + 1 : depth, text);
+				Print(child, text);
 		}
 	}
 
