@@ -136,11 +136,14 @@ public static class Commands
 	{
 		GameObject icon = from.GetComponentInChildren<IBeginDragHandler>() is Component c ? c.gameObject : from;
 		PointerEventData data = new PointerEventData(EventSystem.current);
-		data.button = PointerEventData.InputButton.Left;
+		// With the right mouse button held (hold Mouse1) the drag splits the stack.
+		data.button = Input.GetKey(KeyCode.Mouse1) ? PointerEventData.InputButton.Right : PointerEventData.InputButton.Left;
 		data.pointerDrag = icon;
 		data.position = to.transform.position;
 		Host.mousePosition = from.transform.position;
 		ExecuteEvents.Execute(icon, data, ExecuteEvents.beginDragHandler);
+		// A split hands the drag on to the part it carries off.
+		icon = data.pointerDrag;
 		Host.mousePosition = to.transform.position;
 		ExecuteEvents.Execute(icon, data, ExecuteEvents.dragHandler);
 		data.pointerCurrentRaycast = new RaycastResult { gameObject = to, worldPosition = to.transform.position };

@@ -84,7 +84,7 @@ namespace Braroria
 				OpenChest(target);
 				return;
 			case BlockEventType.CraftingBench:
-				Crafting.Instance.Show(true);
+				InventoryScreen.Instance.Show(true);
 				return;
 			case BlockEventType.Furnace:
 				FurnaceManager.Instance.OpenFurnace(target);
