@@ -77,8 +77,8 @@ namespace Braroria
 		}
 
 		/// <summary>
-		/// Removes the block, leaving air (or water when water touches the cell), drops its item,
-		/// counts it and lets sand or gravel above it fall.
+		/// Removes the block, leaving air, drops its item, counts it and lets sand or gravel above
+		/// it fall.
 		/// </summary>
 		public void DestroyBlock(BlockInfo info)
 		{
@@ -94,7 +94,7 @@ namespace Braroria
 				FurnaceManager.Instance.DeleteFurnace(info);
 			}
 
-			info.SetBlock(info.chunk.CheckForWater(info.index) ? BlockType.Water : BlockType.Air, true, true);
+			info.SetBlock(BlockType.Air, true, true);
 
 			DropItems(destroyed, position);
 			Statistics.BlockDestroyed(destroyed);

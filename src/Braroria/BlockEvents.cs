@@ -122,7 +122,7 @@ namespace Braroria
 
 		/// <summary>
 		/// The block hit by the camera ray, or with beside the cell in front of the face that was
-		/// hit; null when the ray meets no chunk.
+		/// hit; null when the ray meets no chunk or the cell lies in no loaded chunk.
 		/// </summary>
 		BlockInfo GetTarget(bool beside)
 		{
@@ -146,7 +146,9 @@ namespace Braroria
 
 			// The reversed normal moves the point out of the hit block into its neighbour.
 			Index index = chunk.PositionToBlockIndex(hit.point, beside ? -hit.normal : hit.normal);
-			return new BlockInfo(index, chunk, true);
+			BlockInfo target = new BlockInfo(index, chunk, true);
+			// Past the edge of the loaded world there is no chunk to change.
+			return target.chunk == null ? null : target;
 		}
 	}
 }
