@@ -1,9 +1,55 @@
 // The "Game" scene: the world: chunk manager, regions, game data, settings and the chunk prefab.
 using UnityEngine;
+using TransitionalObjects;
+using Braroria;
 
 public static partial class Scenes
 {
 	static void BuildWorld()
 	{
+		TemporaryDatabases();
+		GameObject world = Build.Obj("World", null);
+		Build.Add<GameData>(world);
+		Build.Add<RegionData>(world);
+		Build.Add<WorldSettings>(world);
+		Build.Add<SaveLoadChunks>(world);
+		Build.Add<WaterManager>(world);
+		ChunkManager chunks = Build.Add<ChunkManager>(Build.Obj("Chunks", null));
+		chunks.chunkObject = ChunkPrefab();
+	}
+
+	// The chunk prefab: its mesh, a solid and a trigger collider, and the spawn fade that tells the chunk when it is done.
+	static Chunk ChunkPrefab()
+	{
+		GameObject go = Build.Obj("Chunk", prefabs);
+		go.layer = LayerMask.NameToLayer("Ground");
+		Chunk chunk = go.AddComponent<Chunk>();
+		chunk.meshFilter = go.AddComponent<MeshFilter>();
+		chunk.meshRenderer = go.AddComponent<MeshRenderer>();
+		Material material = new Material();
+		material.name = "Blocks";
+		chunk.meshRenderer.materials = new Material[] { material };
+		chunk.meshCollider = go.AddComponent<MeshCollider>();
+		GameObject trigger = Build.Obj("Triggers", go.transform);
+		trigger.layer = go.layer;
+		chunk.triggerMeshCollider = trigger.AddComponent<MeshCollider>();
+		chunk.triggerMeshCollider.isTrigger = true;
+		trigger.AddComponent<ChunkMeshTrigger>().chunk = chunk;
+		chunk.spawningFade = go.AddComponent<TransitionalObject>();
+		FadingTransition fade = go.AddComponent<FadingTransition>();
+		fade.transitionInTime = 0.5f;
+		chunk.spawningFade.transitions = new BaseTransition[] { fade };
+		chunk.spawningFade.finishedMessage = "FinishedFading";
+		return chunk;
+	}
+
+	// TEMPORARY until the blocks part builds the databases in GameDatabases.cs: the block table and tool values the world and player start with.
+	static void TemporaryDatabases()
+	{
+		if (Object.FindObjectsOfType<BlockDatabase>().Length > 0)
+			return;
+		GameObject databases = Build.Obj("TemporaryDatabases", null);
+		Build.Add<BlockDatabase>(databases);
+		Build.Add<ToolManager>(databases);
 	}
 }

@@ -96,7 +96,7 @@ namespace Braroria.Generators
 						}
 
 						chunk.SetBlockSimple(x, y, z, type, true);
-						if (type != BlockType.Air)
+						if (type != BlockType.Air && y > highest)
 						{
 							highest = y;
 						}
