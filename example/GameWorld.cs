@@ -7,7 +7,6 @@ public static partial class Scenes
 {
 	static void BuildWorld()
 	{
-		TemporaryDatabases();
 		GameObject world = Build.Obj("World", null);
 		Build.Add<GameData>(world);
 		Build.Add<RegionData>(world);
@@ -41,15 +40,5 @@ public static partial class Scenes
 		chunk.spawningFade.transitions = new BaseTransition[] { fade };
 		chunk.spawningFade.finishedMessage = "FinishedFading";
 		return chunk;
-	}
-
-	// TEMPORARY until the blocks part builds the databases in GameDatabases.cs: the block table and tool values the world and player start with.
-	static void TemporaryDatabases()
-	{
-		if (Object.FindObjectsOfType<BlockDatabase>().Length > 0)
-			return;
-		GameObject databases = Build.Obj("TemporaryDatabases", null);
-		Build.Add<BlockDatabase>(databases);
-		Build.Add<ToolManager>(databases);
 	}
 }
