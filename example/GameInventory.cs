@@ -37,8 +37,7 @@ public static partial class Scenes
 		FollowMouse follower = Build.UI("FollowMouse", canvas).AddComponent<FollowMouse>();
 		follower.canvas = canvas.GetComponent<Canvas>();
 
-		HUDScreen hud = canvas.GetComponentInChildren<HUDScreen>();
-		Build.Button(hud.transform, "Inventory", inventory.Show);
+		Build.Button(hud.transform.Find("Panel"), "Inventory", inventory.Show);
 	}
 
 	static InventoryGroupHeading HeadingPrefab()
