@@ -6,11 +6,21 @@ using Xunit;
 
 public class InventoryTests
 {
-	// A new world entered from the title, as a player does.
+	// A new world on a fixed seed entered from the title, as a player does; returns once the player has spawned.
 	static void EnterWorld()
 	{
 		Play.Start();
-		Play.Run("click SinglePlayer", "wait 1", "click \"Slot(Clone)#1/Empty/New\"", "wait 2");
+		Saving.SaveFileNumber = 0;
+		Saving.SetInt("worldSeed", 7);
+		Saving.SaveFileNumber = -1;
+		Play.Run("click SinglePlayer", "click \"Slot(Clone)#1/Empty/New\"");
+		WaitForSpawn();
+	}
+
+	static void WaitForSpawn()
+	{
+		for (int i = 0; i < 100 && (Player.Instance == null || !Player.Instance.enabled); i++)
+			Play.Run("wait 0.1");
 	}
 
 	// Collected at once, as a drop that reaches the player is.
@@ -173,7 +183,9 @@ public class InventoryTests
 		Play.Run("hold Mouse1", "drag Quickbar/Slot#2 Quickbar/Slot#4", "release Mouse1", "quit");
 
 		Play.Restart();
-		Play.Run("click SinglePlayer", "wait 1", "click \"Slot(Clone)#1/Full/Play\"", "wait 2", "click HUD/Panel/Inventory", "wait 0.5");
+		Play.Run("click SinglePlayer", "click \"Slot(Clone)#1/Full/Play\"");
+		WaitForSpawn();
+		Play.Run("click HUD/Panel/Inventory", "wait 0.5");
 		Assert.Null(Quickbar(0));
 		Assert.Equal(4, Quickbar(1).count);
 		Assert.Equal(ItemType.Coal, Quickbar(3).type);
