@@ -128,7 +128,8 @@ namespace Braroria
 		{
 			Transform view = Camera.main.transform;
 			RaycastHit hit;
-			if (!Physics.Raycast(new Ray(view.position, view.forward), out hit, reach, blockLayers))
+			// Crops and decorations have trigger colliders, and they are hit too.
+			if (!Physics.Raycast(new Ray(view.position, view.forward), out hit, reach, blockLayers, QueryTriggerInteraction.Collide))
 			{
 				return null;
 			}
