@@ -88,7 +88,6 @@ public static partial class Scenes
 			{
 				CraftingRecipe recipe = Build.Obj("Recipe", databaseObject.transform).AddComponent<CraftingRecipe>();
 				JsonUtility.FromJsonOverwrite(entry.GetRawText(), recipe);
-				recipe.name = recipe.output + " " + recipe.outputSubType;
 				recipes.Add(recipe);
 			}
 		}
