@@ -52,6 +52,7 @@ public static partial class Scenes
 		Build.Button(mainButtons.transform, "Video", options.ShowVideoOptions);
 		Build.Button(mainButtons.transform, "Save", options.ButtonSave);
 		Build.Button(mainButtons.transform, "Close", options.ClickedCloseButton);
+		Build.Button(mainButtons.transform, "Quit", options.ClickedQuitForRate);
 		GameObject video = Build.UI("VideoOptions", optionsObject.transform);
 		options.videoOptionsTransition = Build.Transition(video, 0.2f);
 		Build.Button(video.transform, "Minus", options.MinusChunkDistance);
@@ -90,6 +91,7 @@ public static partial class Scenes
 		Build.Button(panel.transform, "Rate", rate);
 		Build.Button(panel.transform, "Quit", quit);
 		Build.Button(panel.transform, "Back", () => panel.SetActive(false));
+		panel.SetActive(false);
 		return panel;
 	}
 
