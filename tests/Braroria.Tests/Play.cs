@@ -24,6 +24,8 @@ public static class Play
 	public static void Restart(string scene = "Title")
 	{
 		Host.Reset();
+		// A new run of the program starts with no world selected.
+		Braroria.Saving.SaveFileNumber = -1;
 		Scenes.Register();
 		SceneManager.LoadScene(scene);
 		Host.Frame();
