@@ -50,8 +50,9 @@ namespace Braroria {
             {
                 GameObject arrow = Instantiate<GameObject>(arrowPrefab);
                 arrow.transform.parent = transform;
-                // Add appends at the end, which only matches nextArrow when the list is not full.
-                arrows.Add(arrow.GetComponent<Arrow>());
+                // A never-filled slot is appended; a destroyed arrow's slot is filled in place.
+                if (nextArrow == arrows.Count) arrows.Add(null);
+                arrows[nextArrow] = arrow.GetComponent<Arrow>();
                 arrows[nextArrow].SetArrow(transform, power);
             }
             else {                

@@ -16,8 +16,8 @@ namespace ZalmeRa
 			var minDim0 = Mathf.Min (original.GetLength (0), newArray.GetLength (0));
 			var minDim1 = Mathf.Min (original.GetLength (1), newArray.GetLength (1));
 			
-			for(var j=0; j<minDim1; ++j)
-				System.Array.Copy(original, j * original.GetLength (0), newArray, j * newArray.GetLength (0), minDim0);
+			for(var j=0; j<minDim0; ++j)
+				System.Array.Copy(original, j * original.GetLength (1), newArray, j * newArray.GetLength (1), minDim1);
 			// Only the caller's variable is replaced; other references still see the old array.
 			original = newArray;
 		}
@@ -65,9 +65,8 @@ namespace ZalmeRa
 			{
 				for (int j = 0; j < input.Length; j++)
 				{
-					// With duplicate names, every slot for that name gets the first matching
-					// object, because the search restarts from zero and stops at the first hit.
-					if (stringArray[i].Equals(input[j].name))
+					// With duplicate names, each slot takes the first matching object not placed yet.
+					if (stringArray[i].Equals(input[j].name) && System.Array.IndexOf(returnValue, input[j]) < 0)
 					{
 						returnValue[i] = input[j];
 						break;

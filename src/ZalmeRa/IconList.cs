@@ -43,10 +43,9 @@ namespace ZalmeRa
 		
 		private void Spawn()
 		{
-			for (int i = 0; i < pool.Count; i++)
+			for (int i = 0; i < pool.Count && i < maxCount; i++)
 			{
-				// Hidden icons are shown again in pool order regardless of maxCount, so the limit
-				// applies only once no hidden icon remains.
+				// Hidden icons within maxCount are shown again in pool order.
 				if (!pool[i].gameObject.activeSelf)
 				{
 					pool[i].gameObject.SetActive(true);

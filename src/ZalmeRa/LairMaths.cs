@@ -294,9 +294,8 @@ namespace ZalmeRa
 			{
 				for (int j = 0; j < input.Length; j++)
 				{
-					// As in Framework, duplicate names map every matching slot to the first object
-					// with that name.
-					if (stringArray[i].Equals(input[j].name))
+					// As in Framework, duplicate names take the matching objects in turn.
+					if (stringArray[i].Equals(input[j].name) && System.Array.IndexOf(returnValue, input[j]) < 0)
 					{
 						returnValue[i] = input[j];
 						break;
@@ -555,9 +554,9 @@ namespace ZalmeRa
 		public static int SizeOfInt(int value)
 		{
 			short numbers = 1;
-			// Counts how many powers of ten value exceeds: 42 exceeds 10 but not 100, giving 2,
-			// and zero and negatives give 1.
-			for (short radix = 10; value > Mathf.Pow(radix, numbers); numbers++)
+			// Counts the digits, one per power of ten that value reaches: 42 reaches 10 but not 100,
+			// giving 2, and zero and negatives give 1.
+			for (short radix = 10; value >= Mathf.Pow(radix, numbers); numbers++)
 			{
 			}
 			return numbers;
@@ -591,10 +590,9 @@ namespace ZalmeRa
 		//Given boundaries. This may not be fast.
 		public static bool OutsideBounds(Vector3 position, Vector3 minPoint, Vector3 maxPoint)
 		{
-			// True only when the position is outside on every axis at once: (5,0,0) with bounds
-			// -1..1 gives false because y and z are inside.
-			if ((position.x < minPoint.x || position.x > maxPoint.x) && (position.y < minPoint.y || 
-			    position.y > maxPoint.y) && (position.z < minPoint.z || position.z > maxPoint.z)) 
+			// True when the position is outside on any axis: (5,0,0) with bounds -1..1 gives true.
+			if ((position.x < minPoint.x || position.x > maxPoint.x) || (position.y < minPoint.y || 
+			    position.y > maxPoint.y) || (position.z < minPoint.z || position.z > maxPoint.z)) 
 			{
 				return true;
 			}
@@ -606,8 +604,8 @@ namespace ZalmeRa
 		
 		public static bool OutsideBounds(Vector2 position, Vector2 minPoint, Vector2 maxPoint)
 		{
-			// Same all-axes rule in 2D: both x and y must be out of range.
-			if ((position.x < minPoint.x || position.x > maxPoint.x) && (position.y < minPoint.y || 
+			// Same rule in 2D: x or y out of range.
+			if ((position.x < minPoint.x || position.x > maxPoint.x) || (position.y < minPoint.y || 
 			    position.y > maxPoint.y)) 
 			{
 				return true;

@@ -103,7 +103,8 @@ namespace UnityEngine
 		}
 
 		// Clones a GameObject with its children and components (or the GameObject of a component); references
-		// inside the clone to objects of the original tree are pointed at their copies, other references are shared.
+		// inside the clone to objects of the original tree are pointed at their copies, arrays and lists are copied,
+		// other references are shared.
 		static Object Clone(Object original, Transform parent, bool place, Vector3 position, Quaternion rotation)
 		{
 			if (IsNull(original))
@@ -157,10 +158,11 @@ namespace UnityEngine
 
 		static bool NeedsRepoint(Type t)
 		{
-			if (IsReference(t) || (t.IsArray && IsReference(t.GetElementType())))
+			// Arrays and lists are the clone's own, as Unity copies serialized fields.
+			if (IsReference(t) || t.IsArray)
 				return true;
 			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
-				return IsReference(t.GetGenericArguments()[0]);
+				return true;
 			for (; t != null && t.IsClass; t = t.BaseType)
 				if (t.Namespace == "UnityEngine.Events")
 					return true;
@@ -185,8 +187,8 @@ namespace UnityEngine
 
 		static object Repoint(object value, Dictionary<Object, Object> map)
 		{
-			if (value is null)
-				return null;
+			if (value is null || !NeedsRepoint(value.GetType()))
+				return value;
 			if (value is Object o)
 			{
 				Object copy;
@@ -197,7 +199,7 @@ namespace UnityEngine
 			if (value is Array array)
 			{
 				Array copy = (Array)array.Clone();
-				for (int i = 0; i < copy.Length; i++)
+				for (int i = 0; NeedsRepoint(array.GetType().GetElementType()) && i < copy.Length; i++)
 					copy.SetValue(Repoint(copy.GetValue(i), map), i);
 				return copy;
 			}

@@ -73,7 +73,12 @@ namespace UnityEngine
 					continue;
 				now.Add(contact.collider);
 				if (touching != null && touching.Contains(contact.collider))
+				{
+					gameObject.SendMessage("OnCollisionStay", MakeCollision(contact.collider, own, contact.normal, contact.point));
+					if (contact.collider != null)
+						contact.collider.gameObject.SendMessage("OnCollisionStay", MakeCollision(own, contact.collider, -contact.normal, contact.point));
 					continue;
+				}
 				// Both sides are told, each with the other's collider, as in Unity.
 				gameObject.SendMessage("OnCollisionEnter", MakeCollision(contact.collider, own, contact.normal, contact.point));
 				if (contact.collider != null)

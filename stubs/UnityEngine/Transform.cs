@@ -22,7 +22,8 @@ namespace UnityEngine
 
 		public Vector3 position
 		{
-			get { return parentTransform is null ? localPositionField : parentTransform.TransformPoint(localPositionField); }
+			// Reading a destroyed object's position throws, as in Unity.
+			get { if (destroyed) throw new UnityException("The Transform of " + name + " has been destroyed."); return parentTransform is null ? localPositionField : parentTransform.TransformPoint(localPositionField); }
 			set { localPositionField = parentTransform is null ? value : parentTransform.InverseTransformPoint(value); }
 		}
 
