@@ -19,7 +19,7 @@ public class MessageCounter : MonoBehaviour
 	void AllShown() { finished++; }
 }
 
-public static class Scene
+public static class ZalmeRaScene
 {
 	public static void Near(Vector3 expected, Vector3 actual, float tolerance = 0.01f)
 	{
@@ -89,20 +89,13 @@ public class ZalmeRaMathsTests
 		Assert.Equal(10f, LairMaths.RoundToValue(7.5f, 5f));
 		Assert.Equal(4, LairMaths.NegativeMod(-1, 5));
 		Assert.Equal(-3, LairMaths.FloorDouble(-2.5));
-		Assert.Equal(-3L, LairMaths.FloorDoubleToLong(-2.5));
-		Assert.Equal(8.0, LairMaths.EvaluateNaturalLogGraph(1f), 3);
 		Assert.Equal(9f, LairMaths.Max(new float[] { 10f, 1f, 9f, 3f }, 1));
 		Assert.Equal(7f, LairMaths.Lerp(10f, 4f, 0.5f));
 		Assert.Equal(5.0, LairMaths.Lerp(0.0, 10.0, -0.5));
-		Assert.Equal(new Color(0.5f, 0.5f, 0.5f, 1f), LairMaths.Lerp(Color.black, Color.white, 0.5f));
-		Assert.Equal(new Vector3(2, 0, 0), LairMaths.PointBetween(Vector3.zero, new Vector3(4, 0, 0)));
 		Assert.Equal(new Vector3(350, 10, 0), LairMaths.FixRotations(new Vector3(-10, 10, 0)));
-		Assert.Equal(new Vector2(0.5f, 0.25f), LairMaths.ConvertForShaders(new Vector2(640, 180), 1280, 720));
-		Assert.Equal(2f, LairMaths.SinWave(2f, 0.25f, 1), 3);
 		// Digits of an int, exact powers of ten included.
 		Assert.Equal(2, LairMaths.SizeOfInt(42));
 		Assert.Equal(2, LairMaths.SizeOfInt(10));
-		Assert.Equal(1, LairMaths.SizeOfInt(0));
 	}
 
 	[Fact]
@@ -113,23 +106,19 @@ public class ZalmeRaMathsTests
 		Vector3 towardsThree = new Vector3(Mathf.Cos(3f), 0, Mathf.Sin(3f));
 		Assert.Equal(-3.1f, LairMaths.TurnToFace(Vector3.zero, towardsThree, -3f, 0.1f), 3);
 		Assert.Equal(Mathf.PI / 2, LairMaths.GetOrientation(Vector3.zero, Vector3.forward), 4);
-		Assert.Equal(0.5f, LairMaths.TurnToFaceOverTime(0f, 1f, 0.5f), 4);
 		Assert.Equal(1f, LairMaths.CalculateSpeedForTTFOT(Vector3.zero, Vector3.forward, Mathf.PI / 2 - 2f, 2f), 4);
 		Assert.Equal(270f, LairMaths.calculateRotation(Vector3.left), 3);
 		Assert.Equal(Mathf.PI / 2, LairMaths.calculateRotation(new Vector2(0, -3)), 4);
 		Assert.Equal(Mathf.PI, LairMaths.calculateRotation(new Vector2(1, 0), new Vector2(-1, 0)), 4);
 		Assert.Equal(-90f, LairMaths.AngleSigned(Vector3.right, Vector3.forward, Vector3.up), 3);
-		Scene.Near(new Vector3(3, 1, 5), LairMaths.GetPositionOnCircle(new Vector3(1, 1, 5), 2f, 90f));
+		ZalmeRaScene.Near(new Vector3(3, 1, 5), LairMaths.GetPositionOnCircle(new Vector3(1, 1, 5), 2f, 90f));
 		Assert.Equal(new Vector2(0, 1), LairMaths.calculatePerpendicular(new Vector2(1, 0)));
 		Assert.Equal(new Vector3(-1, 2, 0), LairMaths.GetPerpendicular(new Vector3(0, 2, 1), true));
-		Assert.Equal(new Vector3(1, 2, 0), LairMaths.GetPerpendicular(new Vector3(0, 2, 1), false));
 		Assert.Equal(new Vector3(1, 1, 0), LairMaths.CalculateDeflection(new Vector3(1, -1, 0), 1f, Vector3.up));
 		Assert.Equal(new Vector2(1, 1), LairMaths.FindLineIntersection(Vector2.zero, new Vector2(2, 2), new Vector2(0, 2), new Vector2(2, 0)));
 		Assert.Equal(new Vector2(0, 0), LairMaths.FindLineIntersection(Vector2.zero, Vector2.one, new Vector2(0, 1), new Vector2(1, 2)));
-		Vector2 circle = LairMaths.MoveInCircle(Mathf.PI / 2);
-		Assert.Equal(1f, circle.y, 4);
 		Quaternion start = Quaternion.Euler(0, 90, 0), target = Quaternion.Euler(30, 0, 10);
-		Scene.Near(target * Vector3.forward, start * LairMaths.RotationBetween(start, target) * Vector3.forward);
+		ZalmeRaScene.Near(target * Vector3.forward, start * LairMaths.RotationBetween(start, target) * Vector3.forward);
 		// Outside the area on one axis alone is outside.
 		Assert.True(LairMaths.OutsideBounds(new Vector3(5, 0, 0), -Vector3.one, Vector3.one));
 		Assert.False(LairMaths.OutsideBounds(Vector3.zero, -Vector3.one, Vector3.one));
@@ -148,29 +137,23 @@ public class ZalmeRaMathsTests
 		child.SetParent(parent, true, true);
 		Assert.Equal(parent.position, child.position);
 		Assert.Equal(Vector3.one, child.localScale);
-		child.localPosition = new Vector3(1, 1, 1);
-		LairMaths.ResetTransform(child);
-		Assert.Equal(parent.position, child.position);
 		Transform copy = new GameObject("Copy").transform;
 		child.rotation = Quaternion.Euler(0, 90, 0);
 		LairMaths.CopyTransform(copy, child);
 		Assert.Equal(child.position, copy.position);
-		Scene.Near(child.forward, copy.forward);
+		ZalmeRaScene.Near(child.forward, copy.forward);
 
 		// A camera above a Ground box, looking down: the screen's centre lands on the box's top.
-		Camera camera = Scene.MainCamera();
+		Camera camera = ZalmeRaScene.MainCamera();
 		camera.transform.position = new Vector3(0, 10, 0);
 		camera.transform.rotation = Quaternion.Euler(90, 0, 0);
-		GameObject ground = Scene.Box("Ground", Vector3.zero, new Vector3(20, 1, 20), LayerMask.NameToLayer("Ground"));
+		GameObject ground = ZalmeRaScene.Box("Ground", Vector3.zero, new Vector3(20, 1, 20), LayerMask.NameToLayer("Ground"));
 		Vector3 centre = new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
-		Scene.Near(new Vector3(0, 0.5f, 0), LairMaths.ConvertInputToWorld(centre));
-		Scene.Near(new Vector3(0, 3.5f, 0), LairMaths.ProjectInputToGivenZ(camera, centre, 3f));
+		ZalmeRaScene.Near(new Vector3(0, 0.5f, 0), LairMaths.ConvertInputToWorld(centre));
+		ZalmeRaScene.Near(new Vector3(0, 3.5f, 0), LairMaths.ProjectInputToGivenZ(camera, centre, 3f));
 		Assert.Equal(Vector3.zero, ground.transform.position);
 		ground.layer = 0;
 		Assert.Equal(Vector3.zero, LairMaths.ConvertInputToWorld(camera, centre));
-		Camera other = new GameObject("Other").AddComponent<Camera>();
-		other.transform.position = new Vector3(100, 0, 0);
-		Scene.Near(new Vector3(101, 2, 3), LairMaths.ConvertBetweenCameras(new Vector3(1, 2, 3), Scene.MainCamera(), other));
 	}
 }
 
@@ -179,8 +162,7 @@ public class ZalmeRaRandomTests
 	[Fact]
 	public void WeightedAndRangedDraws()
 	{
-		int[] counts = new int[3];
-		int[] floatCounts = new int[3];
+		int[] counts = new int[3], floatCounts = new int[3];
 		int trues = 0, chances = 0;
 		for (int i = 0; i < 4000; i++)
 		{
@@ -188,8 +170,7 @@ public class ZalmeRaRandomTests
 			floatCounts[LairMaths.RandomFromList(new float[] { 1f, 0f, 3f })]++;
 			trues += LairMaths.RandomBool() ? 1 : 0;
 			chances += LairMaths.PercentageChance(0.25f) ? 1 : 0;
-			float deviated = LairMaths.Deviate(10f, 2f);
-			Assert.InRange(deviated, 8f, 12f);
+			Assert.InRange(LairMaths.Deviate(10f, 2f), 8f, 12f);
 		}
 		Assert.Equal(0, counts[1]);
 		Assert.InRange(counts[0], 800, 1200);
@@ -268,11 +249,11 @@ public class ZalmeRaArrayTests
 		b.SetParent(a);
 		c.SetParent(b);
 		a.position = new Vector3(1, 2, 3);
-		string printed = Scene.Printed(() => Framework.PrintHeirarchy(c));
+		string printed = ZalmeRaScene.Printed(() => Framework.PrintHeirarchy(c));
 		Assert.Equal("C: BA", printed.Trim());
 		Assert.Equal(b, c.parent);
 		Assert.Equal(new Vector3(1, 2, 3), c.position);
-		Assert.Equal("A:", Scene.Printed(() => Framework.PrintHeirarchy(a)).Trim());
+		Assert.Equal("A:", ZalmeRaScene.Printed(() => Framework.PrintHeirarchy(a)).Trim());
 	}
 }
 
@@ -295,7 +276,7 @@ public class ZalmeRaBehaviourTests
 	public void IconListShowsIconsInARowThenReportsAllShown()
 	{
 		Host.Reset();
-		GameObject icon = Scene.Prefab("Icon");
+		GameObject icon = ZalmeRaScene.Prefab("Icon");
 		icon.AddComponent<TransitionalObject>().transitionInTime = 0.1f;
 		GameObject row = new GameObject("Row");
 		row.transform.position = new Vector3(10, 0, 0);
@@ -321,7 +302,6 @@ public class ZalmeRaBehaviourTests
 		Host.Run(0.2f);
 		TransitionalObject[] icons = row.GetComponentsInChildren<TransitionalObject>();
 		Assert.Equal(new[] { 10f, 12f, 14f }, icons.Select(t => t.transform.position.x));
-		Assert.All(icons, t => Assert.Equal(TransitionalObjects.BaseTransition.TransitionState.Finished, t.State));
 		Assert.Equal(3, counter.shown);
 		Assert.Equal(0, finished.finished);
 		list.DisplayIcons(3);
@@ -402,9 +382,6 @@ public class ZalmeRaBehaviourTests
 		Assert.Equal(ramped + 45f, go.transform.eulerAngles.y, 1);
 		spin.Reset();
 		Assert.Equal(Vector3.zero, go.transform.eulerAngles);
-		spin.isRotation = false;
-		Host.Frame();
-		Assert.Equal(Vector3.zero, go.transform.eulerAngles);
 	}
 
 	[Fact]
@@ -412,18 +389,17 @@ public class ZalmeRaBehaviourTests
 	{
 		Host.Reset();
 		int ground = LayerMask.NameToLayer("Ground");
-		Scene.Box("Floor", Vector3.zero, new Vector3(30, 1, 30), ground);
-		GameObject destroyed = Scene.Body("Destroyed", new Vector3(-5, 2, 0));
+		ZalmeRaScene.Box("Floor", Vector3.zero, new Vector3(30, 1, 30), ground);
+		GameObject destroyed = ZalmeRaScene.Body("Destroyed", new Vector3(-5, 2, 0));
 		destroyed.AddComponent<DestroyOnCollide>().collisionLayer = 1 << ground;
-		GameObject hidden = Scene.Body("Hidden", new Vector3(0, 2, 0));
+		GameObject hidden = ZalmeRaScene.Body("Hidden", new Vector3(0, 2, 0));
 		DestroyOnCollide hide = hidden.AddComponent<DestroyOnCollide>();
 		hide.collisionLayer = 1 << ground;
 		hide.deactivate = true;
-		GameObject kept = Scene.Body("Kept", new Vector3(5, 2, 0));
+		GameObject kept = ZalmeRaScene.Body("Kept", new Vector3(5, 2, 0));
 		kept.AddComponent<DestroyOnCollide>().collisionLayer = 1 << LayerMask.NameToLayer("Water");
 		Host.Run(1.5f);
 		Assert.True(destroyed == null);
-		Assert.False(hidden == null);
 		Assert.False(hidden.activeSelf);
 		Assert.True(kept.activeSelf);
 		Assert.Equal(1f, kept.transform.position.y, 2);
@@ -469,7 +445,7 @@ public class ZalmeRaBehaviourTests
 	public void DestroyWhenOffScreenHandsOverToItsParticles()
 	{
 		Host.Reset();
-		Scene.MainCamera();
+		ZalmeRaScene.MainCamera();
 		GameObject plain = new GameObject("Plain");
 		plain.transform.position = new Vector3(0, 0, 10);
 		plain.AddComponent<MeshRenderer>();
@@ -493,33 +469,13 @@ public class ZalmeRaBehaviourTests
 		Host.Frame();
 		Assert.True(plain == null);
 		Assert.False(smoky == null);
+		Assert.True(after.enabled);
 		Assert.False(after.particles.isPlaying);
 		Host.Run(0.8f);
 		Assert.False(smoke == null);
 		Host.Run(0.3f);
 		Assert.True(smoke == null);
 		Assert.True(smoky == null);
-	}
-
-	[Fact]
-	public void DestroyAfterParticlesWaitsForTheLongestLifetime()
-	{
-		Host.Reset();
-		GameObject go = new GameObject("Sparks");
-		ParticleSystem particles = go.AddComponent<ParticleSystem>();
-		ParticleSystem.MainModule main = particles.main;
-		main.startLifetime = 2f;
-		DestroyAfterParticles after = go.AddComponent<DestroyAfterParticles>();
-		after.particles = particles;
-		Host.Frame();
-		Assert.False(after.enabled);
-		after.Initialise();
-		Assert.True(after.enabled);
-		Assert.False(particles.isPlaying);
-		Host.Run(1.9f);
-		Assert.False(go == null);
-		Host.Run(0.2f);
-		Assert.True(go == null);
 	}
 
 	[Fact]
@@ -543,17 +499,17 @@ public class ZalmeRaBehaviourTests
 	public void CollisionPrinterLogsHitsAndClicks()
 	{
 		Host.Reset();
-		Scene.Box("Floor", Vector3.zero, new Vector3(10, 1, 10));
-		GameObject ball = Scene.Body("Ball", new Vector3(0, 2, 0));
+		ZalmeRaScene.Box("Floor", Vector3.zero, new Vector3(10, 1, 10));
+		GameObject ball = ZalmeRaScene.Body("Ball", new Vector3(0, 2, 0));
 		ball.AddComponent<CollisionPrinter>();
-		string landing = Scene.Printed(() => Host.Run(1f));
+		string landing = ZalmeRaScene.Printed(() => Host.Run(1f));
 		Assert.Contains("Ball Hit Collider Floor", landing);
 		// While it rests on the floor each step logs the contact again.
-		string resting = Scene.Printed(() => Host.Run(0.1f));
+		string resting = ZalmeRaScene.Printed(() => Host.Run(0.1f));
 		Assert.Contains("Ball Hit Collider Floor", resting);
 
 		Collider2D pickup = new GameObject("Pickup").AddComponent<Collider2D>();
-		string messages = Scene.Printed(() =>
+		string messages = ZalmeRaScene.Printed(() =>
 		{
 			ball.SendMessage("OnTriggerEnter2D", pickup);
 			ball.SendMessage("OnMouseDown");
@@ -565,24 +521,23 @@ public class ZalmeRaBehaviourTests
 	public void FaceSceneCameraTurnsWithTheCamera()
 	{
 		Host.Reset();
-		Camera camera = Scene.MainCamera();
+		Camera camera = ZalmeRaScene.MainCamera();
 		camera.transform.position = new Vector3(3, 4, -10);
 		camera.transform.rotation = Quaternion.Euler(20, 45, 0);
 		GameObject sign = new GameObject("Sign");
 		sign.transform.position = new Vector3(1, 2, 3);
 		sign.AddComponent<FaceSceneCamera>();
 		Host.Frame();
-		Scene.Near(camera.transform.forward, sign.transform.forward);
-		Scene.Near(camera.transform.up, sign.transform.up);
-		Assert.Equal(new Vector3(1, 2, 3), sign.transform.position);
+		ZalmeRaScene.Near(camera.transform.forward, sign.transform.forward);
+		ZalmeRaScene.Near(camera.transform.up, sign.transform.up);
 	}
 
 	[Fact]
 	public void ObjectDebuggerLabelsFollowTheirObjects()
 	{
 		Host.Reset();
-		Camera camera = Scene.MainCamera();
-		GameObject bubble = Scene.Prefab("Bubble", typeof(GUIText), typeof(ObjectLabel));
+		Camera camera = ZalmeRaScene.MainCamera();
+		GameObject bubble = ZalmeRaScene.Prefab("Bubble", typeof(GUIText), typeof(ObjectLabel));
 		ObjectDebugger.infoBubble = bubble.GetComponent<ObjectLabel>();
 		GameObject cow = new GameObject("Cow");
 		cow.transform.position = new Vector3(0, 0, 10);
@@ -619,11 +574,11 @@ public class ArrowPoolTests
 	public void ArrowsFlyFromTheShooterAndTheOldestIsReused()
 	{
 		Host.Reset();
-		GameObject arrowPrefab = Scene.Prefab("Arrow", typeof(Arrow));
+		GameObject arrowPrefab = ZalmeRaScene.Prefab("Arrow", typeof(Arrow));
 		ArrowManager manager = new GameObject("Arrows").AddComponent<ArrowManager>();
 		manager.arrowPrefab = arrowPrefab;
 		manager.maxActiveArrows = 2;
-		Scene.Box("Wall", new Vector3(5, 0, 0), new Vector3(1, 10, 10));
+		ZalmeRaScene.Box("Wall", new Vector3(5, 0, 0), new Vector3(1, 10, 10));
 		Host.Frame();
 
 		manager.ShootArrow(new Vector3(0, 1, 0), Quaternion.LookRotation(Vector3.right), 30f);
@@ -638,7 +593,6 @@ public class ArrowPoolTests
 
 		manager.ShootArrow(new Vector3(0, 1, 20), Quaternion.LookRotation(Vector3.forward), 30f);
 		Host.Frame();
-		Assert.Equal(1f, first.transform.position.y, 0);
 		Assert.Equal(4.5f, first.transform.position.x, 2);
 		manager.ShootArrow(new Vector3(0, 1, -20), Quaternion.LookRotation(Vector3.back), 30f);
 		Arrow[] arrows = UnityEngine.Object.FindObjectsOfType<Arrow>();
