@@ -51,7 +51,8 @@ namespace Braroria {
                 GameObject arrow = Instantiate<GameObject>(arrowPrefab);
                 arrow.transform.parent = transform;
                 // A never-filled slot is appended; a destroyed arrow's slot is filled in place.
-                if (nextArrow == arrows.Count) arrows.Add(null);
+                if (nextArrow == arrows.Count)
+                    arrows.Add(null);
                 arrows[nextArrow] = arrow.GetComponent<Arrow>();
                 arrows[nextArrow].SetArrow(transform, power);
             }

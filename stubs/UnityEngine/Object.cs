@@ -159,9 +159,7 @@ namespace UnityEngine
 		static bool NeedsRepoint(Type t)
 		{
 			// Arrays and lists are the clone's own, as Unity copies serialized fields.
-			if (IsReference(t) || t.IsArray)
-				return true;
-			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
+			if (IsReference(t) || t.IsArray || (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)))
 				return true;
 			for (; t != null && t.IsClass; t = t.BaseType)
 				if (t.Namespace == "UnityEngine.Events")
