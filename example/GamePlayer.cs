@@ -10,8 +10,6 @@ public static partial class Scenes
 	static void BuildPlayer()
 	{
 		GameObject body = Build.Obj("Player", null, typeof(CharacterController));
-		// The capsule stands on the player's position, which is placed on the ground's top face.
-		body.GetComponent<CharacterController>().center = new Vector3(0, 1, 0);
 		body.layer = LayerMask.NameToLayer("Player");
 		CharacterMotor motor = body.AddComponent<CharacterMotor>();
 		motor.controller = body.GetComponent<CharacterController>();
@@ -22,7 +20,7 @@ public static partial class Scenes
 
 		GameObject view = Build.Obj("Main Camera", body.transform, typeof(Camera));
 		view.tag = "MainCamera";
-		view.transform.localPosition = new Vector3(0, 1.6f, 0);
+		view.transform.localPosition = new Vector3(0, 0.6f, 0);
 		MouseLook pitch = view.AddComponent<MouseLook>();
 		pitch.axis = MouseLook.Axes.MouseY;
 

@@ -578,7 +578,9 @@ namespace Braroria
 			{
 			// Block indices are made local to the player's chunk before the four horizontal
 			// neighbours are checked for a ladder.
+			playerBlockIndex.X -= playerChunk.indexX;
 			playerBlockIndex.Y -= playerChunk.indexY;
+			playerBlockIndex.Z -= playerChunk.indexZ;
 			
 			if(playerChunk.GetBlock(playerBlockIndex.GetAdjacentIndex(Direction.Left)).eventType == BlockEventType.Ladder)
 				return true;

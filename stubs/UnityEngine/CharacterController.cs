@@ -49,6 +49,9 @@ namespace UnityEngine
 		public CollisionFlags Move(Vector3 motion)
 		{
 			List<Physics.Contact> contacts = new List<Physics.Contact>();
+			float lift = Physics.FloorPenetration(bounds, transform, Physics.ActiveColliders());
+			if (lift > 0f)
+				transform.position = transform.position + new Vector3(0f, lift, 0f);
 			Vector3 moved = Physics.MoveBox(bounds, motion, transform, true, Physics.ActiveColliders(), contacts);
 			transform.position = transform.position + moved;
 			CollisionFlags flags = CollisionFlags.None;

@@ -219,6 +219,26 @@ namespace UnityEngine
 			return moved;
 		}
 
+		// How far a box must rise to stand on the highest floor inside its lower half: Unity pushes a
+		// controller out of a collider it starts in.
+		internal static float FloorPenetration(Bounds box, Transform mover, List<Collider> colliders)
+		{
+			List<Bounds> boxes = new List<Bounds>();
+			foreach (Collider c in colliders)
+			{
+				if (c != null && !c.isTrigger && !IsPartOf(c.transform, mover) && c.attachedRigidbody == null)
+					c.CollectBoxes(box, boxes);
+			}
+			float lift = 0f;
+			Vector3 bMin = box.min, bMax = box.max;
+			foreach (Bounds b in boxes)
+			{
+				if (b.max.y > bMin.y + Skin && b.max.y <= box.center.y && bMin.x < b.max.x - 1e-4f && bMax.x > b.min.x + 1e-4f && bMin.z < b.max.z - 1e-4f && bMax.z > b.min.z + 1e-4f)
+					lift = Math.Max(lift, b.max.y - bMin.y + Skin);
+			}
+			return lift;
+		}
+
 		static bool IsPartOf(Transform t, Transform root)
 		{
 			for (; t != null; t = t.parent)

@@ -41,6 +41,22 @@ public class PlayerTests
 		Assert.True(HUDScreen.Instance.healthBar.CurrentValue < 10);
 		Assert.Contains("health " + HUDScreen.Instance.healthBar.CurrentValue.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture) + " ", screen);
 		Assert.Equal(ground, player.transform.position.y, 1);
+
+		// Beside a ladder, forward climbs it; here in the next chunk east.
+		player.transform.position += new Vector3(16, 10, 0);
+		Play.Run("wait 1.5");
+		ground = player.transform.position.y;
+		Vector3 feet = player.transform.position;
+		Chunk chunk = ChunkManager.Instance.GetPlayersChunk();
+		for (int y = 0; y < 4; y++)
+			chunk.SetBlock((int)feet.x + 1 - chunk.indexX, (int)feet.y + y - chunk.indexY, (int)feet.z - chunk.indexZ, BlockType.WoodenLadder, true, true, true, false);
+		Play.Run("axis Vertical 1", "wait 0.5", "axis Vertical 0");
+		Assert.True(player.transform.position.y > ground + 1);
+
+		// Falling out of the world puts the player back on the ground.
+		player.transform.position = new Vector3(feet.x - 1, -5, feet.z);
+		Play.Run("wait 0.5");
+		Assert.Equal(ground, player.transform.position.y, 0);
 	}
 
 	[Fact]

@@ -54,7 +54,8 @@ public class WorldTests
 		Vector3 feet = Player.Instance.transform.position;
 		Chunk chunk = ChunkManager.Instance.GetPlayersChunk();
 		int ground = chunk.GetGroundPosition(Mathf.RoundToInt(feet.x) - chunk.indexX, Mathf.RoundToInt(feet.z) - chunk.indexZ);
-		Assert.Equal(ground + 0.5f, feet.y, 1);
+		// The capsule's centre is one unit above the ground's top face.
+		Assert.Equal(ground + 1.5f, feet.y, 1);
 		Assert.True(Player.Instance.motor.grounded);
 		Assert.True(chunk.meshCollider.sharedMesh.vertexCount > 0);
 		// Five by five columns of two layers at view distance 2.
