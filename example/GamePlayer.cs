@@ -63,10 +63,10 @@ public static partial class Scenes
 			target = block.GetBlockTypeSimple() + " at " + block.GetPosition();
 		}
 		return string.Format(CultureInfo.InvariantCulture,
-			"player: {0} facing {1} yaw {2:0} spawned {3}\nhealth {4:0.##} armour {5:0.##} hunger {6:0.##}\nselected slot {7} held {8}\ncompass {9:0}\nlooking at: {10}\n",
+			"player: {0} facing {1} yaw {2:0} spawned {3} chunks loaded {11}\nhealth {4:0.##} armour {5:0.##} hunger {6:0.##}\nselected slot {7} held {8}\ncompass {9:0}\nlooking at: {10}\n",
 			player.transform.position, player.GetDirectionFacing(false), player.transform.eulerAngles.y, player.enabled,
 			HUDScreen.Instance.healthBar.CurrentValue, HUDScreen.Instance.armourBar.CurrentValue, HUDScreen.Instance.hungerBar.CurrentValue,
 			HUDScreen.Instance.selectedObject + 1, player.currentTool == null ? "nothing" : player.currentTool.type.ToString(),
-			Compass.Instance == null ? 0 : Compass.Instance.needleImage.eulerAngles.z, target);
+			Compass.Instance == null ? 0 : Compass.Instance.needleImage.eulerAngles.z, target, ChunkManager.Instance.totalChunksInWorld);
 	}
 }

@@ -179,6 +179,11 @@ public class PlayerTests
 		screen = Play.Run("show");
 		Assert.Contains("Canvas/HUD/Panel/Options", screen);
 		Assert.DoesNotContain("Canvas/Options", screen);
+
+		// Walking away from an open menu closes it.
+		Play.Run("click HUD/Panel/Options", "wait 0.4", "axis Vertical 1", "wait 0.2", "axis Vertical 0", "wait 0.5");
+		Assert.Equal(UIManager.State.Playing, UIManager.Instance.state);
+		Assert.DoesNotContain("Canvas/Options", Play.Run("show"));
 	}
 
 	[Fact]
