@@ -26,9 +26,9 @@ public class BlockTests
 	static BlockInfo Cell(int dx, int dy, int dz)
 	{
 		Vector3 feet = Player.Instance.transform.position;
-		Vector3 cell = new Vector3(Mathf.RoundToInt(feet.x) + dx, Mathf.FloorToInt(feet.y - 1) + dy, Mathf.RoundToInt(feet.z) + dz);
-		Chunk chunk = ChunkManager.Instance.PositionToChunk(cell);
-		return new BlockInfo(new Index(Mathf.RoundToInt(cell.x) - chunk.indexX, Mathf.RoundToInt(cell.y) - chunk.indexY, Mathf.RoundToInt(cell.z) - chunk.indexZ), chunk, false);
+		int x = Mathf.RoundToInt(feet.x) + dx, y = Mathf.FloorToInt(feet.y - 1) + dy, z = Mathf.RoundToInt(feet.z) + dz;
+		Chunk chunk = ChunkManager.Instance.PositionToChunk(new Vector3(x, y, z));
+		return new BlockInfo(new Index(x - chunk.indexX, y - chunk.indexY, z - chunk.indexZ), chunk, false);
 	}
 
 	// Lays a 3x3 floor of the given block two cells ahead at ground level, with air above it, a column of
@@ -68,6 +68,7 @@ public class BlockTests
 		return HUDScreen.Instance.GetCurrentItem();
 	}
 
+	// Clicks on the cell, as holding Destroy does, until it breaks.
 	static int Hits(BlockInfo cell)
 	{
 		int hits = 0;
