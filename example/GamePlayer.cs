@@ -10,8 +10,6 @@ public static partial class Scenes
 	static void BuildPlayer()
 	{
 		GameObject body = Build.Obj("Player", null, typeof(CharacterController));
-		// The capsule stands on the player's position, which is placed on the ground's top face.
-		body.GetComponent<CharacterController>().center = new Vector3(0, 1, 0);
 		body.layer = LayerMask.NameToLayer("Player");
 		CharacterMotor motor = body.AddComponent<CharacterMotor>();
 		motor.controller = body.GetComponent<CharacterController>();
@@ -22,7 +20,7 @@ public static partial class Scenes
 
 		GameObject view = Build.Obj("Main Camera", body.transform, typeof(Camera));
 		view.tag = "MainCamera";
-		view.transform.localPosition = new Vector3(0, 1.6f, 0);
+		view.transform.localPosition = new Vector3(0, 0.6f, 0);
 		MouseLook pitch = view.AddComponent<MouseLook>();
 		pitch.axis = MouseLook.Axes.MouseY;
 
@@ -65,10 +63,10 @@ public static partial class Scenes
 			target = block.GetBlockTypeSimple() + " at " + block.GetPosition();
 		}
 		return string.Format(CultureInfo.InvariantCulture,
-			"player: {0} facing {1} yaw {2:0} spawned {3}\nhealth {4:0.##} armour {5:0.##} hunger {6:0.##}\nselected slot {7} held {8}\ncompass {9:0}\nlooking at: {10}\n",
+			"player: {0} facing {1} yaw {2:0} spawned {3} chunks loaded {11}\nhealth {4:0.##} armour {5:0.##} hunger {6:0.##}\nselected slot {7} held {8}\ncompass {9:0}\nlooking at: {10}\n",
 			player.transform.position, player.GetDirectionFacing(false), player.transform.eulerAngles.y, player.enabled,
 			HUDScreen.Instance.healthBar.CurrentValue, HUDScreen.Instance.armourBar.CurrentValue, HUDScreen.Instance.hungerBar.CurrentValue,
 			HUDScreen.Instance.selectedObject + 1, player.currentTool == null ? "nothing" : player.currentTool.type.ToString(),
-			Compass.Instance == null ? 0 : Compass.Instance.needleImage.eulerAngles.z, target);
+			Compass.Instance == null ? 0 : Compass.Instance.needleImage.eulerAngles.z, target, ChunkManager.Instance.totalChunksInWorld);
 	}
 }
