@@ -38,8 +38,10 @@ public static partial class Scenes
 		GameObject compassObject = Build.UI("Compass", panel.transform);
 		compassObject.AddComponent<Compass>().needleImage = Build.Image(compassObject.transform, "Needle", "needle").transform;
 
-		GameObject options = InGameOptions();
-		Build.Button(panel.transform, "Options", options.GetComponent<OptionsScreen>().Open);
+		// In play the options' close button returns to the game.
+		OptionsScreen options = Options(canvas);
+		Build.Button(options.mainButtonsTransition.transform, "Close", options.Hide);
+		Build.Button(panel.transform, "Options", options.Open);
 		panel.SetActive(false);
 
 		GameObject debug = Build.Obj("Debug", null);
@@ -61,26 +63,5 @@ public static partial class Scenes
 		IconProgressBar bar = Build.UI(name, parent).AddComponent<IconProgressBar>();
 		bar.iconPrefab = Build.Image(prefabs, name + "Icon", name.ToLower());
 		return bar;
-	}
-
-	// The options screen as the title has it; in play its close button returns to the game.
-	static GameObject InGameOptions()
-	{
-		GameObject optionsObject = Build.UI("Options", canvas);
-		OptionsScreen options = optionsObject.AddComponent<OptionsScreen>();
-		options.mainTransition = Build.Group(optionsObject, Build.Transition(optionsObject, 0.3f));
-		GameObject mainButtons = Build.UI("MainButtons", optionsObject.transform);
-		options.mainButtonsTransition = Build.Transition(mainButtons, 0.2f);
-		Build.Button(mainButtons.transform, "Video", options.ShowVideoOptions);
-		Build.Button(mainButtons.transform, "Save", options.ButtonSave);
-		Build.Button(mainButtons.transform, "Close", options.Hide);
-		GameObject video = Build.UI("VideoOptions", optionsObject.transform);
-		options.videoOptionsTransition = Build.Transition(video, 0.2f);
-		Build.Button(video.transform, "Minus", options.MinusChunkDistance);
-		options.chunkDistanceLabel = Build.Label(video.transform, "ViewDistance", "2");
-		Build.Button(video.transform, "Plus", options.PlusChunkDistance);
-		Build.Button(video.transform, "Back", options.HideVideoOptions);
-		video.SetActive(false);
-		return optionsObject;
 	}
 }

@@ -43,24 +43,10 @@ public static partial class Scenes
 		select.saveFilePrefab = SaveFileRow(prefabs);
 		Build.Button(selectObject.transform, "Close", select.ClickedCloseButton);
 
-		// Options: view distance inside the video options.
-		GameObject optionsObject = Build.UI("Options", canvas);
-		OptionsScreen options = optionsObject.AddComponent<OptionsScreen>();
-		options.mainTransition = Build.Group(optionsObject, Build.Transition(optionsObject, 0.3f));
-		GameObject mainButtons = Build.UI("MainButtons", optionsObject.transform);
-		options.mainButtonsTransition = Build.Transition(mainButtons, 0.2f);
-		Build.Button(mainButtons.transform, "Video", options.ShowVideoOptions);
-		Build.Button(mainButtons.transform, "Save", options.ButtonSave);
-		Build.Button(mainButtons.transform, "Close", options.ClickedCloseButton);
-		Build.Button(mainButtons.transform, "Quit", options.ClickedQuitForRate);
-		GameObject video = Build.UI("VideoOptions", optionsObject.transform);
-		options.videoOptionsTransition = Build.Transition(video, 0.2f);
-		Build.Button(video.transform, "Minus", options.MinusChunkDistance);
-		options.chunkDistanceLabel = Build.Label(video.transform, "ViewDistance", "2");
-		Build.Button(video.transform, "Plus", options.PlusChunkDistance);
-		Build.Button(video.transform, "Back", options.HideVideoOptions);
-		video.SetActive(false);
-		options.panelBeforeQuit = QuitPanel(optionsObject.transform, options.ClickedRate, options.QuitGame);
+		OptionsScreen options = Options(canvas);
+		Build.Button(options.mainButtonsTransition.transform, "Close", options.ClickedCloseButton);
+		Build.Button(options.mainButtonsTransition.transform, "Quit", options.ClickedQuitForRate);
+		options.panelBeforeQuit = QuitPanel(options.transform, options.ClickedRate, options.QuitGame);
 
 		// Statistics list, one row per counter.
 		GameObject statsObject = Build.UI("Stats", canvas);
@@ -81,6 +67,26 @@ public static partial class Scenes
 		Build.Button(playerObject.transform, "Close", player.ClickedCloseButton);
 
 		ConfirmDialog(canvas);
+	}
+
+	// Options: view distance inside the video options; the scene adds the close button.
+	static OptionsScreen Options(Transform canvas)
+	{
+		GameObject optionsObject = Build.UI("Options", canvas);
+		OptionsScreen options = optionsObject.AddComponent<OptionsScreen>();
+		options.mainTransition = Build.Group(optionsObject, Build.Transition(optionsObject, 0.3f));
+		GameObject mainButtons = Build.UI("MainButtons", optionsObject.transform);
+		options.mainButtonsTransition = Build.Transition(mainButtons, 0.2f);
+		Build.Button(mainButtons.transform, "Video", options.ShowVideoOptions);
+		Build.Button(mainButtons.transform, "Save", options.ButtonSave);
+		GameObject video = Build.UI("VideoOptions", optionsObject.transform);
+		options.videoOptionsTransition = Build.Transition(video, 0.2f);
+		Build.Button(video.transform, "Minus", options.MinusChunkDistance);
+		options.chunkDistanceLabel = Build.Label(video.transform, "ViewDistance", "2");
+		Build.Button(video.transform, "Plus", options.PlusChunkDistance);
+		Build.Button(video.transform, "Back", options.HideVideoOptions);
+		video.SetActive(false);
+		return options;
 	}
 
 	// The panel that asks before quitting, with the store link.
