@@ -1,9 +1,62 @@
 // The "Game" scene: the chest screen and the furnace panel.
 using UnityEngine;
+using UnityEngine.UI;
+using Braroria;
+using Braroria.Screens;
 
 public static partial class Scenes
 {
 	static void BuildChestsAndFurnace()
 	{
+		GameObject managers = Build.Obj("ChestsAndFurnaces", null);
+		Build.Add<ChestManager>(managers);
+		Build.Add<FurnaceManager>(managers);
+
+		// Chest screen: its slots are made from the prefab as a chest opens, as many as the chest holds.
+		GameObject chestObject = Build.UI("Chest", canvas);
+		ChestScreen chest = chestObject.AddComponent<ChestScreen>();
+		chest.mainTransition = Build.Transition(chestObject, 0.2f);
+		chest.mainItemGrid = (RectTransform)Build.UI("Grid", chestObject.transform).transform;
+		chest.chestGridPrefab = Slot(prefabs, "ChestSlot", DraggableGridItem.InventoryType.Chest, false);
+		Build.Button(chestObject.transform, "Close", chest.ClickedCloseButton);
+
+		// Furnace panel: input and fuel take drops, the output is only taken from.
+		GameObject furnaceObject = Build.UI("Furnace", canvas);
+		FurnaceUI furnace = furnaceObject.AddComponent<FurnaceUI>();
+		furnace.transition = Build.Transition(furnaceObject, 0.2f);
+		furnace.input = Slot(furnaceObject.transform, "Input", DraggableGridItem.InventoryType.FurnaceInput, false);
+		furnace.fuel = Slot(furnaceObject.transform, "Fuel", DraggableGridItem.InventoryType.FurnaceFuel, false);
+		furnace.output = Slot(furnaceObject.transform, "Output", DraggableGridItem.InventoryType.FurnaceOutput, true);
+		furnace.smeltingProgressImage = Bar(furnaceObject.transform, "SmeltProgress");
+		furnace.fuelConsumptionProgressImage = Bar(furnaceObject.transform, "BurnProgress");
+	}
+
+	static DropGridItem Slot(Transform parent, string name, DraggableGridItem.InventoryType type, bool removeOnly)
+	{
+		DropGridItem slot = Build.UI(name, parent).AddComponent<DropGridItem>();
+		slot.slotType = type;
+		slot.removeOnly = removeOnly;
+		return slot;
+	}
+
+	// A progress bar whose full width is 100; its label prints the width it is drawn at.
+	static Image Bar(Transform parent, string name)
+	{
+		Image bar = Build.Image(parent, name, name);
+		bar.rectTransform.sizeDelta = new Vector2(100, 10);
+		BarWidth width = bar.gameObject.AddComponent<BarWidth>();
+		width.label = Build.Label(bar.transform, "Width", "0");
+		return bar;
+	}
+}
+
+// Host-side printing aid: no renderer draws the bar, so its width is written as text for `show`.
+public class BarWidth : MonoBehaviour
+{
+	public Text label;
+
+	void Update()
+	{
+		label.text = Mathf.RoundToInt(((RectTransform)transform).sizeDelta.x).ToString();
 	}
 }

@@ -202,14 +202,17 @@ namespace Braroria {
         {
             for (int i = 0; i < chestsData.Count; i++)
             {
-                // Matches on position only, so chests at the same relative position in other
-                // chunks can collide.
-                if (chestsData[i].position.Equals(info.index))
+                // Position is relative to its chunk, so chunk and region must match too.
+                if (chestsData[i].position.Equals(info.index) && chestsData[i].chunkIndex.Equals(info.chunk.chunkIndex) && chestsData[i].regionIndex.Equals(info.chunk.regionIndex))
                 {
-                    DeleteSaveData(i);
-                    // RemoveAt shifts later chests down one index, but their saved keys keep the
-                    // old numbers.
+                    // RemoveAt shifts later chests down one index, so they are saved again under
+                    // their new numbers and the last number is freed.
                     chestsData.RemoveAt(i);
+                    for (; i < chestsData.Count; i++)
+                    {
+                        SaveData(i);
+                    }
+                    DeleteSaveData(i);
                     return;
                 }
             }

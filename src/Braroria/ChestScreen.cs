@@ -177,6 +177,7 @@ namespace Braroria
 
                 gridSlot.attachedChild = icon;
 
+                icon.data = tempItem;
                 tempItem.visuals = icon;
                 tempItem.visuals.SetSpriteIcon(tempItem.type, tempItem.blockType);
                 tempItem.visuals.UpdateCountLabel(tempItem.count);
@@ -207,7 +208,6 @@ namespace Braroria
                 Hide();
 
                 InventoryScreen.Instance.Hide();
-                MainMenuScreen.Instance.Show();
             }
         }
     }

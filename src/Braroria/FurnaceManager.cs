@@ -387,6 +387,10 @@ namespace Braroria
 			{
 				icon.inventoryType = DraggableGridItem.InventoryType.FurnaceFuel;
 			}
+			else
+			{
+				icon.inventoryType = DraggableGridItem.InventoryType.FurnaceOutput;
+			}
 		}
 
 		public void ItemDropped(GridType slot, ItemData item)
