@@ -17,23 +17,23 @@ public static partial class Scenes
 		ChestScreen chest = chestObject.AddComponent<ChestScreen>();
 		chest.mainTransition = Build.Transition(chestObject, 0.2f);
 		chest.mainItemGrid = (RectTransform)Build.UI("Grid", chestObject.transform).transform;
-		chest.chestGridPrefab = Slot(prefabs, "ChestSlot", DraggableGridItem.InventoryType.Chest, false);
+		chest.chestGridPrefab = ItemSlot(prefabs, "ChestSlot", DraggableGridItem.InventoryType.Chest, false);
 		Build.Button(chestObject.transform, "Close", chest.ClickedCloseButton);
 
 		// Furnace panel: input and fuel take drops, the output is only taken from.
 		GameObject furnaceObject = Build.UI("Furnace", canvas);
 		FurnaceUI furnace = furnaceObject.AddComponent<FurnaceUI>();
 		furnace.transition = Build.Transition(furnaceObject, 0.2f);
-		furnace.input = Slot(furnaceObject.transform, "Input", DraggableGridItem.InventoryType.FurnaceInput, false);
-		furnace.fuel = Slot(furnaceObject.transform, "Fuel", DraggableGridItem.InventoryType.FurnaceFuel, false);
-		furnace.output = Slot(furnaceObject.transform, "Output", DraggableGridItem.InventoryType.FurnaceOutput, true);
+		furnace.input = ItemSlot(furnaceObject.transform, "Input", DraggableGridItem.InventoryType.FurnaceInput, false);
+		furnace.fuel = ItemSlot(furnaceObject.transform, "Fuel", DraggableGridItem.InventoryType.FurnaceFuel, false);
+		furnace.output = ItemSlot(furnaceObject.transform, "Output", DraggableGridItem.InventoryType.FurnaceOutput, true);
 		furnace.smeltingProgressImage = Bar(furnaceObject.transform, "SmeltProgress");
 		furnace.fuelConsumptionProgressImage = Bar(furnaceObject.transform, "BurnProgress");
 	}
 
-	static DropGridItem Slot(Transform parent, string name, DraggableGridItem.InventoryType type, bool removeOnly)
+	static DropGridItem ItemSlot(Transform parent, string name, DraggableGridItem.InventoryType type, bool removeOnly)
 	{
-		DropGridItem slot = Build.UI(name, parent).AddComponent<DropGridItem>();
+		DropGridItem slot = Build.Image(parent, name, name).gameObject.AddComponent<DropGridItem>();
 		slot.slotType = type;
 		slot.removeOnly = removeOnly;
 		return slot;

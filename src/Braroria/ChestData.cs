@@ -60,7 +60,7 @@ namespace Braroria
                                 CloneNewItem(index, i, destinationCount);
                                 return;
                             }
-                            else if (contents[i].type == contents[index].type && contents[i].count < maxStackCount)
+                            else if (contents[i].type == contents[index].type && contents[i].blockType == contents[index].blockType && contents[i].count < maxStackCount)
                             {
                                 // When the sum reaches the max exactly, the else branch fills the
                                 // stack and moves on.
