@@ -27,8 +27,8 @@ public static partial class Scenes
 		furnace.input = ItemSlot(furnaceObject.transform, "Input", DraggableGridItem.InventoryType.FurnaceInput, false);
 		furnace.fuel = ItemSlot(furnaceObject.transform, "Fuel", DraggableGridItem.InventoryType.FurnaceFuel, false);
 		furnace.output = ItemSlot(furnaceObject.transform, "Output", DraggableGridItem.InventoryType.FurnaceOutput, true);
-		furnace.smeltingProgressImage = Bar(furnaceObject.transform, "SmeltProgress");
-		furnace.fuelConsumptionProgressImage = Bar(furnaceObject.transform, "BurnProgress");
+		furnace.smeltingProgressImage = ProgressImage(furnaceObject.transform, "SmeltProgress");
+		furnace.fuelConsumptionProgressImage = ProgressImage(furnaceObject.transform, "BurnProgress");
 	}
 
 	static DropGridItem ItemSlot(Transform parent, string name, DraggableGridItem.InventoryType type, bool removeOnly)
@@ -40,7 +40,7 @@ public static partial class Scenes
 	}
 
 	// A progress bar whose full width is 100; its label prints the width it is drawn at.
-	static Image Bar(Transform parent, string name)
+	static Image ProgressImage(Transform parent, string name)
 	{
 		Image bar = Build.Image(parent, name, name);
 		bar.rectTransform.sizeDelta = new Vector2(100, 10);

@@ -1,4 +1,5 @@
 using Braroria;
+using Braroria.Screens;
 using UnityEngine;
 using Xunit;
 
@@ -36,5 +37,124 @@ public class ChestTests
 
 		chest.ChangeCount(1, -10);
 		Assert.Equal(Enums.ItemType.None, chest.contents[1].type);
+	}
+
+	// Enters a new world in slot 1, looking down at the ground in front.
+	static void EnterWorld()
+	{
+		Play.Start();
+		Saving.SaveFileNumber = 0;
+		Saving.SetInt("worldSeed", 7);
+		Saving.SaveFileNumber = -1;
+		Play.Run("click SinglePlayer", "click \"Slot(Clone)#1/Empty/New\"", "wait 3");
+		LookDown();
+	}
+
+	static void LookDown()
+	{
+		Play.Run("axis \"Mouse Y\" -1", "wait 0.3", "axis \"Mouse Y\" 0");
+	}
+
+	// Hands items to the player as a pickup that is collected at once.
+	static void Give(Enums.ItemType type, BlockType blockType, int count)
+	{
+		ItemDatabase.Instance.SpawnPickUp(type, blockType, count, Player.Instance.transform.position, true);
+		Play.Run("wait 0.5");
+	}
+
+	static string Use()
+	{
+		return Play.Run("hold Place", "wait 0.1", "release Place", "wait 0.3", "show");
+	}
+
+	[Fact]
+	public void ChestPlacedAndUsedKeepsAnItemThroughClosingAndAReload()
+	{
+		EnterWorld();
+		Give(Enums.ItemType.Block, BlockType.OakChest, 1);
+		Give(Enums.ItemType.Block, BlockType.Dirt, 5);
+		Give(Enums.ItemType.Block, BlockType.Sand, 2);
+		Assert.Contains("looking at: OakChest", Use());
+		string screen = Use();
+		Assert.Contains("looking at: OpenedOakChest", screen);
+		Assert.Contains("Chest/Grid/ChestSlot(Clone)#18", screen);
+
+		// The dirt goes in; the sand goes in and comes back out.
+		Play.Run("drag Quickbar/Slot#2 \"Grid/ChestSlot(Clone)#3\"", "drag Quickbar/Slot#3 \"Grid/ChestSlot(Clone)#4\"",
+			"drag \"Grid/ChestSlot(Clone)#4\" Quickbar/Slot#3", "click Chest/Close", "wait 0.5");
+		screen = Play.Run("show");
+		Assert.Contains("looking at: OakChest", screen);
+		Assert.DoesNotContain("Quickbar/Slot#2/Icon", screen);
+		Assert.Contains("Quickbar/Slot#3/Icon(Clone)/Count: \"2\"", screen);
+		Assert.Contains("ChestSlot(Clone)#3/Icon(Clone)/Count: \"5\"", Use());
+
+		Play.Run("click Chest/Close", "quit");
+		Play.Restart();
+		Play.Run("click SinglePlayer", "click \"Slot(Clone)#1/Full/Play\"", "wait 3");
+		LookDown();
+		screen = Use();
+		Assert.Contains("ChestSlot(Clone)#3/Icon(Clone)/Count: \"5\"", screen);
+		Assert.DoesNotContain("ChestSlot(Clone)#4/Icon", screen);
+
+		ChestData chest = ChestManager.Instance.CurrentChest;
+		screen = Play.Run("click Chest/Close", "hold Destroy", "wait 3", "release Destroy", "show");
+		Assert.DoesNotContain("Chest at", screen);
+		Assert.Null(ChestManager.Instance.GetContents(chest.position));
+	}
+
+	// A placed furnace used with iron ore on the quick bar's second slot and the fuel on its third.
+	static void OpenFurnaceWith(Enums.ItemType fuel, int fuelCount)
+	{
+		EnterWorld();
+		Give(Enums.ItemType.Block, BlockType.Furnace, 1);
+		Give(Enums.ItemType.Block, BlockType.Iron, 2);
+		Give(fuel, BlockType.Air, fuelCount);
+		Use();
+		Assert.Contains("Furnace/Output: [Output]", Use());
+		Play.Run("drag Quickbar/Slot#2 Furnace/Input", "drag Quickbar/Slot#3 Furnace/Fuel");
+	}
+
+	[Fact]
+	public void FurnaceSmeltsIronOreWithCoalAndStopsWhenTheFuelIsTakenAway()
+	{
+		OpenFurnaceWith(Enums.ItemType.Coal, 2);
+		string screen = Play.Run("wait 1", "show");
+		Assert.Contains("looking at: FurnaceLit", screen);
+		// One second of the five-second smelt and of the coal's twenty seconds.
+		Assert.InRange(Width(screen, "SmeltProgress"), 18, 22);
+		Assert.InRange(Width(screen, "BurnProgress"), 4, 6);
+		Assert.Contains("Furnace/Fuel/Icon(Clone)/Count: \"1\"", screen);
+
+		screen = Play.Run("wait 4.1", "show");
+		Assert.Contains("Furnace/Output/Icon(Clone): [IronBar]", screen);
+		Assert.Contains("Furnace/Input/Icon(Clone)/Count: \"1\"", screen);
+
+		screen = Play.Run("drag Furnace/Fuel Quickbar/Slot#3", "wait 6", "show");
+		Assert.Contains("looking at: Furnace at", screen);
+		Assert.Equal(0, Width(screen, "BurnProgress"));
+		Assert.Contains("Furnace/Output/Icon(Clone)/Count: \"1\"", screen);
+		Assert.Contains("Furnace/Input/Icon(Clone)/Count: \"1\"", screen);
+	}
+
+	static int Width(string screen, string bar)
+	{
+		string label = bar + "/Width: \"";
+		int start = screen.IndexOf(label) + label.Length;
+		return int.Parse(screen.Substring(start, screen.IndexOf('"', start) - start));
+	}
+
+	[Fact]
+	public void FurnaceFuelRunningOutMidSmeltLosesTheSmeltAndKeepsTheOre()
+	{
+		// A stick burns three seconds, less than the five-second smelt.
+		OpenFurnaceWith(Enums.ItemType.OakStick, 1);
+		string screen = Play.Run("wait 3.5", "show");
+		Assert.Contains("looking at: Furnace at", screen);
+		Assert.Equal(0, Width(screen, "SmeltProgress"));
+		Assert.DoesNotContain("Furnace/Fuel/Icon", screen);
+
+		screen = Play.Run("wait 3", "show");
+		Assert.DoesNotContain("Furnace/Output/Icon", screen);
+		Assert.Contains("Furnace/Input/Icon(Clone)/Count: \"2\"", screen);
 	}
 }
