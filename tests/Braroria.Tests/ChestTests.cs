@@ -2,6 +2,7 @@ using Braroria;
 using Braroria.Screens;
 using UnityEngine;
 using Xunit;
+using Index = Braroria.Index;
 
 public class ChestTests
 {
@@ -100,6 +101,35 @@ public class ChestTests
 		screen = Play.Run("click Chest/Close", "hold Destroy", "wait 3", "release Destroy", "show");
 		Assert.DoesNotContain("Chest at", screen);
 		Assert.Null(ChestManager.Instance.GetContents(chest.position));
+	}
+
+	// The cell near the top of the upper chunk at a chunk column; column -1 is the last one of region -1.
+	static BlockInfo HighCell(int chunkX)
+	{
+		return new BlockInfo(new Index(3, 30, 3), ChunkManager.Instance.GetChunk(new Index(0, 0, 0), new Index(chunkX, 1, 0)), true);
+	}
+
+	[Fact]
+	public void ChestsAtTheSamePlaceInTwoChunksAndRegionsKeepApart()
+	{
+		EnterWorld();
+		Give(Enums.ItemType.Block, BlockType.Dirt, 5);
+		BlockInfo first = HighCell(0);
+		BlockInfo second = HighCell(-1);
+		Assert.NotEqual(first.chunk.regionIndex, second.chunk.regionIndex);
+		Assert.True(Block.PlaceBlock(first, BlockType.OakChest));
+		Assert.True(Block.PlaceBlock(second, BlockType.OakChest));
+
+		ChestManager.Instance.OpenChest(first);
+		Play.Run("drag Quickbar/Slot#1 \"Grid/ChestSlot(Clone)#1\"", "click Chest/Close");
+		ChestManager.Instance.OpenChest(second);
+		Assert.DoesNotContain("ChestSlot(Clone)#1/Icon", Play.Run("wait 0.1", "show"));
+
+		// Breaking the second chest leaves the first one's record and contents.
+		Play.Run("click Chest/Close");
+		second.GetBlock().DestroyBlock(second);
+		ChestManager.Instance.OpenChest(first);
+		Assert.Contains("ChestSlot(Clone)#1/Icon(Clone)/Count: \"5\"", Play.Run("wait 0.1", "show"));
 	}
 
 	// A placed furnace used with iron ore on the quick bar's second slot and the fuel on its third.
