@@ -40,14 +40,11 @@ public class ChestTests
 		Assert.Equal(Enums.ItemType.None, chest.contents[1].type);
 	}
 
-	// Enters a new world in slot 1, looking down at the ground in front.
+	// Enters a new world in slot 1, looking down at the ground two cells ahead.
 	static void EnterWorld()
 	{
 		Play.Start();
-		Saving.SaveFileNumber = 0;
-		Saving.SetInt("worldSeed", 7);
-		Saving.SaveFileNumber = -1;
-		Play.Run("click SinglePlayer", "click \"Slot(Clone)#1/Empty/New\"", "wait 3");
+		Worlds.EnterNew();
 		LookDown();
 	}
 
@@ -91,7 +88,7 @@ public class ChestTests
 
 		Play.Run("click Chest/Close", "quit");
 		Play.Restart();
-		Play.Run("click SinglePlayer", "click \"Slot(Clone)#1/Full/Play\"", "wait 3");
+		Worlds.Enter("Slot(Clone)#1/Full/Play");
 		LookDown();
 		screen = Use();
 		Assert.Contains("ChestSlot(Clone)#3/Icon(Clone)/Count: \"5\"", screen);
