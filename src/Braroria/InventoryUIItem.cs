@@ -150,7 +150,8 @@ namespace Braroria
         {
             if (inventoryType == InventoryType.Chest)
             {
-                ChestManager.Instance.SaveCurrentChest();
+                // The chest keeps its own copy of the stack, so the new count is handed to it.
+                ChestManager.Instance.ItemChanged(gridIndex, data);
                 return;
             }
             string key = SaveKey();

@@ -100,6 +100,24 @@ public class ChestTests
 		Assert.Null(ChestManager.Instance.GetContents(chest.position));
 	}
 
+	[Fact]
+	public void HalfAChestStackSplitOffLeavesTheRestInTheChest()
+	{
+		EnterWorld();
+		Give(Enums.ItemType.Block, BlockType.OakChest, 1);
+		Give(Enums.ItemType.Block, BlockType.Dirt, 6);
+		Use();
+		Use();
+		Play.Run("drag Quickbar/Slot#2 \"Grid/ChestSlot(Clone)#1\"");
+		// The right button carries off half of the stack.
+		Play.Run("hold Mouse1", "drag \"Grid/ChestSlot(Clone)#1\" \"Grid/ChestSlot(Clone)#2\"", "drag \"Grid/ChestSlot(Clone)#1\" Quickbar/Slot#2", "release Mouse1");
+		Play.Run("click Chest/Close", "wait 0.5");
+		string screen = Use();
+		Assert.Contains("ChestSlot(Clone)#1/Icon(Clone)/Count: \"2\"", screen);
+		Assert.Contains("ChestSlot(Clone)#2/Icon(Clone)/Count: \"3\"", screen);
+		Assert.Contains("Quickbar/Slot#2/Icon(Clone)/Count: \"1\"", screen);
+	}
+
 	// The cell near the top of the upper chunk at a chunk column; column -1 is the last one of region -1.
 	static BlockInfo HighCell(int chunkX)
 	{
