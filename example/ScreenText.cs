@@ -52,6 +52,10 @@ public static class ScreenText
 		Image image = go.GetComponent<Image>();
 		if (image != null && image.sprite != null)
 			parts.Add("[" + image.sprite.name + "]");
+		// Block icons share one sprite, so the block they hold is named.
+		Braroria.InventoryUIItem icon = go.GetComponent<Braroria.InventoryUIItem>();
+		if (icon != null && icon.data != null && icon.data.type == Enums.ItemType.Block)
+			parts.Add("(" + icon.data.blockType + ")");
 		return parts.Count == 0 ? null : ": " + string.Join(" ", parts);
 	}
 }
