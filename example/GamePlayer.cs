@@ -56,7 +56,7 @@ public static partial class Scenes
 		Transform view = Camera.main.transform;
 		string target = "none";
 		RaycastHit hit;
-		if (Physics.Raycast(new Ray(view.position, view.forward), out hit, 8, LayerMask.GetMask("Ground")))
+		if (Physics.Raycast(new Ray(view.position, view.forward), out hit, 8, LayerMask.GetMask("Ground"), QueryTriggerInteraction.Collide))
 		{
 			Chunk chunk = hit.collider.GetComponent<Chunk>() ?? hit.collider.transform.parent.GetComponent<Chunk>();
 			BlockInfo block = new BlockInfo(chunk.PositionToBlockIndex(hit.point, hit.normal), chunk, true);

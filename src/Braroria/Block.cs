@@ -112,6 +112,10 @@ namespace Braroria
 				ItemDatabase.Instance.SpawnPickUp(Enums.ItemType.WheatSeeds, BlockType.Air, 1, position, false);
 				return;
 			case BlockType.WheatSeeds:
+			case BlockType.GrassDecoration:
+			case BlockType.ThickerGrassDecoration:
+			case BlockType.AlternateGrassDecoration:
+			case BlockType.SavanaDecoration:
 				ItemDatabase.Instance.SpawnPickUp(Enums.ItemType.WheatSeeds, BlockType.Air, 1, position, false);
 				return;
 			case BlockType.OpenedOakChest:

@@ -6,7 +6,7 @@ namespace Braroria
 {
 	/// <summary>
 	/// Turns the player's input into block actions. A ray from the camera finds the block looked
-	/// at: holding "Destroy" hits it, "Place" uses its event (chest, crafting bench, furnace) or
+	/// at: holding "Destroy" hits it, "Place" uses its event (chest, crafting bench, furnace, water) or
 	/// places the held item in the cell beside it.
 	/// </summary>
 	public class BlockEvents : MonoBehaviour
@@ -73,7 +73,7 @@ namespace Braroria
 			}
 
 			BlockEventType eventType = target.GetBlock().eventType;
-			if (!pressed && (eventType == BlockEventType.Chest || eventType == BlockEventType.CraftingBench || eventType == BlockEventType.Furnace))
+			if (!pressed && (eventType == BlockEventType.Chest || eventType == BlockEventType.CraftingBench || eventType == BlockEventType.Furnace || eventType == BlockEventType.Water))
 			{
 				return;
 			}
@@ -89,9 +89,38 @@ namespace Braroria
 			case BlockEventType.Furnace:
 				FurnaceManager.Instance.OpenFurnace(target);
 				return;
+			case BlockEventType.Water:
+				if (FillBucket(target))
+				{
+					return;
+				}
+				break;
 			}
 
 			HUDScreen.Instance.PlaceBlock(GetTarget(true));
+		}
+
+		/// <summary>
+		/// An empty bucket held on water is filled in place, the counterpart of
+		/// HUDScreen.PlaceBlock pouring it. Player-placed water is taken out; the generated water
+		/// stays.
+		/// </summary>
+		bool FillBucket(BlockInfo target)
+		{
+			ItemData held = HUDScreen.Instance.GetCurrentItem();
+			if (held == null || held.type != Enums.ItemType.Bucket)
+			{
+				return false;
+			}
+
+			if (target.GetBlockType() == BlockType.PlayerPlacedWater)
+			{
+				Block.ChangeBlock(target, BlockType.Air, true);
+			}
+			RightClickMenu.Instance.supressMenu = true;
+			held.type = Enums.ItemType.BucketOfWater;
+			held.visuals.SetSpriteIcon(Enums.ItemType.BucketOfWater, BlockType.Air);
+			return true;
 		}
 
 		/// <summary>

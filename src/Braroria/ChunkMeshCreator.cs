@@ -594,9 +594,9 @@ namespace Braroria
 			int count = 0;
 			
 			// WaterManager heights are absolute, indexed by world column, which is the chunk
-			// origin plus the local coordinates. The next subtraction makes the height relative to
-			// this block.
-			float currentWaterHeight = (float)WaterManager.Instance.GetWaterHeight(chunk.indexX + x, chunk.indexZ + z); 
+			// origin plus the local coordinates. Taking off the chunk's base makes them local, and
+			// the next subtraction makes the height relative to this block.
+			float currentWaterHeight = (float)WaterManager.Instance.GetWaterHeight(chunk.indexX + x, chunk.indexZ + z) - chunk.indexY; 
 			float tempHeight = 0, yFrontLeft = 0, yFrontRight = 0, yBackLeft = 0, yBackRight = 0;
 			
 			currentWaterHeight -= y;
@@ -607,7 +607,7 @@ namespace Braroria
 				{
 					if(i == 0 && j == 0) continue;
 					
-					tempHeight = (float)WaterManager.Instance.GetWaterHeight(chunk.indexX + x + j, chunk.indexZ + z + i); 
+					tempHeight = (float)WaterManager.Instance.GetWaterHeight(chunk.indexX + x + j, chunk.indexZ + z + i) - chunk.indexY; 
 					
 					// A neighbour with water gets its height relative to this block, clamped at
 					// zero. A neighbour whose water floor lies below this block's level counts as

@@ -146,6 +146,54 @@ public class BlockTests
 	}
 
 	[Fact]
+	public void AnEmptyBucketFillsFromWaterAndScoopsPouredWaterBackUp()
+	{
+		Enter();
+		BlockInfo sea = Ground(BlockType.Dirt, BlockType.Water);
+		ItemData bucket = Give(0, ItemType.Bucket, BlockType.Uncalculated, 1);
+		Play.Run("hold Place", "wait 0.1", "release Place");
+		Assert.Equal(ItemType.BucketOfWater, bucket.type);
+		Assert.Equal(BlockType.Water, sea.GetBlockType());
+
+		// Poured water is taken back out of the world.
+		Aim(Cell(1, 0, 2), 0.5f);
+		Play.Run("wait 0.3", "hold Place", "wait 0.1", "release Place");
+		BlockInfo poured = Cell(1, 1, 2);
+		Assert.Equal(BlockType.PlayerPlacedWater, poured.GetBlockType());
+		Assert.Equal(ItemType.Bucket, bucket.type);
+		Aim(poured, 0.5f);
+		Play.Run("wait 0.3", "hold Place", "wait 0.1", "release Place");
+		Assert.Equal(BlockType.Air, poured.GetBlockType());
+		Assert.Equal(ItemType.BucketOfWater, bucket.type);
+	}
+
+	[Fact]
+	public void GrassDecorationsStandOnGrassAndBreakIntoWheatSeeds()
+	{
+		Enter();
+		// The generator puts grass tufts and flowers on some grass tops of the loaded world.
+		int decorations = 0;
+		foreach (Chunk chunk in Object.FindObjectsOfType<Chunk>())
+			for (int x = 0; x < ChunkManager.Instance.chunkWidth; x++)
+				for (int z = 0; z < ChunkManager.Instance.chunkWidth; z++)
+					for (int y = 1; y < ChunkManager.Instance.chunkHeight; y++)
+						if (chunk.GetBlock(x, y, z).isDecoration)
+						{
+							decorations++;
+							Assert.Contains(chunk.GetBlockTypeSimple(x, y - 1, z), new[] { BlockType.Grass, BlockType.SavanaGrass });
+						}
+		Assert.True(decorations > 0);
+
+		BlockInfo tuft = Ground(BlockType.Grass, BlockType.ThickerGrassDecoration);
+		Play.Run("hold Destroy", "wait 0.2", "release Destroy");
+		Assert.Equal(BlockType.Air, tuft.GetBlockType());
+		Play.Run("wait 2.5");
+		ItemData seeds = HUDScreen.Instance.GetCurrentItem();
+		Assert.Equal(ItemType.WheatSeeds, seeds.type);
+		Assert.Equal(1, seeds.count);
+	}
+
+	[Fact]
 	public void NothingIsPlacedIntoAnOccupiedCellOrIntoThePlayer()
 	{
 		Enter();

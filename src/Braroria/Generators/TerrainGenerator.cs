@@ -1,4 +1,5 @@
 using System;
+using UnityEngine;
 using Braroria.Biomes;
 
 namespace Braroria.Generators
@@ -6,7 +7,7 @@ namespace Braroria.Generators
 	/// <summary>
 	/// Builds chunk terrain from the world seed. Ground height and temperature are smooth noise of
 	/// the world column, so any chunk can be built alone and comes out the same every time; ores,
-	/// bedrock and trees draw from GameData.threadedRandom seeded per chunk.
+	/// bedrock, trees and grass decorations draw from GameData.threadedRandom seeded per chunk.
 	/// </summary>
 	public static class TerrainGenerator
 	{
@@ -18,6 +19,10 @@ namespace Braroria.Generators
 
 		// Filler blocks (dirt or sand) lie this deep under the top block before stone starts.
 		private const int FillerDepth = 3;
+
+		// Chance per grass column of a grass tuft or a flower on top.
+		private const double DecorationChance = 0.1;
+		private static readonly BlockType[] GrassDecorations = { BlockType.GrassDecoration, BlockType.ThickerGrassDecoration, BlockType.AlternateGrassDecoration, BlockType.Poppy };
 
 		public static void CalculateBiomes(Chunk chunk)
 		{
@@ -106,6 +111,7 @@ namespace Braroria.Generators
 			chunk.MaxBlockHeight = highest + 1;
 
 			PlantTrees(chunk, random);
+			PlantDecorations(chunk, random);
 		}
 
 		private static BlockType Ore(int worldY, double roll)
@@ -155,6 +161,46 @@ namespace Braroria.Generators
 					}
 
 					PlantOak(chunk, x, ground, z, 4 + random.Next(3));
+				}
+			}
+		}
+
+		/// <summary>
+		/// Puts grass tufts and flowers on some grass tops with air above, savanna grass on
+		/// savanna tops, each moved and scaled a little so they do not line up.
+		/// </summary>
+		private static void PlantDecorations(Chunk chunk, System.Random random)
+		{
+			int width = ChunkManager.Instance.chunkWidth;
+			int height = ChunkManager.Instance.chunkHeight;
+
+			for (int z = 0; z < width; z++)
+			{
+				for (int x = 0; x < width; x++)
+				{
+					// The same rolls for every column, so the stream stays in step.
+					double roll = random.NextDouble();
+					BlockType decoration = GrassDecorations[random.Next(GrassDecorations.Length)];
+					Vector3 offset = new Vector3((float)random.NextDouble() * 0.2f - 0.1f, 0, (float)random.NextDouble() * 0.2f - 0.1f);
+					float scale = 0.6f + (float)random.NextDouble() * 0.2f;
+
+					int ground = GroundHeight(chunk.indexX + x, chunk.indexZ + z) - chunk.indexY;
+					if (roll >= DecorationChance || ground < 0 || ground + 1 >= height || chunk.GetBlockTypeSimple(x, ground + 1, z) != BlockType.Air)
+					{
+						continue;
+					}
+					BlockType top = chunk.GetBlockTypeSimple(x, ground, z);
+					if (top == BlockType.SavanaGrass)
+					{
+						decoration = BlockType.SavanaDecoration;
+					}
+					else if (top != BlockType.Grass)
+					{
+						continue;
+					}
+
+					chunk.SetBlockSimple(x, ground + 1, z, decoration, true);
+					chunk.SetDecorationOffsetAndScale(x, ground + 1, z, offset, scale);
 				}
 			}
 		}
