@@ -13,13 +13,7 @@ public class BlockTests
 	static void Enter()
 	{
 		Play.Start();
-		Saving.SaveFileNumber = 0;
-		Saving.SetInt("worldSeed", 7);
-		Saving.SaveFileNumber = -1;
-		Play.Run("click SinglePlayer", "click \"Slot(Clone)#1/Empty/New\"");
-		for (int i = 0; i < 100 && (Player.Instance == null || !Player.Instance.enabled); i++)
-			Play.Run("wait 0.1");
-		Assert.True(Player.Instance.enabled);
+		Worlds.EnterNew();
 	}
 
 	// The cell dx, dy, dz away from the ground cell the player stands on.

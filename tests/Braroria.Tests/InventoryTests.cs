@@ -10,23 +10,7 @@ public class InventoryTests
 	static void EnterWorld()
 	{
 		Play.Start();
-		Saving.SaveFileNumber = 0;
-		Saving.SetInt("worldSeed", 7);
-		Saving.SaveFileNumber = -1;
-		Play.Run("click SinglePlayer", "click \"Slot(Clone)#1/Empty/New\"");
-		WaitForSpawn();
-	}
-
-	static void WaitForSpawn()
-	{
-		for (int i = 0; i < 100 && (Player.Instance == null || !Player.Instance.enabled); i++)
-			Play.Run("wait 0.1");
-	}
-
-	// Collected at once, as a drop that reaches the player is.
-	static void Give(ItemType type, BlockType blockType, int count)
-	{
-		ItemDatabase.Instance.SpawnPickUp(type, blockType, count, Vector3.zero, true);
+		Worlds.EnterNew();
 	}
 
 	static ItemData Quickbar(int slot)
@@ -50,8 +34,8 @@ public class InventoryTests
 	public void InventoryOpensWithGroupsThatCollapseAndItemsDragAndSplit()
 	{
 		EnterWorld();
-		Give(ItemType.Block, BlockType.Dirt, 10);
-		Give(ItemType.OakStick, BlockType.Uncalculated, 6);
+		Worlds.Give(ItemType.Block, BlockType.Dirt, 10);
+		Worlds.Give(ItemType.OakStick, BlockType.Uncalculated, 6);
 		Play.Run("click HUD/Panel/Inventory", "wait 0.5");
 		Assert.Equal(UIManager.State.Inventory, UIManager.Instance.state);
 		Assert.True(BlockEvents.clickingDisabled);
@@ -87,7 +71,7 @@ public class InventoryTests
 	public void CraftingShowsTheOutputTakesTheInputsAndABenchOpensTheFullGrid()
 	{
 		EnterWorld();
-		Give(ItemType.Block, BlockType.Stone, 9);
+		Worlds.Give(ItemType.Block, BlockType.Stone, 9);
 		Play.Run("click HUD/Panel/Inventory", "wait 0.5");
 		// The small grid is slots 4, 5, 7 and 8; the others take nothing.
 		Play.Run("drag Quickbar/Slot#1 Grid/Slot0");
@@ -115,8 +99,8 @@ public class InventoryTests
 	public void RecipesMatchItemsGroupsAndEmptySlots()
 	{
 		EnterWorld();
-		Give(ItemType.Block, BlockType.Stone, 10);
-		Give(ItemType.OakStick, BlockType.Uncalculated, 4);
+		Worlds.Give(ItemType.Block, BlockType.Stone, 10);
+		Worlds.Give(ItemType.OakStick, BlockType.Uncalculated, 4);
 		InventoryScreen.Instance.Show(true);
 		Play.Run("wait 0.5");
 		foreach (string slot in new string[] { "0", "1", "2" })
@@ -139,7 +123,7 @@ public class InventoryTests
 	public void CopiesOfOneStackInTheGridAreNoMoreThanItsCount()
 	{
 		EnterWorld();
-		Give(ItemType.Block, BlockType.Stone, 2);
+		Worlds.Give(ItemType.Block, BlockType.Stone, 2);
 		Play.Run("click HUD/Panel/Inventory", "wait 0.5");
 		Play.Run("drag Quickbar/Slot#1 Grid/Slot4", "drag Quickbar/Slot#1 Grid/Slot7", "drag Quickbar/Slot#1 Grid/Slot8");
 		Assert.True(Filled(4));
@@ -159,8 +143,8 @@ public class InventoryTests
 	public void MaxCraftCountIsTheSmallestStackOverItsCopies()
 	{
 		EnterWorld();
-		Give(ItemType.Block, BlockType.Stone, 20);
-		Give(ItemType.Block, BlockType.Dirt, 2);
+		Worlds.Give(ItemType.Block, BlockType.Stone, 20);
+		Worlds.Give(ItemType.Block, BlockType.Dirt, 2);
 		Play.Run("click HUD/Panel/Inventory", "wait 0.5");
 		Play.Run("drag Quickbar/Slot#1 Grid/Slot4", "drag Quickbar/Slot#1 Grid/Slot7");
 		Assert.Equal(10, Crafting.Instance.maxCraftCount);
@@ -177,14 +161,13 @@ public class InventoryTests
 	public void InventoryItemsSurviveQuitAndPlay()
 	{
 		EnterWorld();
-		Give(ItemType.Block, BlockType.Dirt, 10);
-		Give(ItemType.Coal, BlockType.Uncalculated, 8);
+		Worlds.Give(ItemType.Block, BlockType.Dirt, 10);
+		Worlds.Give(ItemType.Coal, BlockType.Uncalculated, 8);
 		Play.Run("click HUD/Panel/Inventory", "wait 0.5", "drag Quickbar/Slot#1 Inventory/Items");
 		Play.Run("hold Mouse1", "drag Quickbar/Slot#2 Quickbar/Slot#4", "release Mouse1", "quit");
 
 		Play.Restart();
-		Play.Run("click SinglePlayer", "click \"Slot(Clone)#1/Full/Play\"");
-		WaitForSpawn();
+		Worlds.Enter("Slot(Clone)#1/Full/Play");
 		Play.Run("click HUD/Panel/Inventory", "wait 0.5");
 		Assert.Null(Quickbar(0));
 		Assert.Equal(4, Quickbar(1).count);

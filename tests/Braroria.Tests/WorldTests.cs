@@ -26,6 +26,12 @@ public static class Worlds
 		Assert.True(Player.Instance.enabled, "the player did not spawn");
 	}
 
+	// Collected at once, as a drop that reaches the player is.
+	public static void Give(Enums.ItemType type, BlockType blockType, int count)
+	{
+		ItemDatabase.Instance.SpawnPickUp(type, blockType, count, Player.Instance.transform.position, true);
+	}
+
 	// The loaded chunk at a chunk index counted from the world's origin.
 	public static Chunk ChunkAt(int x, int y, int z)
 	{
