@@ -37,7 +37,8 @@ public static partial class Scenes
 		FollowMouse follower = Build.UI("FollowMouse", canvas).AddComponent<FollowMouse>();
 		follower.canvas = canvas.GetComponent<Canvas>();
 
-		Build.Button(hud.transform.Find("Panel"), "Inventory", inventory.Show);
+		// On the HUD panel, beside the bars.
+		Build.Button(hud.healthBar.transform.parent, "Inventory", inventory.Show);
 	}
 
 	static InventoryGroupHeading HeadingPrefab()

@@ -13,6 +13,5 @@ namespace CnControls
 
 		public static bool GetButtonDown(string buttonName) { return Input.GetButtonDown(buttonName); }
 
-		public static bool GetButtonUp(string buttonName) { return Input.GetButtonUp(buttonName); }
 	}
 }

@@ -22,8 +22,6 @@ namespace UnityEngine
 			set { if (owner is null) base.name = value; else owner.name = value; }
 		}
 
-		public bool CompareTag(string tag) { return owner.tag == tag; }
-
 		public T GetComponent<T>() { return owner.GetComponent<T>(); }
 
 		public Component GetComponent(Type type) { return owner.GetComponent(type); }
@@ -33,8 +31,6 @@ namespace UnityEngine
 		public T GetComponentInChildren<T>() { return owner.GetComponentInChildren<T>(); }
 
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return owner.GetComponentsInChildren<T>(includeInactive); }
-
-		public T GetComponentInParent<T>() { return owner.GetComponentInParent<T>(); }
 
 		public void SendMessage(string methodName) { owner.SendMessage(methodName); }
 
@@ -88,8 +84,6 @@ namespace UnityEngine
 			}
 		}
 
-		public bool isActiveAndEnabled { get { return enabledField && owner is object && owner.activeInHierarchy; } }
-
 		internal override void OnCloned(GameObject owner)
 		{
 			base.OnCloned(owner);
@@ -116,19 +110,6 @@ namespace UnityEngine
 			return coroutine;
 		}
 
-		public void StopCoroutine(Coroutine routine)
-		{
-			if (routine is object)
-				routine.done = true;
-		}
-
-		public void StopAllCoroutines()
-		{
-			foreach (Coroutine c in Host.coroutines)
-				if (ReferenceEquals(c.owner, this))
-					c.done = true;
-		}
-
 		// Calls the method of that name, private ones too, after the delay.
 		public void Invoke(string methodName, float time)
 		{
@@ -139,9 +120,5 @@ namespace UnityEngine
 				Host.invokes.Add(new Host.Invocation { owner = this, method = method, time = Host.time + time });
 		}
 
-		public void CancelInvoke()
-		{
-			Host.invokes.RemoveAll(i => i.owner == (object)this);
-		}
 	}
 }

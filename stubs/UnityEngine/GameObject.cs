@@ -71,8 +71,6 @@ namespace UnityEngine
 				Host.Deactivated(this);
 		}
 
-		public bool CompareTag(string tag) { return this.tag == tag; }
-
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
 		public Component AddComponent(Type type)
@@ -156,17 +154,6 @@ namespace UnityEngine
 				found.AddRange(GetComponents<T>());
 			foreach (Transform child in transformField.children)
 				child.owner.CollectInChildren(found, includeInactive);
-		}
-
-		public T GetComponentInParent<T>()
-		{
-			for (Transform t = transformField; t is object; t = t.parentTransform)
-			{
-				T found = t.owner.GetComponent<T>();
-				if (found is object)
-					return found;
-			}
-			return default(T);
 		}
 
 		public void SendMessage(string methodName) { Send(methodName, null, false); }

@@ -11,13 +11,9 @@ namespace UnityEngine
 
 		public static bool GetKeyDown(KeyCode key) { return Host.keysDown.Contains(key); }
 
-		public static bool GetKeyUp(KeyCode key) { return Host.keysUp.Contains(key); }
-
 		public static bool GetKey(string name) { return GetKey(KeyFromName(name)); }
 
 		public static bool GetKeyDown(string name) { return GetKeyDown(KeyFromName(name)); }
-
-		public static bool GetKeyUp(string name) { return GetKeyUp(KeyFromName(name)); }
 
 		public static float GetAxis(string axisName) { float v; return Host.axes.TryGetValue(axisName, out v) ? v : 0f; }
 
@@ -26,14 +22,6 @@ namespace UnityEngine
 		public static bool GetButton(string buttonName) { return Host.buttons.Contains(buttonName); }
 
 		public static bool GetButtonDown(string buttonName) { return Host.buttonsDown.Contains(buttonName); }
-
-		public static bool GetButtonUp(string buttonName) { return Host.buttonsUp.Contains(buttonName); }
-
-		public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
-
-		public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
-
-		public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
 
 		// Unity's key names: "1", "a", "[+]", "space", "left shift", "up", "f1", "mouse 0".
 		internal static KeyCode KeyFromName(string name)

@@ -96,12 +96,6 @@ namespace UnityEngine
 			return found.ToArray();
 		}
 
-		public static T FindObjectOfType<T>() where T : Object
-		{
-			T[] found = FindObjectsOfType<T>();
-			return found.Length > 0 ? found[0] : null;
-		}
-
 		// Clones a GameObject with its children and components (or the GameObject of a component); references
 		// inside the clone to objects of the original tree are pointed at their copies, arrays and lists are copied,
 		// other references are shared.

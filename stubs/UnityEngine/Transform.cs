@@ -35,8 +35,6 @@ namespace UnityEngine
 
 		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
 
-		public Vector3 localEulerAngles { get { return localRotationField.eulerAngles; } set { localRotationField = Quaternion.Euler(value); } }
-
 		public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
 
 		public Vector3 right { get { return rotation * Vector3.right; } }
@@ -62,26 +60,6 @@ namespace UnityEngine
 
 		public Transform GetChild(int index) { return children[index]; }
 
-		// A child by name, or a path of names joined by '/'.
-		public Transform Find(string path)
-		{
-			Transform t = this;
-			foreach (string part in path.Split('/'))
-			{
-				Transform next = null;
-				foreach (Transform child in t.children)
-					if (child.owner.name == part)
-					{
-						next = child;
-						break;
-					}
-				if (next is null)
-					return null;
-				t = next;
-			}
-			return t;
-		}
-
 		internal List<Transform> Siblings() { return parentTransform is null ? Host.roots : parentTransform.children; }
 
 		public int GetSiblingIndex() { return Siblings().IndexOf(this); }
@@ -92,10 +70,6 @@ namespace UnityEngine
 			siblings.Remove(this);
 			siblings.Insert(Math.Max(0, Math.Min(index, siblings.Count)), this);
 		}
-
-		public void SetAsFirstSibling() { SetSiblingIndex(0); }
-
-		public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
 
 		public void SetParent(Transform parent) { SetParent(parent, true); }
 
@@ -131,22 +105,11 @@ namespace UnityEngine
 			return Divide(Quaternion.Inverse(localRotationField) * (p - localPositionField), localScaleField);
 		}
 
-		public Vector3 TransformDirection(Vector3 direction) { return rotation * direction; }
-
-		public Vector3 InverseTransformDirection(Vector3 direction) { return Quaternion.Inverse(rotation) * direction; }
-
 		public void LookAt(Vector3 worldPosition, Vector3 worldUp)
 		{
 			Vector3 direction = worldPosition - position;
 			if (direction.magnitude > 0f)
 				rotation = Quaternion.LookRotation(direction, worldUp);
-		}
-
-		public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
-
-		public void Rotate(float xAngle, float yAngle, float zAngle)
-		{
-			localRotationField = localRotationField * Quaternion.Euler(new Vector3(xAngle, yAngle, zAngle));
 		}
 
 		// Hands place, values and children over to the RectTransform that replaces this one.

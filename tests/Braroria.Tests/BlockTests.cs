@@ -51,7 +51,7 @@ public class BlockTests
 	static void Aim(BlockInfo cell, float height)
 	{
 		Player.Instance.DisableEnableCamera(false);
-		Camera.main.transform.LookAt(cell.GetPosition() + new Vector3(0, height, 0));
+		Camera.main.transform.LookAt(cell.GetPosition() + new Vector3(0, height, 0), Vector3.up);
 	}
 
 	// Puts items on a quickbar slot as a pickup would and selects that slot with its number key.
