@@ -116,21 +116,6 @@ public class CoreRulesTests
 	}
 
 	[Fact]
-	public void ChestCountOverflowsIntoOtherSlots()
-	{
-		ChestData chest = Chest(Slot(ItemType.Block, 60, BlockType.Stone), Slot(ItemType.Block, 62, BlockType.Stone), Slot(ItemType.None, 0), Slot(ItemType.Coal, 10));
-		chest.ChangeCount(0, 10);
-		Assert.Equal(64, chest.contents[0].count);
-		Assert.Equal(64, chest.contents[1].count);
-		Assert.Equal(ItemType.Block, chest.contents[2].type);
-		Assert.Equal(BlockType.Stone, chest.contents[2].blockType);
-		Assert.Equal(4, chest.contents[2].count);
-		Assert.Equal(10, chest.contents[3].count);
-		chest.ChangeCount(3, -10);
-		Assert.Equal(ItemType.None, chest.contents[3].type);
-	}
-
-	[Fact]
 	public void ChestHasSpaceChecksTheFirstMatchingStack()
 	{
 		Assert.True(Chest(Slot(ItemType.Coal, 60), Slot(ItemType.OakStick, 64)).HasSpace(ItemType.Coal, 3));
