@@ -55,8 +55,6 @@ namespace UnityEngine
 
 		public MainModule main { get { return new MainModule(this); } }
 
-		public void Play() { playing = true; }
-
 		public void Stop() { playing = false; }
 
 		public struct MainModule

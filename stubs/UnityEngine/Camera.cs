@@ -7,7 +7,6 @@ namespace UnityEngine
 	{
 		public float fieldOfView = 60f;
 		public float nearClipPlane = 0.3f;
-		public float farClipPlane = 1000f;
 
 		// The first enabled camera tagged "MainCamera", else the first enabled camera.
 		public static Camera main

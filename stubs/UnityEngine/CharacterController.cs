@@ -9,10 +9,6 @@ namespace UnityEngine
 		public float height { get; set; } = 2f;
 		public float radius { get; set; } = 0.5f;
 		public Vector3 center { get; set; }
-		public float skinWidth { get; set; } = 0.08f;
-		public float stepOffset { get; set; } = 0.3f;
-		public float slopeLimit { get; set; } = 45f;
-		public bool detectCollisions { get; set; } = true;
 
 		public bool isGrounded { get; private set; }
 		public Vector3 velocity { get; private set; }

@@ -14,11 +14,6 @@ namespace UnityEngine
 		// World-space box around the collider.
 		public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
 
-		public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
-		{
-			return RaycastShape(ray, maxDistance, out hitInfo);
-		}
-
 		// The nearest hit of the ray within maxDistance; rays starting inside a box do not hit it, as in Unity.
 		internal virtual bool RaycastShape(Ray ray, float maxDistance, out RaycastHit hit)
 		{
@@ -110,7 +105,6 @@ namespace UnityEngine
 	public class MeshCollider : Collider
 	{
 		public Mesh sharedMesh { get; set; }
-		public bool convex { get; set; }
 
 		// World-space copy of the mesh, rebuilt when the mesh or the transform changes. Arrays are
 		// replaced, never changed in place, so a memberwise clone does not share a cache it then alters.

@@ -14,8 +14,6 @@ namespace UnityEngine
 		// A property, so that scripts can hide it with a field of their own.
 		public Transform transform { get { return owner.transform; } }
 
-		public string tag { get { return owner.tag; } set { owner.tag = value; } }
-
 		public override string name
 		{
 			get { return owner is null ? base.name : owner.name; }
@@ -24,17 +22,7 @@ namespace UnityEngine
 
 		public T GetComponent<T>() { return owner.GetComponent<T>(); }
 
-		public Component GetComponent(Type type) { return owner.GetComponent(type); }
-
 		public T[] GetComponents<T>() { return owner.GetComponents<T>(); }
-
-		public T GetComponentInChildren<T>() { return owner.GetComponentInChildren<T>(); }
-
-		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return owner.GetComponentsInChildren<T>(includeInactive); }
-
-		public void SendMessage(string methodName) { owner.SendMessage(methodName); }
-
-		public void SendMessage(string methodName, object value) { owner.SendMessage(methodName, value); }
 
 		internal override void OnCloned(GameObject owner)
 		{
@@ -119,6 +107,5 @@ namespace UnityEngine
 			else
 				Host.invokes.Add(new Host.Invocation { owner = this, method = method, time = Host.time + time });
 		}
-
 	}
 }

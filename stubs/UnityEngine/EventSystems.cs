@@ -17,10 +17,6 @@ namespace UnityEngine.EventSystems
 	}
 
 	public interface IEventSystemHandler { }
-	public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
-	public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
-	public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
-	public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
 	public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
 	public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
 	public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
@@ -35,20 +31,12 @@ namespace UnityEngine.EventSystems
 		}
 
 		public EventSystem currentEventSystem { get; private set; }
-		public bool used { get; private set; }
-
-		public void Use()
-		{
-			used = true;
-		}
 	}
 
 	public struct RaycastResult
 	{
 		public GameObject gameObject;
 		public Vector3 worldPosition;
-		public Vector2 screenPosition;
-		public bool isValid { get { return gameObject != null; } }
 	}
 
 	public class PointerEventData : BaseEventData
@@ -65,16 +53,9 @@ namespace UnityEngine.EventSystems
 		}
 
 		public Vector2 position { get; set; }
-		public Vector2 delta { get; set; }
-		public Vector2 pressPosition { get; set; }
 		public InputButton button { get; set; }
-		public int clickCount { get; set; }
-		public bool dragging { get; set; }
 		public GameObject pointerDrag { get; set; }
-		public GameObject pointerPress { get; set; }
-		public GameObject pointerEnter { get; set; }
 		public RaycastResult pointerCurrentRaycast { get; set; }
-		public RaycastResult pointerPressRaycast { get; set; }
 	}
 
 	// Sends an event to the handlers on an object, as Unity's event system does after its raycast.
@@ -82,11 +63,6 @@ namespace UnityEngine.EventSystems
 	{
 		public delegate void EventFunction<T1>(T1 handler, BaseEventData eventData);
 
-		public static readonly EventFunction<IPointerEnterHandler> pointerEnterHandler = (h, d) => h.OnPointerEnter((PointerEventData)d);
-		public static readonly EventFunction<IPointerExitHandler> pointerExitHandler = (h, d) => h.OnPointerExit((PointerEventData)d);
-		public static readonly EventFunction<IPointerDownHandler> pointerDownHandler = (h, d) => h.OnPointerDown((PointerEventData)d);
-		public static readonly EventFunction<IPointerUpHandler> pointerUpHandler = (h, d) => h.OnPointerUp((PointerEventData)d);
-		public static readonly EventFunction<IPointerClickHandler> pointerClickHandler = (h, d) => h.OnPointerClick((PointerEventData)d);
 		public static readonly EventFunction<IBeginDragHandler> beginDragHandler = (h, d) => h.OnBeginDrag((PointerEventData)d);
 		public static readonly EventFunction<IDragHandler> dragHandler = (h, d) => h.OnDrag((PointerEventData)d);
 		public static readonly EventFunction<IEndDragHandler> endDragHandler = (h, d) => h.OnEndDrag((PointerEventData)d);

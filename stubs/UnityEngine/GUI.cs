@@ -3,8 +3,6 @@ namespace UnityEngine
 {
 	public class GUI
 	{
-		public static void Label(Rect position, string text) { Host.guiLabels.Add(text); }
-
 		public static void Label(Rect position, string text, GUIStyle style) { Host.guiLabels.Add(text); }
 	}
 

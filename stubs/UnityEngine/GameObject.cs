@@ -13,8 +13,6 @@ namespace UnityEngine
 		public int layer;
 		public string tag = "Untagged";
 
-		public GameObject() : this("New Game Object") { }
-
 		public GameObject(string name) : this(name, null) { }
 
 		// A GameObject made with typeof(RectTransform) gets a RectTransform as its transform.

@@ -468,9 +468,8 @@ namespace UnityEngine
 			{
 				List<Type> list = new List<Type>();
 				foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
-					foreach (Type t in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
-						if (t is object)
-							list.Add(t);
+					if (r.m_Type0 is object)
+						list.Add(r.m_Type0);
 				types = list.ToArray();
 				requiredComponents[type] = types;
 			}

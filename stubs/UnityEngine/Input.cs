@@ -11,13 +11,9 @@ namespace UnityEngine
 
 		public static bool GetKeyDown(KeyCode key) { return Host.keysDown.Contains(key); }
 
-		public static bool GetKey(string name) { return GetKey(KeyFromName(name)); }
-
 		public static bool GetKeyDown(string name) { return GetKeyDown(KeyFromName(name)); }
 
 		public static float GetAxis(string axisName) { float v; return Host.axes.TryGetValue(axisName, out v) ? v : 0f; }
-
-		public static float GetAxisRaw(string axisName) { return GetAxis(axisName); }
 
 		public static bool GetButton(string buttonName) { return Host.buttons.Contains(buttonName); }
 

@@ -15,11 +15,6 @@ namespace UnityEngine
 			return string.IsNullOrEmpty(layerName) ? -1 : Array.IndexOf(layerNames, layerName);
 		}
 
-		public static string LayerToName(int layer)
-		{
-			return layer >= 0 && layer < layerNames.Length ? layerNames[layer] : "";
-		}
-
 		public static int GetMask(params string[] layerNames)
 		{
 			int mask = 0;

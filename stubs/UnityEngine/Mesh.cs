@@ -8,10 +8,8 @@ namespace UnityEngine
 	{
 		// Containers are replaced, never changed in place, so a memberwise copy of a mesh stays independent.
 		Vector3[] m_Vertices = new Vector3[0];
-		Vector3[] m_Normals = new Vector3[0];
 		List<int[]> subMeshes = new List<int[]> { new int[0] };
 		List<List<Vector3>> uvChannels = new List<List<Vector3>>();
-		Bounds m_Bounds;
 		int[] allTriangles;
 
 		// Bumped on every geometry change, so colliders know when to rebuild their cached world triangles.
@@ -27,15 +25,8 @@ namespace UnityEngine
 			set
 			{
 				m_Vertices = value != null ? (Vector3[])value.Clone() : new Vector3[0];
-				RecalculateBounds();
 				Changed();
 			}
-		}
-
-		public Vector3[] normals
-		{
-			get { return (Vector3[])m_Normals.Clone(); }
-			set { m_Normals = value != null ? (Vector3[])value.Clone() : new Vector3[0]; }
 		}
 
 		public int vertexCount { get { return m_Vertices.Length; } }
@@ -65,15 +56,11 @@ namespace UnityEngine
 			}
 		}
 
-		public Bounds bounds { get { return m_Bounds; } set { m_Bounds = value; } }
-
 		public void Clear()
 		{
 			m_Vertices = new Vector3[0];
-			m_Normals = new Vector3[0];
 			subMeshes = new List<int[]> { new int[0] };
 			uvChannels = new List<List<Vector3>>();
-			m_Bounds = new Bounds();
 			Changed();
 		}
 
@@ -86,21 +73,6 @@ namespace UnityEngine
 			Changed();
 		}
 
-		public void SetTriangles(List<int> triangles, int submesh)
-		{
-			SetTriangles(triangles.ToArray(), submesh);
-		}
-
-		public int[] GetTriangles(int submesh)
-		{
-			return (int[])subMeshes[submesh].Clone();
-		}
-
-		public void SetVertices(List<Vector3> inVertices)
-		{
-			vertices = inVertices.ToArray();
-		}
-
 		public void SetUVs(int channel, List<Vector3> uvs)
 		{
 			uvChannels = new List<List<Vector3>>(uvChannels);
@@ -109,42 +81,9 @@ namespace UnityEngine
 			uvChannels[channel] = new List<Vector3>(uvs);
 		}
 
-		public void GetUVs(int channel, List<Vector3> uvs)
-		{
-			uvs.Clear();
-			if (channel < uvChannels.Count && uvChannels[channel] != null)
-				uvs.AddRange(uvChannels[channel]);
-		}
-
-		public void RecalculateBounds()
-		{
-			if (m_Vertices.Length == 0)
-			{
-				m_Bounds = new Bounds();
-				return;
-			}
-			Bounds b = new Bounds(m_Vertices[0], Vector3.zero);
-			for (int i = 1; i < m_Vertices.Length; i++)
-				b.Encapsulate(m_Vertices[i]);
-			m_Bounds = b;
-		}
-
-		// Area-weighted vertex normals over every sub-mesh.
+		// Nothing here reads normals: they matter only for drawing.
 		public void RecalculateNormals()
 		{
-			Vector3[] n = new Vector3[m_Vertices.Length];
-			int[] tris = GetAllTriangles();
-			for (int i = 0; i + 2 < tris.Length; i += 3)
-			{
-				Vector3 a = m_Vertices[tris[i]], b = m_Vertices[tris[i + 1]], c = m_Vertices[tris[i + 2]];
-				Vector3 face = Vector3.Cross(b - a, c - a);
-				n[tris[i]] += face;
-				n[tris[i + 1]] += face;
-				n[tris[i + 2]] += face;
-			}
-			for (int i = 0; i < n.Length; i++)
-				n[i] = n[i].normalized;
-			m_Normals = n;
 		}
 
 		// Every sub-mesh's triangles in one array, without copying; the colliders read this.

@@ -14,8 +14,6 @@ namespace UnityEngine
 	public struct RaycastHit2D
 	{
 		public Vector2 point { get; internal set; }
-		public Vector2 normal { get; internal set; }
-		public float distance { get; internal set; }
 		public Collider2D collider { get; internal set; }
 
 		public static implicit operator bool(RaycastHit2D hit) { return hit.collider != null; }

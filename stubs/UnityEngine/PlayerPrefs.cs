@@ -59,13 +59,6 @@ namespace UnityEngine
 			dirty = true;
 		}
 
-		public static void DeleteAll()
-		{
-			store = new Store();
-			loadedFrom = Path.Combine(Application.DataPath(), "PlayerPrefs.json");
-			dirty = true;
-		}
-
 		public static void Save() { Flush(); }
 
 		// Written on Save, at the end of each frame that changed it, and on quit.

@@ -7,11 +7,6 @@ namespace UnityEngine
 	{
 		static System.Random generator = new System.Random();
 
-		public static void InitState(int seed)
-		{
-			generator = new System.Random(seed);
-		}
-
 		// 0..1, both ends included, as in Unity.
 		public static float value { get { return (float)(generator.Next(0, 16777217) / 16777216.0); } }
 

@@ -45,8 +45,6 @@ namespace UnityEngine
 		Mesh meshField;
 		bool ownMesh;
 
-		public Mesh sharedMesh { get { return meshField; } set { meshField = value; ownMesh = false; } }
-
 		// Its own copy of the shared mesh on first use (an empty one if there is none), as in Unity.
 		public Mesh mesh
 		{
@@ -76,36 +74,16 @@ namespace UnityEngine
 
 		public Material() { }
 
-		public Material(Material source)
-		{
-			name = source.name;
-			values = new Dictionary<string, float>(source.values);
-			keywords = new HashSet<string>(source.keywords);
-			renderQueue = source.renderQueue;
-		}
-
 		public int renderQueue { get; set; } = 2000;
 
 		public void SetFloat(string name, float value) { values[name] = value; }
 
 		public void SetInt(string name, int value) { values[name] = value; }
 
-		public float GetFloat(string name) { float v; return values.TryGetValue(name, out v) ? v : 0f; }
-
-		public int GetInt(string name) { return (int)GetFloat(name); }
-
-		public void EnableKeyword(string keyword) { keywords.Add(keyword); }
-
 		public void DisableKeyword(string keyword) { keywords.Remove(keyword); }
-
-		public bool IsKeywordEnabled(string keyword) { return keywords.Contains(keyword); }
 	}
 
 	public sealed class Sprite : Object
-	{
-	}
-
-	public class Texture : Object
 	{
 	}
 }

@@ -15,8 +15,6 @@ namespace UnityEngine
 		// Colliders touched in the last step; replaced each step, never changed in place.
 		List<Collider> touching;
 
-		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
-
 		public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
 		{
 			switch (mode)

@@ -8,12 +8,8 @@ namespace UnityEngine
 	{
 		public static float deltaTime { get { return Host.deltaTime; } }
 
-		public static float time { get { return (float)Host.time; } }
-
 		// The host's clock is the only clock here.
 		public static float realtimeSinceStartup { get { return (float)Host.time; } }
-
-		public static int frameCount { get { return Host.frameCount; } }
 	}
 
 	public class Debug
@@ -44,8 +40,6 @@ namespace UnityEngine
 	public class Cursor
 	{
 		public static CursorLockMode lockState { get; set; }
-
-		public static bool visible { get; set; } = true;
 	}
 
 	public class Application

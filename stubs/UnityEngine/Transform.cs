@@ -37,8 +37,6 @@ namespace UnityEngine
 
 		public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
 
-		public Vector3 right { get { return rotation * Vector3.right; } }
-
 		public Vector3 up { get { return rotation * Vector3.up; } }
 
 		public Vector3 lossyScale
@@ -53,8 +51,6 @@ namespace UnityEngine
 		}
 
 		public Transform parent { get { return parentTransform; } set { SetParent(value, true); } }
-
-		public Transform root { get { Transform t = this; while (t.parentTransform is object) t = t.parentTransform; return t; } }
 
 		public int childCount { get { return children.Count; } }
 

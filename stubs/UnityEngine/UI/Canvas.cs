@@ -1,18 +1,9 @@
 // Stand-in for the Unity engine: Canvas and RectTransformUtility (screen points to a rect's local space).
 namespace UnityEngine
 {
-	public enum RenderMode
-	{
-		ScreenSpaceOverlay = 0,
-		ScreenSpaceCamera = 1,
-		WorldSpace = 2
-	}
-
 	public sealed class Canvas : Behaviour
 	{
-		public RenderMode renderMode { get; set; }
 		public Camera worldCamera { get; set; }
-		public float scaleFactor { get; set; } = 1f;
 	}
 
 	public sealed class RectTransformUtility

@@ -6,9 +6,6 @@ namespace UnityEngine.UI
 	public class LayoutElement : UIBehaviour
 	{
 		public virtual float minHeight { get; set; } = -1f;
-		public virtual float minWidth { get; set; } = -1f;
-		public virtual float preferredHeight { get; set; } = -1f;
-		public virtual float preferredWidth { get; set; } = -1f;
 	}
 
 	public class LayoutRebuilder
