@@ -100,14 +100,6 @@ namespace Braroria
 		/// </summary>
 		void OpenChest(BlockInfo target)
 		{
-			// GetContents matches on the position in the chunk only, so the chunk and region are
-			// checked here too.
-			ChestData known = ChestManager.Instance.GetContents(target.index);
-			if (known == null || !known.chunkIndex.Equals(target.chunk.chunkIndex) || !known.regionIndex.Equals(target.chunk.regionIndex))
-			{
-				ChestManager.Instance.RegisterChest(target);
-			}
-
 			BlockType type = target.GetBlockType();
 			if (type == BlockType.OakChest)
 			{
@@ -117,7 +109,14 @@ namespace Braroria
 			{
 				target.SetBlock(BlockType.OpenedStoneChest, true, true);
 			}
+			// OpenChest finds the chest by position, chunk and region and opens no screen for one
+			// it does not know, so that one is registered and opened.
 			ChestManager.Instance.OpenChest(target);
+			if (!clickingDisabled)
+			{
+				ChestManager.Instance.RegisterChest(target);
+				ChestManager.Instance.OpenChest(target);
+			}
 		}
 
 		/// <summary>

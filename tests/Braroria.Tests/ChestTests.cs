@@ -137,14 +137,17 @@ public class ChestTests
 
 		ChestManager.Instance.OpenChest(first);
 		Play.Run("drag Quickbar/Slot#1 \"Grid/ChestSlot(Clone)#1\"", "click Chest/Close");
-		ChestManager.Instance.OpenChest(second);
-		Assert.DoesNotContain("ChestSlot(Clone)#1/Icon", Play.Run("wait 0.1", "show"));
+		// The player uses the second chest from just above it.
+		Play.Run("axis \"Mouse Y\" -1", "wait 0.6", "axis \"Mouse Y\" 0");
+		Worlds.Hover(second.GetPosition() + Vector3.up * 2 - Camera.main.transform.position);
+		Assert.DoesNotContain("ChestSlot(Clone)#1/Icon", Use());
 
-		// Breaking the second chest leaves the first one's record and contents.
+		// Breaking the second chest leaves the first one's record and contents, and no other record.
 		Play.Run("click Chest/Close");
 		second.GetBlock().DestroyBlock(second);
 		ChestManager.Instance.OpenChest(first);
 		Assert.Contains("ChestSlot(Clone)#1/Icon(Clone)/Count: \"5\"", Play.Run("wait 0.1", "show"));
+		Assert.False(Saving.HasKey("chest1x"));
 	}
 
 	// A placed furnace used with iron ore on the quick bar's second slot and the fuel on its third.
