@@ -149,7 +149,7 @@ namespace Braroria.Generators
 
 					// Only the chunk holding the ground block plants the tree, so it is planted once.
 					int ground = GroundHeight(chunk.indexX + x, chunk.indexZ + z) - chunk.indexY;
-					if (ground < 0 || ground >= height || chunk.GetBlockTypeSimple(x, ground, z) != BlockType.Grass)
+					if (ground < 0 || ground >= height || chunk.GetBlockTypeSimple(x, ground, z) != biome.topBlock)
 					{
 						continue;
 					}
