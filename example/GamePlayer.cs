@@ -13,6 +13,8 @@ public static partial class Scenes
 		body.layer = LayerMask.NameToLayer("Player");
 		CharacterMotor motor = body.AddComponent<CharacterMotor>();
 		motor.controller = body.GetComponent<CharacterController>();
+		// Narrower than a block, so the player fits down a one-block hole.
+		motor.controller.radius = 0.4f;
 		// The player starts the motor once the world is ready.
 		motor.enabled = false;
 		body.AddComponent<FPSInputController>().motor = motor;
