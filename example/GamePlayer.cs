@@ -49,7 +49,7 @@ public static partial class Scenes
 		ScreenText.status = PlayerStatus;
 	}
 
-	// The player's place, facing and bars, and the block under the crosshair.
+	// The player's place, facing and bars, and the block under the crosshair within the game's reach.
 	static string PlayerStatus()
 	{
 		Player player = Player.Instance;
@@ -58,7 +58,7 @@ public static partial class Scenes
 		Transform view = Camera.main.transform;
 		string target = "none";
 		RaycastHit hit;
-		if (Physics.Raycast(new Ray(view.position, view.forward), out hit, 8, LayerMask.GetMask("Ground"), QueryTriggerInteraction.Collide))
+		if (Physics.Raycast(new Ray(view.position, view.forward), out hit, BlockEvents.Instance.reach, LayerMask.GetMask("Ground"), QueryTriggerInteraction.Collide))
 		{
 			Chunk chunk = hit.collider.GetComponent<Chunk>() ?? hit.collider.transform.parent.GetComponent<Chunk>();
 			BlockInfo block = new BlockInfo(chunk.PositionToBlockIndex(hit.point, hit.normal), chunk, true);
