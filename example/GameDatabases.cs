@@ -12,7 +12,7 @@ public static partial class Scenes
 		ItemDatabase items = Build.Add<ItemDatabase>(databases);
 		Build.Add<ToolManager>(databases);
 		Build.Add<DurabilityManager>(databases);
-		Build.Add<AudioDatabase>(databases);
+		AudioDatabase audio = Build.Add<AudioDatabase>(databases);
 		Build.Add<CropManager>(databases);
 		// The ray for breaking and placing passes through pickups, the player and what it carries.
 		Build.Add<BlockEvents>(databases).blockLayers = ~LayerMask.GetMask("Item", "Player", "CarriedItem");
@@ -25,6 +25,13 @@ public static partial class Scenes
 			string name = ((Enums.ItemType)i).ToString();
 			items.sprites[i] = Build.Sprite(name);
 			items.toolModels[i] = Build.Obj(name + "Model", prefabs);
+		}
+		// A blank clip per sound, named after it.
+		audio.clips = new AudioClip[(int)SoundEffectType.Last];
+		for (int i = 0; i < audio.clips.Length; i++)
+		{
+			audio.clips[i] = new AudioClip();
+			audio.clips[i].name = ((SoundEffectType)i).ToString();
 		}
 
 		// A dropped item: a small box that falls to the ground; its transition ends in the pickup.

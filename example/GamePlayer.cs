@@ -55,20 +55,13 @@ public static partial class Scenes
 		Player player = Player.Instance;
 		if (player == null || HUDScreen.Instance == null)
 			return "";
-		Transform view = Camera.main.transform;
-		string target = "none";
-		RaycastHit hit;
-		if (Physics.Raycast(new Ray(view.position, view.forward), out hit, BlockEvents.Instance.reach, LayerMask.GetMask("Ground"), QueryTriggerInteraction.Collide))
-		{
-			Chunk chunk = hit.collider.GetComponent<Chunk>() ?? hit.collider.transform.parent.GetComponent<Chunk>();
-			BlockInfo block = new BlockInfo(chunk.PositionToBlockIndex(hit.point, hit.normal), chunk, true);
-			target = block.GetBlockTypeSimple() + " at " + block.GetPosition();
-		}
+		BlockInfo block = BlockEvents.Instance.GetTarget(false);
+		string target = block == null ? "none" : block.GetBlockTypeSimple() + " at " + block.GetPosition();
 		return string.Format(CultureInfo.InvariantCulture,
-			"player: {0} facing {1} yaw {2:0} spawned {3} chunks loaded {11}\nhealth {4:0.##} armour {5:0.##} hunger {6:0.##}\nselected slot {7} held {8}\ncompass {9:0}\nlooking at: {10}\n",
+			"player: {0} facing {1} yaw {2:0} spawned {3} chunks loaded {11} cursor {12}\nhealth {4:0.##} armour {5:0.##} hunger {6:0.##}\nselected slot {7} held {8}\ncompass {9:0}\nlooking at: {10}\n",
 			player.transform.position, player.GetDirectionFacing(false), player.transform.eulerAngles.y, player.enabled,
 			HUDScreen.Instance.healthBar.CurrentValue, HUDScreen.Instance.armourBar.CurrentValue, HUDScreen.Instance.hungerBar.CurrentValue,
 			HUDScreen.Instance.selectedObject + 1, player.currentTool == null ? "nothing" : player.currentTool.type.ToString(),
-			Compass.Instance == null ? 0 : Compass.Instance.needleImage.eulerAngles.z, target, ChunkManager.Instance.totalChunksInWorld);
+			Compass.Instance == null ? 0 : Compass.Instance.needleImage.eulerAngles.z, target, ChunkManager.Instance.totalChunksInWorld, Cursor.lockState);
 	}
 }

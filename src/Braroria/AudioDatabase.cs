@@ -3,12 +3,14 @@ using UnityEngine;
 namespace Braroria
 {
 	/// <summary>
-	/// Plays the game's sound effects. There is no sound device here, so a clip is reported on the
-	/// console with where it would play.
+	/// Plays the game's sound effects where they happen.
 	/// </summary>
 	public class AudioDatabase : MonoBehaviour
 	{
 		public static AudioDatabase Instance;
+
+		// One clip per sound, indexed by SoundEffectType.
+		public AudioClip[] clips;
 
 		void Start()
 		{
@@ -21,7 +23,7 @@ namespace Braroria
 			{
 				return;
 			}
-			Debug.Log("Sound " + sound + " at " + worldPosition);
+			AudioSource.PlayClipAtPoint(clips[(int)sound], worldPosition);
 		}
 	}
 }

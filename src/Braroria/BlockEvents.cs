@@ -120,12 +120,13 @@ namespace Braroria
 			RightClickMenu.Instance.supressMenu = true;
 			held.type = Enums.ItemType.BucketOfWater;
 			held.visuals.SetSpriteIcon(Enums.ItemType.BucketOfWater, BlockType.Air);
+			held.visuals.SaveData();
 			return true;
 		}
 
 		/// <summary>
 		/// The chest turns into its opened block while its screen is open; CloseChest turns it
-		/// back. A chest not yet known to ChestManager is registered first.
+		/// back.
 		/// </summary>
 		void OpenChest(BlockInfo target)
 		{
@@ -138,21 +139,14 @@ namespace Braroria
 			{
 				target.SetBlock(BlockType.OpenedStoneChest, true, true);
 			}
-			// OpenChest finds the chest by position, chunk and region and opens no screen for one
-			// it does not know, so that one is registered and opened.
 			ChestManager.Instance.OpenChest(target);
-			if (!clickingDisabled)
-			{
-				ChestManager.Instance.RegisterChest(target);
-				ChestManager.Instance.OpenChest(target);
-			}
 		}
 
 		/// <summary>
 		/// The block hit by the camera ray, or with beside the cell in front of the face that was
 		/// hit; null when the ray meets no chunk or the cell lies in no loaded chunk.
 		/// </summary>
-		BlockInfo GetTarget(bool beside)
+		internal BlockInfo GetTarget(bool beside)
 		{
 			Transform view = Camera.main.transform;
 			RaycastHit hit;

@@ -308,6 +308,7 @@ namespace Braroria {
                 chestsData[currentData].contents[newIndex] = oldData.Clone();
                 chestsData[currentData].contents[oldIndex] = null;
             }
+            SaveData(currentData);
         }
 
         /// <summary>

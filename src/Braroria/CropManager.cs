@@ -20,8 +20,10 @@ namespace Braroria {
         /// </summary>
         public void PlaceSeeds(ItemData current, BlockInfo block)
         {
-            // The index is moved down one block so the target block is the soil under the seed.
+            // The index is moved down one block so the target block is the soil under the seed,
+            // into the chunk below when the seed cell is a chunk's bottom layer.
             block.index = block.index.GetAdjacentIndex(Direction.Bottom);
+            block.CheckForOverflows();
             if (block.GetBlockTypeSimple() == BlockType.TilledDirt)
             {
                  switch (current.type)
@@ -48,9 +50,11 @@ namespace Braroria {
             // Growth waits a random time between minGrowTime and maxGrowTime.
             yield return new WaitForSeconds(Random.Range(minGrowTime, maxGrowTime));
             BlockType oldSeedType = info.GetBlockTypeSimple();
-            // The soil cell becomes tilled dirt again, then the index moves up to the crop cell.
+            // The soil cell becomes tilled dirt again, then the index moves up to the crop cell,
+            // into the chunk above when the soil is a chunk's top layer.
             info.SetBlock(BlockType.TilledDirt, false, false);
             info.index = info.index.GetAdjacentIndex(Direction.Top);
+            info.CheckForOverflows();
             BlockType setOutputType;
             switch (oldSeedType)
             {
@@ -62,12 +66,9 @@ namespace Braroria {
                     setOutputType = oldSeedType;
                     break;
             }
+            // A crop in the chunk above stands on its bottom layer, and placing it there rebuilds
+            // the soil's chunk below as a neighbour.
             Block.PlaceBlock(info, setOutputType, false, true);
-            // At a Y equal to chunkHeight the mesh is rebuilt at once.
-            if (info.index.Y == ChunkManager.Instance.chunkHeight)
-            {
-                info.chunk.RebuildMeshInstantly();
-            }
         }
     }
 }

@@ -34,12 +34,10 @@ namespace Braroria {
                 if (chunk != null && chunk.indexX == targetChunkX && chunk.indexZ == targetChunkZ) {
                     for (int i = 0; i < blockRenderer.types.Length; i++) {
                         // Block i goes i cells above the landing height, which is taken relative
-                        // to the chunk's indexY.
-                        chunk.SetBlock(startingBlockX, (int)transform.position.y - chunk.indexY + i, startingBlockZ, blockRenderer.types[i], true);
+                        // to the chunk's indexY. The mesh of the chunk each block lands in, which
+                        // may be the one above, is rebuilt at once so the landed blocks appear.
+                        chunk.SetBlock(startingBlockX, (int)transform.position.y - chunk.indexY + i, startingBlockZ, blockRenderer.types[i], true, true, true, false);
                     }
-                    // The mesh is rebuilt before this object is destroyed so the landed blocks
-                    // appear at once.
-                    chunk.RebuildMeshInstantly();
                     Destroy(gameObject);                    
                 }
             }

@@ -134,6 +134,7 @@ namespace Braroria
                             // count is not changed.
                             data.type = Enums.ItemType.Bucket;
                             data.visuals.SetSpriteIcon(Enums.ItemType.Bucket, BlockType.Air);
+                            data.visuals.SaveData();
                         }
                     }
                     else if (data.group == Enums.ItemGroups.Seeds)

@@ -555,8 +555,9 @@ namespace ZalmeRa
 		{
 			short numbers = 1;
 			// Counts the digits, one per power of ten that value reaches: 42 reaches 10 but not 100,
-			// giving 2, and zero and negatives give 1.
-			for (short radix = 10; value >= Mathf.Pow(radix, numbers); numbers++)
+			// giving 2, and zero and negatives give 1. A double holds every int and power of ten
+			// exactly, where a float rounds 99,999,999 up to 100,000,000.
+			for (short radix = 10; value >= System.Math.Pow(radix, numbers); numbers++)
 			{
 			}
 			return numbers;

@@ -25,6 +25,20 @@ public class BlockTests
 		return new BlockInfo(new Index(x - chunk.indexX, y - chunk.indexY, z - chunk.indexZ), chunk, false);
 	}
 
+	// The dy of the top layer of the chunk below the ground's chunk.
+	static int ChunkTop()
+	{
+		return -(Mathf.FloorToInt(Player.Instance.transform.position.y - 1) % ChunkManager.Instance.chunkHeight) - 1;
+	}
+
+	// Quits and plays slot one again.
+	static void Reload()
+	{
+		Play.Run("quit");
+		Play.Restart();
+		Worlds.Enter("Slot(Clone)#1/Full/Play");
+	}
+
 	// Lays a 3x3 floor of the given block two cells ahead at ground level, with air above it, a column of
 	// the given blocks standing on its middle, and has the camera look at the top of that column.
 	static BlockInfo Ground(BlockType floor, params BlockType[] column)
@@ -137,6 +151,8 @@ public class BlockTests
 		Assert.Equal(BlockType.PlayerPlacedWater, Cell(1, 1, 2).GetBlockType());
 		Assert.Equal(ItemType.Bucket, bucket.type);
 		Assert.Equal(1, bucket.count);
+		Reload();
+		Assert.Contains("Quickbar/Slot#2/Icon(Clone): [Bucket]\n", Play.Run("show"));
 	}
 
 	[Fact]
@@ -159,6 +175,8 @@ public class BlockTests
 		Play.Run("wait 0.3", "hold Place", "wait 0.1", "release Place");
 		Assert.Equal(BlockType.Air, poured.GetBlockType());
 		Assert.Equal(ItemType.BucketOfWater, bucket.type);
+		Reload();
+		Assert.Contains("Quickbar/Slot#1/Icon(Clone): [BucketOfWater]\n", Play.Run("show"));
 	}
 
 	[Fact]
@@ -218,10 +236,17 @@ public class BlockTests
 		Assert.Equal(BlockType.WheatSeeds, soil.GetBlockType());
 		Assert.Equal(4, seeds.count);
 
+		// Soil on a chunk's top layer takes seeds planted in the chunk above.
+		Cell(1, ChunkTop(), 2).SetBlock(BlockType.TilledDirt, false, false);
+		Cell(1, ChunkTop() + 1, 2).SetBlock(BlockType.Air, false, false);
+		HUDScreen.Instance.PlaceBlock(Cell(1, ChunkTop() + 1, 2));
+		Assert.Equal(BlockType.WheatSeeds, Cell(1, ChunkTop(), 2).GetBlockType());
+
 		Play.Run("wait " + CropManager.Instance.maxGrowTime);
 		Assert.Equal(BlockType.TilledDirt, soil.GetBlockType());
 		BlockInfo wheat = Cell(0, 1, 2);
 		Assert.Equal(BlockType.Wheat, wheat.GetBlockType());
+		Assert.Equal(BlockType.Wheat, Cell(1, ChunkTop() + 1, 2).GetBlockType());
 
 		Aim(wheat, 0.5f);
 		Play.Run("key 3", "hold Destroy", "wait 0.2", "release Destroy");
@@ -240,18 +265,20 @@ public class BlockTests
 		Assert.Equal(BlockType.Gravel, Cell(0, 2, 2).GetBlockType());
 		Assert.Equal(BlockType.Air, Cell(0, 3, 2).GetBlockType());
 		Assert.Empty(Object.FindObjectsOfType<FallingBlocks>());
-	}
 
-	[Fact]
-	public void SandPlacedOverAPitFallsToItsBottom()
-	{
-		Enter();
-		Ground(BlockType.Stone);
-		Give(0, ItemType.Block, BlockType.Sand, 1);
-		HUDScreen.Instance.PlaceBlock(Cell(0, 5, 2));
-		Assert.Equal(BlockType.Air, Cell(0, 5, 2).GetBlockType());
-		Play.Run("wait 2");
-		Assert.Equal(BlockType.Sand, Cell(0, 1, 2).GetBlockType());
-		Assert.Equal(BlockType.Air, Cell(0, 2, 2).GetBlockType());
+		// Sand landing on a chunk's top layer is drawn in the chunk above, seen and broken there.
+		int top = ChunkTop();
+		BlockType[] shaft = { BlockType.Stone, BlockType.Sand, BlockType.Sand, BlockType.Air, BlockType.Air };
+		for (int i = 0; i < shaft.Length; i++)
+			Cell(0, top + i, 5).SetBlock(shaft[i], true, true);
+		Hits(Cell(0, top + 1, 5));
+		Play.Run("wait 1");
+		BlockInfo landed = Cell(0, top + 1, 5);
+		Assert.Equal(BlockType.Sand, landed.GetBlockType());
+		Camera.main.transform.position = landed.GetPosition() + new Vector3(0.2f, 2.2f, 0);
+		Camera.main.transform.LookAt(landed.GetPosition() + new Vector3(0, 0.5f, 0), Vector3.up);
+		Assert.Contains("looking at: Sand at " + landed.GetPosition(), Play.Run("show"));
+		Play.Run("hold Destroy", "wait 0.7", "release Destroy");
+		Assert.Equal(BlockType.Air, landed.GetBlockType());
 	}
 }

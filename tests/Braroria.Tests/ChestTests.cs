@@ -53,13 +53,6 @@ public class ChestTests
 		Play.Run("axis \"Mouse Y\" -1", "wait 0.3", "axis \"Mouse Y\" 0");
 	}
 
-	// Hands items to the player as a pickup that is collected at once.
-	static void Give(Enums.ItemType type, BlockType blockType, int count)
-	{
-		ItemDatabase.Instance.SpawnPickUp(type, blockType, count, Player.Instance.transform.position, true);
-		Play.Run("wait 0.5");
-	}
-
 	static string Use()
 	{
 		return Play.Run("hold Place", "wait 0.1", "release Place", "wait 0.3", "show");
@@ -69,9 +62,9 @@ public class ChestTests
 	public void ChestPlacedAndUsedKeepsAnItemThroughClosingAndAReload()
 	{
 		EnterWorld();
-		Give(Enums.ItemType.Block, BlockType.OakChest, 1);
-		Give(Enums.ItemType.Block, BlockType.Dirt, 5);
-		Give(Enums.ItemType.Block, BlockType.Sand, 2);
+		Worlds.Give(Enums.ItemType.Block, BlockType.OakChest, 1);
+		Worlds.Give(Enums.ItemType.Block, BlockType.Dirt, 5);
+		Worlds.Give(Enums.ItemType.Block, BlockType.Sand, 2);
 		Assert.Contains("looking at: OakChest", Use());
 		string screen = Use();
 		Assert.Contains("looking at: OpenedOakChest", screen);
@@ -86,12 +79,14 @@ public class ChestTests
 		Assert.Contains("Quickbar/Slot#3/Icon(Clone)/Count: \"2\"", screen);
 		Assert.Contains("ChestSlot(Clone)#3/Icon(Clone)/Count: \"5\"", Use());
 
-		Play.Run("click Chest/Close", "quit");
+		// The dirt moves on to another slot, and the reload finds it there.
+		Play.Run("drag \"Grid/ChestSlot(Clone)#3\" \"Grid/ChestSlot(Clone)#6\"", "click Chest/Close", "quit");
 		Play.Restart();
 		Worlds.Enter("Slot(Clone)#1/Full/Play");
 		LookDown();
 		screen = Use();
-		Assert.Contains("ChestSlot(Clone)#3/Icon(Clone)/Count: \"5\"", screen);
+		Assert.Contains("ChestSlot(Clone)#6/Icon(Clone)/Count: \"5\"", screen);
+		Assert.DoesNotContain("ChestSlot(Clone)#3/Icon", screen);
 		Assert.DoesNotContain("ChestSlot(Clone)#4/Icon", screen);
 
 		ChestData chest = ChestManager.Instance.CurrentChest;
@@ -104,8 +99,8 @@ public class ChestTests
 	public void HalfAChestStackSplitOffLeavesTheRestInTheChest()
 	{
 		EnterWorld();
-		Give(Enums.ItemType.Block, BlockType.OakChest, 1);
-		Give(Enums.ItemType.Block, BlockType.Dirt, 6);
+		Worlds.Give(Enums.ItemType.Block, BlockType.OakChest, 1);
+		Worlds.Give(Enums.ItemType.Block, BlockType.Dirt, 6);
 		Use();
 		Use();
 		Play.Run("drag Quickbar/Slot#2 \"Grid/ChestSlot(Clone)#1\"");
@@ -128,7 +123,7 @@ public class ChestTests
 	public void ChestsAtTheSamePlaceInTwoChunksAndRegionsKeepApart()
 	{
 		EnterWorld();
-		Give(Enums.ItemType.Block, BlockType.Dirt, 5);
+		Worlds.Give(Enums.ItemType.Block, BlockType.Dirt, 5);
 		BlockInfo first = HighCell(0);
 		BlockInfo second = HighCell(-1);
 		Assert.NotEqual(first.chunk.regionIndex, second.chunk.regionIndex);
@@ -154,9 +149,9 @@ public class ChestTests
 	static void OpenFurnaceWith(Enums.ItemType fuel, int fuelCount)
 	{
 		EnterWorld();
-		Give(Enums.ItemType.Block, BlockType.Furnace, 1);
-		Give(Enums.ItemType.Block, BlockType.Iron, 2);
-		Give(fuel, BlockType.Air, fuelCount);
+		Worlds.Give(Enums.ItemType.Block, BlockType.Furnace, 1);
+		Worlds.Give(Enums.ItemType.Block, BlockType.Iron, 2);
+		Worlds.Give(fuel, BlockType.Air, fuelCount);
 		Use();
 		Assert.Contains("Furnace/Output: [Output]", Use());
 		Play.Run("drag Quickbar/Slot#2 Furnace/Input", "drag Quickbar/Slot#3 Furnace/Fuel");

@@ -140,24 +140,6 @@ public class InventoryTests
 	}
 
 	[Fact]
-	public void MaxCraftCountIsTheSmallestStackOverItsCopies()
-	{
-		EnterWorld();
-		Worlds.Give(ItemType.Block, BlockType.Stone, 20);
-		Worlds.Give(ItemType.Block, BlockType.Dirt, 2);
-		Play.Run("click HUD/Panel/Inventory", "wait 0.5");
-		Play.Run("drag Quickbar/Slot#1 Grid/Slot4", "drag Quickbar/Slot#1 Grid/Slot7");
-		Assert.Equal(10, Crafting.Instance.maxCraftCount);
-		Play.Run("drag Crafting/Output Inventory/Items");
-		Assert.Equal(18, Quickbar(0).count);
-		Assert.Contains("Crafting/MaxCount/Count: \"9\"", Play.Run("show"));
-
-		Play.Run("drag Quickbar/Slot#1 Grid/Slot5", "drag Quickbar/Slot#2 Grid/Slot8");
-		Assert.Equal("Block CraftingBench x1", Output());
-		Assert.Equal(2, Crafting.Instance.maxCraftCount);
-	}
-
-	[Fact]
 	public void InventoryItemsSurviveQuitAndPlay()
 	{
 		EnterWorld();

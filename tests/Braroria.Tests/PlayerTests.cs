@@ -26,9 +26,10 @@ public class PlayerTests
 		Assert.True(player.transform.position.z > start.z + 1);
 		Assert.True(player.motor.grounded);
 
+		// Flying keeps rising while Jump is held, past the 1.2 that a plain jump reaches.
 		float ground = player.transform.position.y;
-		Play.Run("hold Jump", "wait 0.2", "release Jump");
-		Assert.True(player.transform.position.y > ground + 0.5f);
+		Play.Run("hold Jump", "wait 0.3", "release Jump");
+		Assert.True(player.transform.position.y > ground + 1.6f);
 		Play.Run("wait 1.5");
 		Assert.Equal(ground, player.transform.position.y, 1);
 
@@ -156,7 +157,7 @@ public class PlayerTests
 	{
 		EnterAndSettle();
 		Cursor.lockState = CursorLockMode.None;
-		Play.Run("key F");
+		Assert.Contains(" cursor Locked\n", Play.Run("key F", "show"));
 		Assert.Equal(CursorLockMode.Locked, Cursor.lockState);
 
 		Assert.DoesNotContain("Canvas/HUD", Play.Run("key K", "show"));

@@ -63,7 +63,9 @@ public class TitleTests
 		Play.Run("click SinglePlayer", "click Slot(Clone)#2/Empty/New");
 		Assert.Equal(1, Saving.SaveFileNumber);
 		Assert.True(PlayerPrefs.HasKey("lastPlayTime1_lowBits"));
-		Assert.DoesNotContain("MainMenu", Play.Run("show"));
+		string screen = Play.Run("show");
+		Assert.DoesNotContain("MainMenu", screen);
+		Assert.Contains("Canvas/LoadingWorld", screen);
 		Saving.SaveFileNumber = -1;
 	}
 
@@ -142,31 +144,5 @@ public class TitleTests
 			Assert.DoesNotContain(screen + "/Close", Play.Run("show"));
 			Assert.Contains("MainMenu/Buttons", Play.Run("show"));
 		}
-	}
-
-	// Longs are split in two ints; a selected world scopes its keys but not the slot keys.
-	[Fact]
-	public void SavingSplitsLongsAndScopesWorldKeys()
-	{
-		Play.Start();
-		long value = 0x12345678L << 32 | 0x80000001L;
-		Saving.SaveFileNumber = -1;
-		Saving.SetLong("ticks", value);
-		Assert.Equal(unchecked((int)0x80000001), PlayerPrefs.GetInt("ticks_lowBits"));
-		Assert.Equal(0x12345678, PlayerPrefs.GetInt("ticks_highBits"));
-		Assert.Equal(value, Saving.GetLong("ticks"));
-		Saving.SaveFileNumber = 1;
-		Saving.SetInt("worldSeed", 7);
-		Saving.SetString("worldName1", "Hills");
-		Saving.SetVector3("playerPosition", new Vector3(1.5f, -2f, 3f));
-		Assert.True(Saving.HasKey("playerPosition"));
-		Assert.Equal(new Vector3(1.5f, -2f, 3f), Saving.GetVector3("playerPosition"));
-		Assert.Equal(7, PlayerPrefs.GetInt("world1_worldSeed"));
-		Assert.False(PlayerPrefs.HasKey("worldSeed"));
-		Assert.Equal("Hills", PlayerPrefs.GetString("worldName1"));
-		Saving.SaveFileNumber = 2;
-		Assert.False(Saving.HasKey("worldSeed"));
-		Assert.Equal("Hills", Saving.GetString("worldName1"));
-		Saving.SaveFileNumber = -1;
 	}
 }

@@ -96,6 +96,9 @@ public class ZalmeRaMathsTests
 		// Digits of an int, exact powers of ten included.
 		Assert.Equal(2, LairMaths.SizeOfInt(42));
 		Assert.Equal(2, LairMaths.SizeOfInt(10));
+		// Just below a power of ten that a float cannot tell from it.
+		Assert.Equal(8, LairMaths.SizeOfInt(99999999));
+		Assert.Equal(9, LairMaths.SizeOfInt(999999999));
 	}
 
 	[Fact]
