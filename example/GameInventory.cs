@@ -28,11 +28,7 @@ public static partial class Scenes
 		Build.Button(panel.transform, "Close", inventory.Hide);
 		BuildCrafting(panel.transform);
 
-		GameObject menuObject = Build.UI("RightClickMenu", canvas);
-		RightClickMenu rightClickMenu = menuObject.AddComponent<RightClickMenu>();
-		rightClickMenu.menu = Build.UI("Menu", menuObject.transform);
-		Build.Button(rightClickMenu.menu.transform, "Split", rightClickMenu.ClickedSplit);
-		Build.Button(rightClickMenu.menu.transform, "Cancel", rightClickMenu.Hide);
+		Build.UI("RightClickMenu", canvas).AddComponent<RightClickMenu>();
 
 		FollowMouse follower = Build.UI("FollowMouse", canvas).AddComponent<FollowMouse>();
 		follower.canvas = canvas.GetComponent<Canvas>();

@@ -1,36 +1,24 @@
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.EventSystems;
 using Braroria.Screens;
 
 namespace Braroria
 {
     /// <summary>
     /// The icon of one stack. Stacks on the quick bar and in the inventory are saved under
-    /// "quickbar{i}" and "inventory{i}" keys. Dragging with the right button, or after Split in
-    /// the right-click menu, carries off half the stack as a split part; the parent gives that
-    /// amount up only when the part lands.
+    /// "quickbar{i}" and "inventory{i}" keys. Dragging with the right button carries off half
+    /// the stack as a split part; the parent gives that amount up only when the part lands.
     /// </summary>
-    public class InventoryUIItem : DraggableGridItem, IPointerClickHandler
+    public class InventoryUIItem : DraggableGridItem
     {
         public ItemData data = new ItemData();
         public Image sprite;
         public Text countLabel;
-        [HideInInspector]
-        public bool splitRequested;
 
         // The amount a split part has taken off this stack while it is being dragged.
         int pendingSplit;
 
         static readonly Color CopiedTint = new Color(0.5f, 0.5f, 0.5f, 1f);
-
-        public void OnPointerClick(PointerEventData eventData)
-        {
-            if (eventData.button == PointerEventData.InputButton.Right)
-            {
-                RightClickMenu.Instance.Show(this);
-            }
-        }
 
         public void Reset(Enums.ItemType type, BlockType blockType)
         {
@@ -194,8 +182,6 @@ namespace Braroria
 
         protected override DraggableGridItem PickUp(bool split)
         {
-            split = split || splitRequested;
-            splitRequested = false;
             bool splittable = inventoryType == InventoryType.Inventory || inventoryType == InventoryType.QuickBar || inventoryType == InventoryType.Chest;
             if (!split || !splittable || splitParentInventoryIndex > -1 || data.count < 2)
             {

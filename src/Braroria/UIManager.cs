@@ -62,7 +62,6 @@ namespace Braroria
                 {
                     FollowMouse.Instance.StopFollowing(true);
                 }
-                RightClickMenu.Instance.Hide();
 
                 switch (closing)
                 {
