@@ -306,35 +306,6 @@ namespace Braroria
                 }
                 return null;
             }
-
-            /// <summary>
-            /// The icon of the whole stack at inventoryIndex of a store (quick bar, inventory or the
-            /// open chest), or null.
-            /// </summary>
-            public InventoryUIItem FindItem(int inventoryIndex, DraggableGridItem.InventoryType inventoryType)
-            {
-                List<DropGridItem> slots = new List<DropGridItem>(rows);
-                slots.AddRange(HUDScreen.Instance.quickbarSlots);
-                if (ChestScreen.Instance != null)
-                {
-                    for (int i = 0; i < ChestScreen.Instance.gridItems.Count; i++)
-                    {
-                        slots.Add(ChestScreen.Instance.gridItems[i]);
-                    }
-                }
-                for (int i = 0; i < slots.Count; i++)
-                {
-                    if (slots[i].attachedChild != null)
-                    {
-                        InventoryUIItem icon = (InventoryUIItem)slots[i].attachedChild;
-                        if (icon.inventoryType == inventoryType && icon.inventoryIndex == inventoryIndex && icon.splitParentInventoryIndex < 0)
-                        {
-                            return icon;
-                        }
-                    }
-                }
-                return null;
-            }
         }
     }
 }

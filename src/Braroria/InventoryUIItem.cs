@@ -85,7 +85,7 @@ namespace Braroria
         {
             if (splitParentInventoryIndex > -1)
             {
-                InventoryUIItem parent = InventoryScreen.Instance.FindItem(splitParentInventoryIndex, inventoryType);
+                InventoryUIItem parent = ItemDatabase.Instance.FindItem(splitParentInventoryIndex, inventoryType);
                 if (parent != null)
                 {
                     parent.pendingSplit = 0;
@@ -397,7 +397,7 @@ namespace Braroria
 
         void TakeSplitAmount()
         {
-            InventoryUIItem parent = InventoryScreen.Instance.FindItem(splitParentInventoryIndex, inventoryType);
+            InventoryUIItem parent = ItemDatabase.Instance.FindItem(splitParentInventoryIndex, inventoryType);
             data.count = parent.ResolveSplit();
             splitParentInventoryIndex = -1;
             UpdateCountLabel(data.count);
