@@ -42,10 +42,6 @@ namespace Braroria
 			}
 
 			Block block = BlockDatabase.Instance.GetBlock(type);
-			if (block == null)
-			{
-				return false;
-			}
 			if (byPlayer && block.colliderType != ColliderType.None && !block.colliderIsTrigger && InsidePlayer(target))
 			{
 				return false;
@@ -138,15 +134,11 @@ namespace Braroria
 				return true;
 			}
 			Block block = BlockDatabase.Instance.GetBlock(current);
-			return current != BlockType.Uncalculated && block != null && block.isDecoration;
+			return current != BlockType.Uncalculated && block.isDecoration;
 		}
 
 		static bool InsidePlayer(BlockInfo target)
 		{
-			if (Player.Instance == null)
-			{
-				return false;
-			}
 			Bounds body = Player.Instance.motor.controller.bounds;
 			Vector3 centre = target.GetPosition();
 			return body.max.x > centre.x - 0.5f && body.min.x < centre.x + 0.5f

@@ -20,16 +20,11 @@ namespace Braroria
 		}
 
 		/// <summary>
-		/// Returns null for a type outside the table; the mesher reads blocks on its own, so no
-		/// engine call is made here.
+		/// The mesher reads blocks on its own, so no engine call is made here.
 		/// </summary>
 		public Block GetBlock(BlockType type)
 		{
 			int index = (int)type;
-			if (index < 0 || index >= blocks.Length)
-			{
-				return null;
-			}
 			return blocks[index];
 		}
 	}

@@ -76,10 +76,6 @@ namespace Moving
         void Update()
         {
             float deltaTime = Time.deltaTime;
-            if (deltaTime <= 0)
-            {
-                return;
-            }
 
             UpdateClimbing();
 
