@@ -15,6 +15,14 @@ public static partial class Scenes
 		Build.Add<WaterManager>(world);
 		ChunkManager chunks = Build.Add<ChunkManager>(Build.Obj("Chunks", null));
 		chunks.chunkObject = ChunkPrefab();
+		// Custom meshes are art from the block editor: a blank one for every block type.
+		chunks.customMeshData = new CustomMeshData[(int)BlockType.Last];
+		for (int i = 0; i < chunks.customMeshData.Length; i++)
+		{
+			chunks.customMeshData[i].customMeshVertices = new Vector3[0];
+			chunks.customMeshData[i].customMeshUVs = new Vector3[0];
+			chunks.customMeshData[i].customMeshFaces = new int[0];
+		}
 	}
 
 	// The chunk prefab: its mesh, a solid and a trigger collider, and the spawn fade that tells the chunk when it is done.

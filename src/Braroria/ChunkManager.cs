@@ -83,22 +83,6 @@ namespace Braroria
 
 			// The title screen's options store the range; 2 is its default.
 			MaxSpawnRange = PlayerPrefs.HasKey("BraroriaChunkRange") ? PlayerPrefs.GetInt("BraroriaChunkRange") : 2;
-
-			// Custom meshes are art from the block editor; a type without one draws nothing.
-			if (customMeshData == null || customMeshData.Length < (int)BlockType.Last)
-			{
-				Array.Resize(ref customMeshData, (int)BlockType.Last);
-			}
-			for (int i = 0; i < customMeshData.Length; i++)
-			{
-				if (customMeshData[i].customMeshVertices == null)
-				{
-					customMeshData[i].customMeshVertices = new Vector3[0];
-					customMeshData[i].customMeshUVs = new Vector3[0];
-					customMeshData[i].customMeshFaces = new int[0];
-					customMeshData[i].customMeshVerticeCount = 0;
-				}
-			}
 		}
 
 		/// <summary>
