@@ -458,15 +458,10 @@ namespace Braroria
 			{
 				int x = regionIndex.X * regionSize + chunkIndex.X;
 				int z = regionIndex.Z * regionSize + chunkIndex.Z;
-				regionIndex = new Index(FloorDivide(x, regionSize), 0, FloorDivide(z, regionSize));
-				chunkIndex = new Index(x - regionIndex.X * regionSize, chunkIndex.Y, z - regionIndex.Z * regionSize);
+				chunkIndex = new Index(x, chunkIndex.Y, z);
+				chunkIndex.NegativeClamp(regionSize);
+				regionIndex = new Index((x - chunkIndex.X) / regionSize, 0, (z - chunkIndex.Z) / regionSize);
 			}
-		}
-
-		private static int FloorDivide(int value, int divisor)
-		{
-			int quotient = value / divisor;
-			return (value % divisor != 0 && value < 0) ? quotient - 1 : quotient;
 		}
 
 		/// <summary>
