@@ -9,7 +9,6 @@ namespace Braroria
 	/// </summary>
 	public class Herd
 	{
-		public AnimalTypes animalType;
 		public List<GameObject> animals = new List<GameObject>();
 		public bool animalsEnabled;
 
