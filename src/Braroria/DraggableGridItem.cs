@@ -8,7 +8,7 @@ namespace Braroria
     /// carries it while dragging; a slot that takes it calls DropOn, and a drag that ends anywhere
     /// else snaps it back to the slot it came from.
     /// </summary>
-    public class DraggableGridItem : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler
+    public abstract class DraggableGridItem : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler
     {
         /// <summary>
         /// The store a stack belongs to. Slots use the same values for the kind of store they are.
@@ -69,23 +69,12 @@ namespace Braroria
         /// <summary>
         /// Returns the icon to carry: this one, or a part split off from it.
         /// </summary>
-        protected virtual DraggableGridItem PickUp(bool split)
-        {
-            return this;
-        }
+        protected abstract DraggableGridItem PickUp(bool split);
 
         /// <summary>
-        /// Called by a slot that accepts drops. A plain icon takes only a free slot.
+        /// Called by a slot that accepts drops.
         /// </summary>
-        public virtual void DropOn(DropGridItem slot)
-        {
-            if (slot.attachedChild != null)
-            {
-                Refuse();
-                return;
-            }
-            MoveTo(slot);
-        }
+        public abstract void DropOn(DropGridItem slot);
 
         /// <summary>
         /// No-op unless the icon is a split-off part; InventoryUIItem gives the part back.
