@@ -15,7 +15,7 @@ namespace ZalmeRa
 		{
 			// With no target the message goes to this object.
 			GameObject receiver = target != null ? target : gameObject;
-			receiver.SendMessage(methodName, null);
+			receiver.SendMessage(methodName);
 		}
 	}
 }
