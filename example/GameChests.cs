@@ -39,24 +39,11 @@ public static partial class Scenes
 		return slot;
 	}
 
-	// A progress bar whose full width is 100; its label prints the width it is drawn at.
+	// A progress bar whose full width is 100.
 	static Image ProgressImage(Transform parent, string name)
 	{
 		Image bar = Build.Image(parent, name, name);
 		bar.rectTransform.sizeDelta = new Vector2(100, 10);
-		BarWidth width = bar.gameObject.AddComponent<BarWidth>();
-		width.label = Build.Label(bar.transform, "Width", "0");
 		return bar;
-	}
-}
-
-// Host-side printing aid: no renderer draws the bar, so its width is written as text for `show`.
-public class BarWidth : MonoBehaviour
-{
-	public Text label;
-
-	void Update()
-	{
-		label.text = Mathf.RoundToInt(((RectTransform)transform).sizeDelta.x).ToString();
 	}
 }

@@ -52,6 +52,10 @@ public static class ScreenText
 		Image image = go.GetComponent<Image>();
 		if (image != null && image.sprite != null)
 			parts.Add("[" + image.sprite.name + "]");
+		// No renderer draws the furnace's progress bars, so their widths are written.
+		Braroria.Screens.FurnaceUI furnace = Braroria.Screens.FurnaceUI.Instance;
+		if (image != null && furnace != null && (image == furnace.smeltingProgressImage || image == furnace.fuelConsumptionProgressImage))
+			parts.Add("width " + Mathf.RoundToInt(image.rectTransform.sizeDelta.x));
 		// Block icons share one sprite, so the block they hold is named.
 		Braroria.InventoryUIItem icon = go.GetComponent<Braroria.InventoryUIItem>();
 		if (icon != null && icon.data != null && icon.data.type == Enums.ItemType.Block)

@@ -186,9 +186,9 @@ public class ChestTests
 
 	static int Width(string screen, string bar)
 	{
-		string label = bar + "/Width: \"";
+		string label = bar + "] width ";
 		int start = screen.IndexOf(label) + label.Length;
-		return int.Parse(screen.Substring(start, screen.IndexOf('"', start) - start));
+		return int.Parse(screen.Substring(start, screen.IndexOf('\n', start) - start));
 	}
 
 	[Fact]
