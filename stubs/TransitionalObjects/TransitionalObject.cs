@@ -14,11 +14,10 @@ public class TransitionalObject : MonoBehaviour
 	public float transitionInTime = 0.5f;
 	public float transitionOutTime = 0.5f;
 
-	// Raised when a transition in reaches its end: onFinished, and the message sent to finishedReceiver
-	// (this object when empty), so that copies of a prefab tell their own components.
+	// Raised when a transition in reaches its end: onFinished, and the message sent to this object,
+	// so that copies of a prefab tell their own components.
 	public UnityEvent onFinished;
 	public string finishedMessage;
-	public GameObject finishedReceiver;
 
 	BaseTransition.TransitionState state = BaseTransition.TransitionState.Waiting;
 	float percentage;
@@ -107,7 +106,7 @@ public class TransitionalObject : MonoBehaviour
 				if (onFinished != null)
 					onFinished.Invoke();
 				if (!string.IsNullOrEmpty(finishedMessage))
-					(finishedReceiver != null ? finishedReceiver : gameObject).SendMessage(finishedMessage);
+					gameObject.SendMessage(finishedMessage);
 			}
 		}
 		else if (state == BaseTransition.TransitionState.TransitionOut)

@@ -11,8 +11,6 @@ namespace UnityEngine
 		public Vector3 center { get; set; }
 
 		public bool isGrounded { get; private set; }
-		public Vector3 velocity { get; private set; }
-		public CollisionFlags collisionFlags { get; private set; }
 
 		float simpleMoveFallSpeed;
 
@@ -53,9 +51,7 @@ namespace UnityEngine
 			CollisionFlags flags = CollisionFlags.None;
 			foreach (Physics.Contact contact in contacts)
 				flags |= contact.normal.y > 0.5f ? CollisionFlags.Below : contact.normal.y < -0.5f ? CollisionFlags.Above : CollisionFlags.Sides;
-			collisionFlags = flags;
 			isGrounded = (flags & CollisionFlags.Below) != 0;
-			velocity = Time.deltaTime > 0f ? moved / Time.deltaTime : Vector3.zero;
 			foreach (Physics.Contact contact in contacts)
 			{
 				ControllerColliderHit hit = new ControllerColliderHit();
@@ -64,7 +60,6 @@ namespace UnityEngine
 				hit.point = contact.point;
 				hit.normal = contact.normal;
 				hit.moveDirection = motion.normalized;
-				hit.moveLength = motion.magnitude;
 				gameObject.SendMessage("OnControllerColliderHit", hit);
 			}
 			return flags;

@@ -201,7 +201,6 @@ namespace UnityEngine
 			hit.point = o + d * best;
 			hit.normal = bestNormal;
 			hit.distance = best;
-			hit.triangleIndex = bestTriangle;
 			hit.collider = this;
 			return true;
 		}

@@ -27,10 +27,7 @@ namespace UnityEngine.EventSystems
 	{
 		public BaseEventData(EventSystem eventSystem)
 		{
-			currentEventSystem = eventSystem;
 		}
-
-		public EventSystem currentEventSystem { get; private set; }
 	}
 
 	public struct RaycastResult

@@ -72,25 +72,24 @@ namespace UnityEngine
 				now.Add(contact.collider);
 				if (touching != null && touching.Contains(contact.collider))
 				{
-					gameObject.SendMessage("OnCollisionStay", MakeCollision(contact.collider, own, contact.normal, contact.point));
+					gameObject.SendMessage("OnCollisionStay", MakeCollision(contact.collider, contact.normal, contact.point));
 					if (contact.collider != null)
-						contact.collider.gameObject.SendMessage("OnCollisionStay", MakeCollision(own, contact.collider, -contact.normal, contact.point));
+						contact.collider.gameObject.SendMessage("OnCollisionStay", MakeCollision(own, -contact.normal, contact.point));
 					continue;
 				}
 				// Both sides are told, each with the other's collider, as in Unity.
-				gameObject.SendMessage("OnCollisionEnter", MakeCollision(contact.collider, own, contact.normal, contact.point));
+				gameObject.SendMessage("OnCollisionEnter", MakeCollision(contact.collider, contact.normal, contact.point));
 				if (contact.collider != null)
-					contact.collider.gameObject.SendMessage("OnCollisionEnter", MakeCollision(own, contact.collider, -contact.normal, contact.point));
+					contact.collider.gameObject.SendMessage("OnCollisionEnter", MakeCollision(own, -contact.normal, contact.point));
 			}
 			touching = now;
 		}
 
-		Collision MakeCollision(Collider other, Collider self, Vector3 normal, Vector3 point)
+		Collision MakeCollision(Collider other, Vector3 normal, Vector3 point)
 		{
 			Collision collision = new Collision();
 			collision.collider = other;
-			collision.relativeVelocity = velocity;
-			collision.contacts = new ContactPoint[] { new ContactPoint { point = point, normal = normal, thisCollider = self, otherCollider = other } };
+			collision.contacts = new ContactPoint[] { new ContactPoint { point = point, normal = normal } };
 			return collision;
 		}
 	}

@@ -6,12 +6,6 @@ namespace UnityEngine.UI
 {
 	public class Selectable : UIBehaviour
 	{
-		public bool interactable { get; set; } = true;
-
-		public bool IsInteractable()
-		{
-			return interactable;
-		}
 	}
 
 	public class Button : Selectable, IPointerClickHandler
@@ -34,12 +28,12 @@ namespace UnityEngine.UI
 			set { m_OnClick = value; }
 		}
 
-		// A click reaches the listeners only on an active, interactable button, as in Unity.
+		// A click reaches the listeners only on an active button, as in Unity.
 		public virtual void OnPointerClick(PointerEventData eventData)
 		{
 			if (eventData != null && eventData.button != PointerEventData.InputButton.Left)
 				return;
-			if (IsActive() && IsInteractable())
+			if (IsActive())
 				onClick.Invoke();
 		}
 	}
@@ -50,16 +44,8 @@ namespace UnityEngine.UI
 		{
 		}
 
-		public class OnChangeEvent : UnityEvent<string>
-		{
-		}
-
 		string m_Text = "";
 		SubmitEvent m_OnEndEdit;
-		OnChangeEvent m_OnValueChanged;
-
-		public int characterLimit { get; set; }
-		public Text textComponent { get; set; }
 
 		public SubmitEvent onEndEdit
 		{
@@ -72,33 +58,10 @@ namespace UnityEngine.UI
 			set { m_OnEndEdit = value; }
 		}
 
-		public OnChangeEvent onValueChanged
-		{
-			get
-			{
-				if (m_OnValueChanged == null)
-					m_OnValueChanged = new OnChangeEvent();
-				return m_OnValueChanged;
-			}
-			set { m_OnValueChanged = value; }
-		}
-
-		// Setting the text keeps the character limit, shows it on the text component and raises onValueChanged.
 		public string text
 		{
 			get { return m_Text; }
-			set
-			{
-				string v = value ?? "";
-				if (characterLimit > 0 && v.Length > characterLimit)
-					v = v.Substring(0, characterLimit);
-				if (v == m_Text)
-					return;
-				m_Text = v;
-				if (textComponent != null)
-					textComponent.text = v;
-				onValueChanged.Invoke(v);
-			}
+			set { m_Text = value ?? ""; }
 		}
 	}
 }
