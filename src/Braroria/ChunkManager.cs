@@ -83,22 +83,6 @@ namespace Braroria
 
 			// The title screen's options store the range; 2 is its default.
 			MaxSpawnRange = PlayerPrefs.HasKey("BraroriaChunkRange") ? PlayerPrefs.GetInt("BraroriaChunkRange") : 2;
-
-			// Custom meshes are art from the block editor; a type without one draws nothing.
-			if (customMeshData == null || customMeshData.Length < (int)BlockType.Last)
-			{
-				Array.Resize(ref customMeshData, (int)BlockType.Last);
-			}
-			for (int i = 0; i < customMeshData.Length; i++)
-			{
-				if (customMeshData[i].customMeshVertices == null)
-				{
-					customMeshData[i].customMeshVertices = new Vector3[0];
-					customMeshData[i].customMeshUVs = new Vector3[0];
-					customMeshData[i].customMeshFaces = new int[0];
-					customMeshData[i].customMeshVerticeCount = 0;
-				}
-			}
 		}
 
 		/// <summary>
@@ -474,15 +458,10 @@ namespace Braroria
 			{
 				int x = regionIndex.X * regionSize + chunkIndex.X;
 				int z = regionIndex.Z * regionSize + chunkIndex.Z;
-				regionIndex = new Index(FloorDivide(x, regionSize), 0, FloorDivide(z, regionSize));
-				chunkIndex = new Index(x - regionIndex.X * regionSize, chunkIndex.Y, z - regionIndex.Z * regionSize);
+				chunkIndex = new Index(x, chunkIndex.Y, z);
+				chunkIndex.NegativeClamp(regionSize);
+				regionIndex = new Index((x - chunkIndex.X) / regionSize, 0, (z - chunkIndex.Z) / regionSize);
 			}
-		}
-
-		private static int FloorDivide(int value, int divisor)
-		{
-			int quotient = value / divisor;
-			return (value % divisor != 0 && value < 0) ? quotient - 1 : quotient;
 		}
 
 		/// <summary>
