@@ -31,14 +31,6 @@ public class BlockTests
 		return -(Mathf.FloorToInt(Player.Instance.transform.position.y - 1) % ChunkManager.Instance.chunkHeight) - 1;
 	}
 
-	// Quits and plays slot one again.
-	static void Reload()
-	{
-		Play.Run("quit");
-		Play.Restart();
-		Worlds.Enter("Slot(Clone)#1/Full/Play");
-	}
-
 	// Lays a 3x3 floor of the given block two cells ahead at ground level, with air above it, a column of
 	// the given blocks standing on its middle, and has the camera look at the top of that column.
 	static BlockInfo Ground(BlockType floor, params BlockType[] column)
@@ -151,7 +143,7 @@ public class BlockTests
 		Assert.Equal(BlockType.PlayerPlacedWater, Cell(1, 1, 2).GetBlockType());
 		Assert.Equal(ItemType.Bucket, bucket.type);
 		Assert.Equal(1, bucket.count);
-		Reload();
+		Worlds.PlayAgain();
 		Assert.Contains("Quickbar/Slot#2/Icon(Clone): [Bucket]\n", Play.Run("show"));
 	}
 
@@ -175,7 +167,7 @@ public class BlockTests
 		Play.Run("wait 0.3", "hold Place", "wait 0.1", "release Place");
 		Assert.Equal(BlockType.Air, poured.GetBlockType());
 		Assert.Equal(ItemType.BucketOfWater, bucket.type);
-		Reload();
+		Worlds.PlayAgain();
 		Assert.Contains("Quickbar/Slot#1/Icon(Clone): [BucketOfWater]\n", Play.Run("show"));
 	}
 

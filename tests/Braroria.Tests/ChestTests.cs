@@ -80,9 +80,8 @@ public class ChestTests
 		Assert.Contains("ChestSlot(Clone)#3/Icon(Clone)/Count: \"5\"", Use());
 
 		// The dirt moves on to another slot, and the reload finds it there.
-		Play.Run("drag \"Grid/ChestSlot(Clone)#3\" \"Grid/ChestSlot(Clone)#6\"", "click Chest/Close", "quit");
-		Play.Restart();
-		Worlds.Enter("Slot(Clone)#1/Full/Play");
+		Play.Run("drag \"Grid/ChestSlot(Clone)#3\" \"Grid/ChestSlot(Clone)#6\"", "click Chest/Close");
+		Worlds.PlayAgain();
 		LookDown();
 		screen = Use();
 		Assert.Contains("ChestSlot(Clone)#6/Icon(Clone)/Count: \"5\"", screen);

@@ -146,10 +146,8 @@ public class InventoryTests
 		Worlds.Give(ItemType.Block, BlockType.Dirt, 10);
 		Worlds.Give(ItemType.Coal, BlockType.Uncalculated, 8);
 		Play.Run("click HUD/Panel/Inventory", "wait 0.5", "drag Quickbar/Slot#1 Inventory/Items");
-		Play.Run("hold Mouse1", "drag Quickbar/Slot#2 Quickbar/Slot#4", "release Mouse1", "quit");
-
-		Play.Restart();
-		Worlds.Enter("Slot(Clone)#1/Full/Play");
+		Play.Run("hold Mouse1", "drag Quickbar/Slot#2 Quickbar/Slot#4", "release Mouse1");
+		Worlds.PlayAgain();
 		Play.Run("click HUD/Panel/Inventory", "wait 0.5");
 		Assert.Null(Quickbar(0));
 		Assert.Equal(4, Quickbar(1).count);

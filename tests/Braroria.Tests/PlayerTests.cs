@@ -140,10 +140,7 @@ public class PlayerTests
 		player.UpdateHunger(-40);
 		Vector3 position = player.transform.position;
 		Vector3 forward = player.transform.forward;
-		Play.Run("quit");
-
-		Play.Restart();
-		Worlds.Enter("Slot(Clone)#1/Full/Play");
+		Worlds.PlayAgain();
 		Play.Run("wait 1.2");
 		Assert.True(Vector3.Distance(position, player.transform.position) < 0.1f);
 		Assert.True(Vector3.Angle(forward, player.transform.forward) < 1);

@@ -26,6 +26,14 @@ public static class Worlds
 		Assert.True(Player.Instance.enabled, "the player did not spawn");
 	}
 
+	// Quits, starts the program again on the same data and plays slot one.
+	public static void PlayAgain()
+	{
+		Play.Run("quit");
+		Play.Restart();
+		Enter("Slot(Clone)#1/Full/Play");
+	}
+
 	// Collected at once, as a drop that reaches the player is.
 	public static void Give(Enums.ItemType type, BlockType blockType, int count)
 	{
@@ -107,10 +115,7 @@ public class WorldTests
 		Play.Start();
 		Worlds.EnterNew();
 		Worlds.ChunkAt(1, 1, 1).SetBlock(3, 30, 4, BlockType.StoneTiles, true, false, true, false);
-		Play.Run("quit");
-
-		Play.Restart();
-		Worlds.Enter("Slot(Clone)#1/Full/Play");
+		Worlds.PlayAgain();
 		Assert.Equal(BlockType.StoneTiles, Worlds.ChunkAt(1, 1, 1).GetBlockTypeSimple(3, 30, 4));
 	}
 
