@@ -236,7 +236,7 @@ namespace Braroria
             {
                 blocks[index] = data;
             }
-            else if (blocks[index] < BlockType.Air) //For caves
+            else if (blocks[index] <= BlockType.Air) //For caves
             {
                 blocks[index] = data;
             }
@@ -982,10 +982,11 @@ namespace Braroria
                 }
 
             }
-            catch (Exception)
+            catch (Exception e)
 			{
 				// Any exception keeps the chunk queued for a retry instead of stopping the update
 				// loop.
+				Debug.LogException(e);
 				return false;
 			}
 			return false;

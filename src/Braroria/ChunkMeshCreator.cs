@@ -104,8 +104,8 @@ namespace Braroria
 		/// </summary>
 		public void Initialise(Chunk chunk)
 		{
-			if(chunk!=null){
-				chunk.meshBuilder = null;
+			if(this.chunk!=null){
+				this.chunk.meshBuilder = null;
 			}
 
 			this.chunk = chunk;
@@ -330,7 +330,9 @@ namespace Braroria
 			Index index = Index.GetAdjacentIndex(x, y, z, direction);
 			BlockType blockType = chunk.GetBlockType(index.X, index.Y, index.Z); 
 			
-			if(blockType == BlockType.Air) return transparency == Transparency.Transparent ? false : true;
+			// A face toward air is shown, transparent blocks included; air cells pass through here too
+			// and show none toward air.
+			if(blockType == BlockType.Air) return chunk.GetBlockTypeSimple(x,y,z) != BlockType.Air;
 			if(blockType.CompareTo(BlockType.PlayerPlacedWater) < 0) return true;
 			
 			Block block = BlockDatabase.Instance.GetBlock(blockType);
@@ -1116,7 +1118,7 @@ namespace Braroria
 				y++;
 				x--;
 				
-				if(waterHeight[2] == 0)
+				if(waterHeight[1] == 0)
 					yFrontLeft = 0;
 				
 				if(waterHeight[Back] == 0)
@@ -1134,8 +1136,8 @@ namespace Braroria
 			{
 				this.verticeList.Add(new Vector3(x-0.5f-WaterOverlapWidth, y, z-0.5f+(hiddenUnderBlock[Back] ? yBackRight : 0)));
 				this.verticeList.Add(new Vector3(x-0.5f-WaterOverlapWidth, y, z+0.5f+(hiddenUnderBlock[Forward] ? yFrontLeft : 0)));
-				this.verticeList.Add(new Vector3(x-0.5f-WaterOverlapWidth, y+lowestPoint[2], z+0.5f+(hiddenUnderBlock[Forward] ? yFrontLeft : 0)));
-				this.verticeList.Add(new Vector3(x-0.5f-WaterOverlapWidth, y+lowestPoint[0], z-0.5f+(hiddenUnderBlock[Back] ? yBackRight : 0)));	
+				this.verticeList.Add(new Vector3(x-0.5f-WaterOverlapWidth, y+lowestPoint[0], z+0.5f+(hiddenUnderBlock[Forward] ? yFrontLeft : 0)));
+				this.verticeList.Add(new Vector3(x-0.5f-WaterOverlapWidth, y+lowestPoint[2], z-0.5f+(hiddenUnderBlock[Back] ? yBackRight : 0)));	
 				
 				this.AddUVS(block, textureIndex);
 				this.GenerateColliderFace(ref this.triggerColliderVerticesList, ref this.triggerColliderFacesList, ref this.triggerFaceCount);
@@ -1286,8 +1288,8 @@ namespace Braroria
 			
 			if(hiddenUnderBlock[Back] && !airAdjacent[Back])
 			{
-                verticeList.Add(new Vector3(x-0.5f+(hiddenUnderBlock[Left] ? yBackLeft : 0), y+lowestPoint[3], z-0.5f-WaterOverlapWidth));
-                verticeList.Add(new Vector3(x+0.5f+(hiddenUnderBlock[Right] ? yFrontRight : 0), y+lowestPoint[2], z-0.5f-WaterOverlapWidth));
+                verticeList.Add(new Vector3(x-0.5f+(hiddenUnderBlock[Left] ? yBackLeft : 0), y+lowestPoint[2], z-0.5f-WaterOverlapWidth));
+                verticeList.Add(new Vector3(x+0.5f+(hiddenUnderBlock[Right] ? yFrontRight : 0), y+lowestPoint[3], z-0.5f-WaterOverlapWidth));
                 verticeList.Add(new Vector3(x+0.5f+(hiddenUnderBlock[Right] ? yFrontRight : 0), y, z-0.5f-WaterOverlapWidth));
                 verticeList.Add(new Vector3(x-0.5f+(hiddenUnderBlock[Left] ? yBackLeft : 0), y, z-0.5f-WaterOverlapWidth));
 				

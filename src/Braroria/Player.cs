@@ -160,9 +160,8 @@ namespace Braroria
 		{
 			transform.position = position;
 
-			// SimpleMove takes a speed, so passing the destination moves the controller by it once
-			// more. Keep it in mind if Teleport is used for anything other than spawning.
-			motor.controller.SimpleMove(position);
+			// SimpleMove takes a speed, so a zero speed settles the controller where it was put.
+			motor.controller.SimpleMove(Vector3.zero);
 		}
 
 		public void WorldReady()

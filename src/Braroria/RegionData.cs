@@ -35,7 +35,8 @@ namespace Braroria
 		
 		private string GetPath(Index regionIndex)
 		{
-			if(path == null || path.Length == 0)
+			// The folder is made and cached again whenever the world changes.
+			if(path != Application.persistentDataPath + "/world" + GameData.Instance.saveFileNumber)
 			{
 				if(!Directory.Exists(Application.persistentDataPath + "/world" + GameData.Instance.saveFileNumber))
 				{
@@ -44,8 +45,6 @@ namespace Braroria
 
 				path = Application.persistentDataPath + "/world" + GameData.Instance.saveFileNumber;
 			}
-			// The directory is created and cached on the first call only, so a later change of
-			// saveFileNumber keeps using the first world's folder.
 			return path + "/region" + regionIndex.ToString() + ".lcd";
 		}
 
@@ -191,8 +190,12 @@ namespace Braroria
 		{
 			chunkData.Clear();
 			activeRegions.Clear();
-			// This deletes the whole persistentDataPath tree, not only the world folders.
-			Directory.Delete(Application.persistentDataPath, true);
+			// Only this world's folder goes, when it was made; the next save makes it again.
+			if(Directory.Exists(Application.persistentDataPath + "/world" + GameData.Instance.saveFileNumber))
+			{
+				Directory.Delete(Application.persistentDataPath + "/world" + GameData.Instance.saveFileNumber, true);
+			}
+			path = null;
 
 
 			Debug.Log("Deleted world save files");

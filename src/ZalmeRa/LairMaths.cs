@@ -523,9 +523,9 @@ namespace ZalmeRa
 		{
 			float angleToFace = GetOrientation (position, faceThis);
 			float rotation = angleToFace - currentAngle;
-			// Here the raw difference is divided by maxTime and only the quotient is wrapped; a
+			// The difference is wrapped before it is divided, so the rate takes the shorter turn; a
 			// maxTime of zero divides by zero.
-			return WrapAngle (rotation / maxTime);
+			return WrapAngle (rotation) / maxTime;
 		}
 		
 		public static float TurnToFaceOverTime(float currentAngle, float speedValue, float deltaTime)

@@ -191,7 +191,8 @@ public class BlockTests
 		BlockInfo tuft = Ground(BlockType.Grass, BlockType.ThickerGrassDecoration);
 		Play.Run("hold Destroy", "wait 0.2", "release Destroy");
 		Assert.Equal(BlockType.Air, tuft.GetBlockType());
-		Play.Run("wait 2.5");
+		// The seeds lie two cells ahead, just beyond the pickup range, so the player steps towards them.
+		Play.Run("axis Vertical 1", "wait 0.2", "axis Vertical 0", "wait 2.5");
 		ItemData seeds = HUDScreen.Instance.GetCurrentItem();
 		Assert.Equal(ItemType.WheatSeeds, seeds.type);
 		Assert.Equal(1, seeds.count);

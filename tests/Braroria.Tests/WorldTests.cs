@@ -68,12 +68,19 @@ public class WorldTests
 		Vector3 feet = Player.Instance.transform.position;
 		Chunk chunk = ChunkManager.Instance.GetPlayersChunk();
 		int ground = chunk.GetGroundPosition(Mathf.RoundToInt(feet.x) - chunk.indexX, Mathf.RoundToInt(feet.z) - chunk.indexZ);
-		// The capsule's centre is one unit above the ground's top face.
+		// The capsule's centre is one unit above the ground's top face, in the middle of the column.
 		Assert.Equal(ground + 1.5f, feet.y, 1);
+		Assert.Equal(chunk.indexX + ChunkManager.HalfChunkWidth, feet.x, 2);
+		Assert.Equal(chunk.indexZ + ChunkManager.HalfChunkWidth, feet.z, 2);
 		Assert.True(Player.Instance.motor.grounded);
 		Assert.True(chunk.meshCollider.sharedMesh.vertexCount > 0);
 		// Five by five columns of two layers at view distance 2.
 		Assert.Equal(50, ChunkManager.Instance.totalChunksInWorld);
+
+		// The player's builder, bound to another chunk, lets go of the one it served.
+		ChunkManager.Instance.playerDedicatedBuilder.Initialise(chunk);
+		ChunkManager.Instance.playerDedicatedBuilder.Initialise(Worlds.ChunkAt(1, 1, 1));
+		Assert.Null(chunk.meshBuilder);
 	}
 
 	[Fact]

@@ -110,6 +110,8 @@ public class ZalmeRaMathsTests
 		Assert.Equal(-3.1f, LairMaths.TurnToFace(Vector3.zero, towardsThree, -3f, 0.1f), 3);
 		Assert.Equal(Mathf.PI / 2, LairMaths.GetOrientation(Vector3.zero, Vector3.forward), 4);
 		Assert.Equal(1f, LairMaths.CalculateSpeedForTTFOT(Vector3.zero, Vector3.forward, Mathf.PI / 2 - 2f, 2f), 4);
+		// Across the seam the rate takes the shorter turn over the time.
+		Assert.Equal((6f - 2f * Mathf.PI) / 2f, LairMaths.CalculateSpeedForTTFOT(Vector3.zero, towardsThree, -3f, 2f), 4);
 		Assert.Equal(270f, LairMaths.calculateRotation(Vector3.left), 3);
 		Assert.Equal(Mathf.PI / 2, LairMaths.calculateRotation(new Vector2(0, -3)), 4);
 		Assert.Equal(Mathf.PI, LairMaths.calculateRotation(new Vector2(1, 0), new Vector2(-1, 0)), 4);
