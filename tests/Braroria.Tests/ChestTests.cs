@@ -70,14 +70,18 @@ public class ChestTests
 		Assert.Contains("looking at: OpenedOakChest", screen);
 		Assert.Contains("Chest/Grid/ChestSlot(Clone)#18", screen);
 
-		// The dirt goes in; the sand goes in and comes back out.
-		Play.Run("drag Quickbar/Slot#2 \"Grid/ChestSlot(Clone)#3\"", "drag Quickbar/Slot#3 \"Grid/ChestSlot(Clone)#4\"",
+		// The dirt goes in and moves on twice; the sand goes in and comes back out.
+		Play.Run("drag Quickbar/Slot#2 \"Grid/ChestSlot(Clone)#2\"", "drag \"Grid/ChestSlot(Clone)#2\" \"Grid/ChestSlot(Clone)#5\"",
+			"drag \"Grid/ChestSlot(Clone)#5\" \"Grid/ChestSlot(Clone)#3\"", "drag Quickbar/Slot#3 \"Grid/ChestSlot(Clone)#4\"",
 			"drag \"Grid/ChestSlot(Clone)#4\" Quickbar/Slot#3", "click Chest/Close", "wait 0.5");
 		screen = Play.Run("show");
 		Assert.Contains("looking at: OakChest", screen);
 		Assert.DoesNotContain("Quickbar/Slot#2/Icon", screen);
 		Assert.Contains("Quickbar/Slot#3/Icon(Clone)/Count: \"2\"", screen);
-		Assert.Contains("ChestSlot(Clone)#3/Icon(Clone)/Count: \"5\"", Use());
+		screen = Use();
+		Assert.Contains("ChestSlot(Clone)#3/Icon(Clone)/Count: \"5\"", screen);
+		Assert.DoesNotContain("ChestSlot(Clone)#2/Icon", screen);
+		Assert.DoesNotContain("ChestSlot(Clone)#5/Icon", screen);
 
 		// The dirt moves on to another slot, and the reload finds it there.
 		Play.Run("drag \"Grid/ChestSlot(Clone)#3\" \"Grid/ChestSlot(Clone)#6\"", "click Chest/Close");
