@@ -7,7 +7,7 @@ using UnityEngine;
 using Xunit;
 using Index = Braroria.Index;
 
-// The first commit's own rules that the world rests on, run without a scene.
+// The game's own rules that the world rests on, run without a scene.
 public class CoreRulesTests
 {
 	[Fact]

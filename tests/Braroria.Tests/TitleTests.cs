@@ -6,7 +6,7 @@ using Xunit;
 
 public class TitleTests
 {
-	// J1: the menu shows at start; Quit asks through the rate panel, Rate opens the store, Quit ends.
+	// The menu shows at start; Quit asks through the rate panel, Rate opens the store, Quit ends.
 	[Fact]
 	public void TitleMenuAsksBeforeQuitting()
 	{
@@ -26,7 +26,7 @@ public class TitleTests
 		Assert.True(Host.quitRequested);
 	}
 
-	// J2: empty slots offer a new world; a played slot shows its last play time.
+	// Empty slots offer a new world; a played slot shows its last play time.
 	[Fact]
 	public void WorldSelectListsTheSlots()
 	{
@@ -42,7 +42,7 @@ public class TitleTests
 		Assert.Contains("MainMenu/Buttons/SinglePlayer", Play.Run("show"));
 	}
 
-	// J3: a typed world name is shown the next time.
+	// A typed world name is shown the next time.
 	[Fact]
 	public void RenamedWorldKeepsItsName()
 	{
@@ -54,7 +54,7 @@ public class TitleTests
 		Assert.Contains("Slot(Clone)#1/Full/Name: [input \"My World\"]", Play.Run("click SinglePlayer", "show"));
 	}
 
-	// J4: Play records the time, selects the slot and loads the game scene.
+	// Play records the time, selects the slot and loads the game scene.
 	[Fact]
 	public void PlayLoadsTheGameForTheSlot()
 	{
@@ -69,7 +69,7 @@ public class TitleTests
 		Saving.SaveFileNumber = -1;
 	}
 
-	// J5: Delete asks; Cancel keeps the world, Confirm removes its keys and folder.
+	// Delete asks; Cancel keeps the world, Confirm removes its keys and folder.
 	[Fact]
 	public void DeleteWorldAsksThenRemovesItsData()
 	{
@@ -94,7 +94,7 @@ public class TitleTests
 		Assert.False(Directory.Exists(folder));
 	}
 
-	// J6: view distance within 2..20, kept across runs; video panel, save and close.
+	// View distance within 2..20, kept across runs; video panel, save and close.
 	[Fact]
 	public void OptionsKeepViewDistanceInRange()
 	{
@@ -113,7 +113,7 @@ public class TitleTests
 		Assert.Contains("VideoOptions/ViewDistance: \"19\"", Play.Run("click Options", "click Options/MainButtons/Video", "show"));
 	}
 
-	// J7: the stats list shows what play recorded in an earlier run.
+	// The stats list shows what play recorded in an earlier run.
 	[Fact]
 	public void StatsShowRecordedCounts()
 	{
@@ -130,7 +130,7 @@ public class TitleTests
 		Assert.Contains("MainMenu/Buttons/Stats", Play.Run("show"));
 	}
 
-	// J8: the multiplayer and player screens open and close back to the menu.
+	// The multiplayer and player screens open and close back to the menu.
 	[Fact]
 	public void MultiplayerAndPlayerScreensOpenAndClose()
 	{
