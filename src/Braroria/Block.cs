@@ -173,7 +173,7 @@ namespace Braroria
 				return;
 			}
 
-			GameObject fallingObject = UnityEngine.Object.Instantiate(BlockDatabase.Instance.fallingBlocksPrefab.gameObject, chunk.BlockIndexToPosition(index), Quaternion.identity) as GameObject;
+			GameObject fallingObject = UnityEngine.Object.Instantiate(BlockDatabase.Instance.fallingBlocksPrefab.gameObject, chunk.BlockIndexToPosition(index), Quaternion.identity);
 			fallingObject.SetActive(true);
 			FallingBlocks falling = fallingObject.GetComponent<FallingBlocks>();
 			falling.targetChunkX = chunk.indexX;

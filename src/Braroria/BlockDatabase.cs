@@ -24,8 +24,7 @@ namespace Braroria
 		/// </summary>
 		public Block GetBlock(BlockType type)
 		{
-			int index = (int)type;
-			return blocks[index];
+			return blocks[(int)type];
 		}
 	}
 }

@@ -172,14 +172,14 @@ namespace Braroria
 
 		void AddUVS(Block block, Direction direction, ref List<Vector3> uvs)
 		{
-			int x = ChunkManager.Instance.GetTextureIndex(block, direction);
+			int textureIndex = ChunkManager.Instance.GetTextureIndex(block, direction);
 
 			// Corners in the order (0,1), (1,1), (1,0), (0,0), matching each face's four vertices;
 			// z holds the texture index.
-			uvs.Add(new Vector3(0,1,x));
-			uvs.Add(new Vector3(1,1,x));
-			uvs.Add(new Vector3(1,0,x));
-			uvs.Add(new Vector3(0,0,x));
+			uvs.Add(new Vector3(0,1,textureIndex));
+			uvs.Add(new Vector3(1,1,textureIndex));
+			uvs.Add(new Vector3(1,0,textureIndex));
+			uvs.Add(new Vector3(0,0,textureIndex));
 		}
 	}
 }

@@ -37,8 +37,7 @@ namespace Braroria
 		/// </summary>
 		public ItemData Clone()
 		{
-			ItemData copy = new ItemData(this, blockType, count);
-			return copy;
+			return new ItemData(this, blockType, count);
 		}
 	}
 }

@@ -27,7 +27,7 @@ namespace Braroria
 		/// </summary>
 		public void SpawnPickUp(Enums.ItemType type, BlockType blockType, int count, Vector3 position, bool pickUpNow)
 		{
-			GameObject pickUp = Instantiate(pickUpPrefab.gameObject, position, Quaternion.identity) as GameObject;
+			GameObject pickUp = Instantiate(pickUpPrefab.gameObject, position, Quaternion.identity);
 			pickUp.SetActive(true);
 			Item item = pickUp.GetComponent<Item>();
 			item.Initialise(type, blockType, count);

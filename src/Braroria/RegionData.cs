@@ -65,7 +65,7 @@ namespace Braroria
 				ChunkManager.Instance.SaveAllChunks();
 
 				List<byte> data = new List<byte>();
-				CachedList<int> block;
+				CachedList<int> chunkValues;
 				//Save active regions
 				for(int i = 0; i < activeRegions.Count; i++)
 				{
@@ -82,12 +82,12 @@ namespace Braroria
 
 					foreach(KeyValuePair<long, CachedList<int>> chunkValuePair in chunkData[activeRegions[i].HashIndex])
 					{
-						block = chunkValuePair.Value;
+						chunkValues = chunkValuePair.Value;
 						//Loop through every block in the region data
 						
-						for(int j = 0; j < block.Count; j++)
+						for(int j = 0; j < chunkValues.Count; j++)
 						{
-							AddIntToByteList(block[j], data);
+							AddIntToByteList(chunkValues[j], data);
 						}
 					}
 					
@@ -232,40 +232,40 @@ namespace Braroria
 		private void AddIntToByteListBE(int source, List<byte> destination)
 		{
 			int count = 0;
-			int tempj = 3;
+			int byteIndex = 3;
 			while(count < 4)
 			{
-				destination.Add((byte)(source >> 8 * tempj));
+				destination.Add((byte)(source >> 8 * byteIndex));
 				count++;
-				tempj--;
+				byteIndex--;
 			}
 		}
 
 		public static void AddIntToByteList(int source, List<byte> destination)
 		{
 			int count = 0;
-			int tempj = 0;
+			int byteIndex = 0;
 			while(count < 4)
 			{
 				// Little-endian: the low byte comes first, which matches BitConverter.ToInt32 in
 				// LoadRegion on little-endian platforms. For example, 258 becomes 02 01 00 00.
-				destination.Add((byte)(source >> 8 * tempj));
+				destination.Add((byte)(source >> 8 * byteIndex));
 				count++;
-				tempj++;
+				byteIndex++;
 			}
 		}
 
 		public static void ReplaceIntInByteList(int startingPoint, int source, List<byte> destination)
 		{
 			int count = 0;
-			int tempj = 0;
+			int byteIndex = 0;
 			while(count < 4)
 			{
 				// This overwrites four bytes at startingPoint in the same little-endian order, so
 				// the list must already hold startingPoint+4 bytes.
-				destination[startingPoint + tempj] = (byte)(source >> 8 * tempj);
+				destination[startingPoint + byteIndex] = (byte)(source >> 8 * byteIndex);
 				count++;
-				tempj++;
+				byteIndex++;
 			}
 		}
 	}
