@@ -304,7 +304,7 @@ namespace Braroria
 						// tool needs a slot. A null slot logs an error and leaves no tool object.
 						if(ItemDatabase.Instance.toolModels[(int)item.type] != null)
 						{
-							currentToolObject = Instantiate(ItemDatabase.Instance.toolModels[(int)item.type]) as GameObject; 
+							currentToolObject = Instantiate(ItemDatabase.Instance.toolModels[(int)item.type]); 
 							currentToolObject.transform.SetParent(toolPosition, false, false);
 							currentToolObject.transform.localPosition = Vector3.zero;
 
@@ -400,18 +400,18 @@ namespace Braroria
 			//If we are falling through the ground move us back up
 			if(transform.position.y < 0)
 			{
-				System.Int32 moveX, moveZ;
+				int localX, localZ;
 				
 				// The remainder in C# keeps the sign of the dividend, so negative positions are
 				// wrapped into 0..chunkWidth-1. For example, x = -3 with width 16 gives -3, which
 				// becomes 13.
-				moveX = ((System.Int32)transform.position.x % ChunkManager.Instance.chunkWidth);
-				moveZ = ((System.Int32)transform.position.z % ChunkManager.Instance.chunkWidth);
+				localX = ((int)transform.position.x % ChunkManager.Instance.chunkWidth);
+				localZ = ((int)transform.position.z % ChunkManager.Instance.chunkWidth);
 				
-				if(moveX < 0)
-					moveX += ChunkManager.Instance.chunkWidth;
-				if(moveZ < 0)
-					moveZ += ChunkManager.Instance.chunkWidth;
+				if(localX < 0)
+					localX += ChunkManager.Instance.chunkWidth;
+				if(localZ < 0)
+					localZ += ChunkManager.Instance.chunkWidth;
 				
 				// The chunk is looked up at the ground-level chunk height. The ground position is
 				// local to that chunk, so indexY is added to get a world Y.
@@ -419,7 +419,7 @@ namespace Braroria
 				
 				if(safetyChunk != null)
 				{
-					transform.position = new Vector3(transform.position.x, 1.5f + safetyChunk.GetGroundPosition(moveX, moveZ) + safetyChunk.indexY, transform.position.z);
+					transform.position = new Vector3(transform.position.x, 1.5f + safetyChunk.GetGroundPosition(localX, localZ) + safetyChunk.indexY, transform.position.z);
 				}
 				else
 				{
@@ -530,19 +530,16 @@ namespace Braroria
 		{
 			float highestCompass = Mathf.NegativeInfinity;
 			
-			Vector3 highestCompassDirection = Vector3.zero;
-			
 			int highestCompassIndex = 0;
 			
 			//Get the compass direction we are currently facing
 			for(int i = 0; i < compass.Length; i++)
 			{
-				float compassDirection = Vector3.Dot(lastCameraDirection, compass[i]);
+				float alignment = Vector3.Dot(lastCameraDirection, compass[i]);
 				
-				if(compassDirection > highestCompass)
+				if(alignment > highestCompass)
 				{
-					highestCompassDirection = compass[i];
-					highestCompass = compassDirection;
+					highestCompass = alignment;
 					highestCompassIndex = i;
 				}
 			}
@@ -598,7 +595,7 @@ namespace Braroria
 
 		void OnApplicationQuit()
 		{
-			Vector3 currentRegionPosition = new Vector3(Instance.transform.position.x / ChunkManager.Instance.chunkWidth, Instance.transform.position.y / ChunkManager.Instance.chunkHeight, Instance.transform.position.z / ChunkManager.Instance.chunkWidth);
+			Vector3 currentChunkPosition = new Vector3(Instance.transform.position.x / ChunkManager.Instance.chunkWidth, Instance.transform.position.y / ChunkManager.Instance.chunkHeight, Instance.transform.position.z / ChunkManager.Instance.chunkWidth);
 			
 			Saving.SetVector3("playerPosition", Instance.transform.position);
 			// Direction is scaled by 1000, presumably so it survives however SetVector3 stores the
@@ -606,8 +603,8 @@ namespace Braroria
 			Saving.SetVector3("playerDirection", Instance.transform.forward * 1000);
 			// Region coordinates are the chunk coordinates divided by regionSize. For example, x =
 			// 800 with chunkWidth 16 and regionSize 24 gives chunk 50 and region about 2.08.
-			Saving.SetVector3("playerRegion", new Vector3(currentRegionPosition.x / RegionData.Instance.regionSize, 0, currentRegionPosition.z / RegionData.Instance.regionSize));
-			Index playerStartChunk = new Index(currentRegionPosition);
+			Saving.SetVector3("playerRegion", new Vector3(currentChunkPosition.x / RegionData.Instance.regionSize, 0, currentChunkPosition.z / RegionData.Instance.regionSize));
+			Index playerStartChunk = new Index(currentChunkPosition);
 			playerStartChunk.Clamp(RegionData.Instance.regionSize);
 			Saving.SetVector3("playerChunk", playerStartChunk.ToVector3());
 

@@ -90,13 +90,13 @@ namespace Braroria
             StatisticUIItem GetNewStatItem()
             {
 
-                GameObject obj = (GameObject)GameObject.Instantiate(prefabItem.gameObject);
+                GameObject row = GameObject.Instantiate(prefabItem.gameObject);
                 // The clone copies the prefab's local scale and position after parenting, so that
                 // the new parent does not distort it.
-                obj.transform.parent = mainScrollView.transform;
-                obj.transform.localScale = prefabItem.transform.localScale;
-                obj.transform.localPosition = prefabItem.transform.localPosition;
-                uiElements.Add(obj.GetComponent<StatisticUIItem>());
+                row.transform.parent = mainScrollView.transform;
+                row.transform.localScale = prefabItem.transform.localScale;
+                row.transform.localPosition = prefabItem.transform.localPosition;
+                uiElements.Add(row.GetComponent<StatisticUIItem>());
 
                 return uiElements[uiElements.Count - 1];
             }

@@ -36,10 +36,10 @@ namespace Braroria
                 {
                     if (i == saveFiles.Count)
                     {
-                        GameObject obj = (GameObject)Instantiate(saveFilePrefab.gameObject);
-                        obj.transform.SetParent(saveFileList, false);
-                        obj.SetActive(true);
-                        saveFiles.Add(obj.GetComponent<SaveFileUI>());
+                        GameObject slot = Instantiate(saveFilePrefab.gameObject);
+                        slot.transform.SetParent(saveFileList, false);
+                        slot.SetActive(true);
+                        saveFiles.Add(slot.GetComponent<SaveFileUI>());
                     }
                     saveFiles[i].Initialise(i, !Saving.HasKey("lastPlayTime" + i + "_lowBits"));
                 }
