@@ -83,11 +83,11 @@ namespace Braroria
             }
         }
 
-        void CloneNewItem(int targetIndex, int destinationIndex, int startingCount)
+        void CloneNewItem(int sourceIndex, int destinationIndex, int startingCount)
         {
-            contents[destinationIndex].type = contents[targetIndex].type;
+            contents[destinationIndex].type = contents[sourceIndex].type;
             contents[destinationIndex].count = startingCount;
-            contents[destinationIndex].blockType = contents[targetIndex].blockType;
+            contents[destinationIndex].blockType = contents[sourceIndex].blockType;
         }
 
         /// <summary>

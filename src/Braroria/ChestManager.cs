@@ -11,7 +11,7 @@ namespace Braroria {
     public class ChestManager : MonoBehaviour
     {
         public static ChestManager Instance;
-        private int currentData;
+        private int currentChestIndex;
         [HideInInspector]
         public List<int> chestCapacities = new List<int>();
         [HideInInspector]
@@ -19,12 +19,12 @@ namespace Braroria {
         private List<ChestData> chestsData = new List<ChestData>();
 
         /// <summary>
-        /// Indexes by the last opened chest; it throws if the list is empty or currentData is out
+        /// Indexes by the last opened chest; it throws if the list is empty or currentChestIndex is out
         /// of range.
         /// </summary>
         public ChestData CurrentChest {
             get {
-                return chestsData[currentData];
+                return chestsData[currentChestIndex];
             }
         }
 
@@ -78,7 +78,7 @@ namespace Braroria {
 
         public void SaveCurrentChest()
         {
-            SaveData(currentData);
+            SaveData(currentChestIndex);
         }
         public void SaveData(int index)
         {
@@ -162,7 +162,7 @@ namespace Braroria {
         public void CloseChest()
         {
             // The chunk may be unloaded, so the block is changed only when it is found.
-            if (currentData > -1 && chestsData.Count > 0)
+            if (currentChestIndex > -1 && chestsData.Count > 0)
             {
                 Chunk chunk = ChunkManager.Instance.GetChunk(CurrentChest.regionIndex, CurrentChest.chunkIndex);
                 if (chunk != null)
@@ -226,9 +226,9 @@ namespace Braroria {
                 // relative to its chunk.
                 if (chestsData[i].position.Equals(info.index) && chestsData[i].chunkIndex.Equals(info.chunk.chunkIndex) && chestsData[i].regionIndex.Equals(info.chunk.regionIndex))
                 {
-                    // currentData is set before the screen opens because the icon loading and
+                    // currentChestIndex is set before the screen opens because the icon loading and
                     // later edits read CurrentChest.
-                    currentData = i;
+                    currentChestIndex = i;
                     AudioDatabase.Instance.PlayClip(info.GetBlock().onInteractionSound, info.GetPosition());
                     ChestScreen.Instance.Show(GetChestCapacity(info.GetBlockType()));
                     UIManager.Instance.OpenGUI(UIManager.State.ChestInventory);
@@ -272,25 +272,25 @@ namespace Braroria {
                 }
 
                 // A null slot gets a new ItemData so its fields can be copied in.
-                if (chestsData[currentData].contents[index] == null)
+                if (chestsData[currentChestIndex].contents[index] == null)
                 {
-                    chestsData[currentData].contents[index] = new ItemData();
+                    chestsData[currentChestIndex].contents[index] = new ItemData();
                 }
-                chestsData[currentData].contents[index].visuals = item.visuals;
-                chestsData[currentData].contents[index].type = item.type;
-                chestsData[currentData].contents[index].blockType = item.blockType;
-                chestsData[currentData].contents[index].count = item.count;
-                chestsData[currentData].contents[index].maxStackCount = item.maxStackCount;
-                SaveData(currentData);
+                chestsData[currentChestIndex].contents[index].visuals = item.visuals;
+                chestsData[currentChestIndex].contents[index].type = item.type;
+                chestsData[currentChestIndex].contents[index].blockType = item.blockType;
+                chestsData[currentChestIndex].contents[index].count = item.count;
+                chestsData[currentChestIndex].contents[index].maxStackCount = item.maxStackCount;
+                SaveData(currentChestIndex);
             }
             else
             {
                 // A null item empties the slot instead of removing it, so the slot object must
                 // already exist.
-                chestsData[currentData].contents[index].type = Enums.ItemType.None;
-                chestsData[currentData].contents[index].blockType = BlockType.Uncalculated;
-                chestsData[currentData].contents[index].count = 0;
-                SaveData(currentData);
+                chestsData[currentChestIndex].contents[index].type = Enums.ItemType.None;
+                chestsData[currentChestIndex].contents[index].blockType = BlockType.Uncalculated;
+                chestsData[currentChestIndex].contents[index].count = 0;
+                SaveData(currentChestIndex);
             }
         }
 
@@ -298,17 +298,17 @@ namespace Braroria {
         {
             // Moving onto a filled slot swaps the two, and clones keep the slots from sharing
             // objects.
-            if (chestsData[currentData].contents[newIndex] != null)
+            if (chestsData[currentChestIndex].contents[newIndex] != null)
             {
-                chestsData[currentData].contents[oldIndex] = chestsData[currentData].contents[newIndex].Clone();
-                chestsData[currentData].contents[newIndex] = oldData.Clone();
+                chestsData[currentChestIndex].contents[oldIndex] = chestsData[currentChestIndex].contents[newIndex].Clone();
+                chestsData[currentChestIndex].contents[newIndex] = oldData.Clone();
             }
             else
             {
-                chestsData[currentData].contents[newIndex] = oldData.Clone();
-                chestsData[currentData].contents[oldIndex] = null;
+                chestsData[currentChestIndex].contents[newIndex] = oldData.Clone();
+                chestsData[currentChestIndex].contents[oldIndex] = null;
             }
-            SaveData(currentData);
+            SaveData(currentChestIndex);
         }
 
         /// <summary>

@@ -145,7 +145,7 @@ namespace Braroria
                 }
 
                 //If there aren't enough used grid items to reuse, then spawn a new one
-                GameObject obj = (GameObject)GameObject.Instantiate(chestGridPrefab.gameObject);
+                GameObject obj = GameObject.Instantiate(chestGridPrefab.gameObject);
                 obj.transform.SetParent(mainItemGrid);
                 obj.transform.localScale = Vector3.one;
                 obj.transform.localPosition = Vector3.zero;
@@ -168,8 +168,7 @@ namespace Braroria
 
                 DraggableGridItem.InventoryType invType = DraggableGridItem.InventoryType.Chest;
 
-                InventoryUIItem icon = null;
-                icon = (InventoryUIItem)InventoryScreen.Instance.CreateIcon();
+                InventoryUIItem icon = InventoryScreen.Instance.CreateIcon();
 
                 icon.transform.SetParent(gridSlot.transform);
                 icon.transform.localPosition = Vector3.zero;

@@ -86,11 +86,11 @@ namespace Braroria
                     currentBurnTime = 0;
             }
 
-            public void RunBurningAnimation(float burningTime, float currentTime)
+            public void RunBurningAnimation(float burningTime, float startTime)
             {
                 burnTimeForFuel = burningTime;
                 //Use real time to make the fuel not be used up during save/load
-                currentBurnTime = Time.realtimeSinceStartup - currentTime;
+                currentBurnTime = Time.realtimeSinceStartup - startTime;
             }
 
             public void LostFuel()
