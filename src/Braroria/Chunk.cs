@@ -412,9 +412,9 @@ namespace Braroria
             {
                 blocks[index] = data;
             }
-			// 47 is the count the code treats as valid block types here; the entry is still
-			// indexed below, so an out-of-range type will also throw from the database lookup.
-			if ((int) data >= 47)
+			// BlockType.Last ends the valid block types; the entry is still indexed below, so an
+			// out-of-range type will also throw from the database lookup.
+			if (data >= BlockType.Last)
 			{
 				Debug.LogError("Adding bad block: "+data);
 			}
@@ -1049,8 +1049,7 @@ namespace Braroria
 		}
         public Vector3 BlockIndexToPosition(int x, int y, int z)
         {
-            Vector3 thePos = new Vector3(x, y, z);
-            return transform.TransformPoint(thePos);
+            return transform.TransformPoint(new Vector3(x, y, z));
         }
 
 
@@ -1077,17 +1076,17 @@ namespace Braroria
 		public int GetGroundPosition(int x, int z)
             {
 			HeightMapData data = ChunkManager.Instance.GetHeightMap(this.regionIndex, this.chunkIndex);
-			int heightMap = (int) data.data[z * ChunkManager.Instance.chunkWidth + x];
+			int groundHeight = data.data[z * ChunkManager.Instance.chunkWidth + x];
 			
 			// Heights below 1 count as not cached; the scan result is stored, but a result of -1
 			// is stored too and so gets scanned again on every read.
-			if (heightMap < 1)
+			if (groundHeight < 1)
 			{
-				heightMap = CalculateGroundPosition(x, z);
-				ChunkManager.Instance.UpdateHeightMap(this.regionIndex, this.chunkIndex, x, z, heightMap);
+				groundHeight = CalculateGroundPosition(x, z);
+				ChunkManager.Instance.UpdateHeightMap(this.regionIndex, this.chunkIndex, x, z, groundHeight);
 			}
 			
-			return heightMap;
+			return groundHeight;
             }
 		
 		public int CalculateGroundPosition(int x, int z)

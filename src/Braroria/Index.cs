@@ -67,7 +67,7 @@ namespace Braroria
             { 
                 if (hashIndex == long.MaxValue) {
                     //Use long here to help prevent overflows at larger world sizes
-                    hashIndex = (long)((((long)z << 20) ^ y) << 20) ^ x;
+                    hashIndex = ((((long)z << 20) ^ y) << 20) ^ x;
                 }
                 return hashIndex; 
             } 
