@@ -10,7 +10,7 @@ namespace ZalmeRa
     {
         public float accelerationTime;
         public Vector3 speed;
-        private float currentSpeed;
+        private float rampFactor;
 
         public bool isRotation;
 
@@ -21,15 +21,15 @@ namespace ZalmeRa
             {
                 // The ramp factor climbs by deltaTime/accelerationTime each frame. With
                 // accelerationTime 2 it passes 1 after about two seconds and is then pinned at 1.
-                if (currentSpeed < 1)
+                if (rampFactor < 1)
                 {
-                    currentSpeed += Time.deltaTime / accelerationTime;
+                    rampFactor += Time.deltaTime / accelerationTime;
                 }
                 else
                 {
-                    currentSpeed = 1;
+                    rampFactor = 1;
                 }
-                transform.eulerAngles += currentSpeed * speed * Time.deltaTime;
+                transform.eulerAngles += rampFactor * speed * Time.deltaTime;
             }
         }
 

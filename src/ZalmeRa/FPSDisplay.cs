@@ -7,23 +7,23 @@ namespace ZalmeRa {
     public class FPSDisplay : MonoBehaviour
     {
         int frameCount = 0;
-        double deltaTime = 0.0f;
+        double elapsedTime = 0.0f;
         double framesPerSecond = 0.0f;
         double updateRate = 4.0;  // 4 updates per sec.
 
         void Update()
         {
             frameCount++;
-            deltaTime += Time.deltaTime;
+            elapsedTime += Time.deltaTime;
             // The rate is refreshed every quarter second; with 15 frames over 0.26 s it reads
             // about 58 fps.
-            if (deltaTime > 1.0 / updateRate)
+            if (elapsedTime > 1.0 / updateRate)
             {
-                framesPerSecond = frameCount / deltaTime;
+                framesPerSecond = frameCount / elapsedTime;
                 frameCount = 0;
                 // Only one interval is subtracted, so the leftover time carries into the next
                 // window.
-                deltaTime -= 1.0 / updateRate;
+                elapsedTime -= 1.0 / updateRate;
             }
         }
 
@@ -41,7 +41,7 @@ namespace ZalmeRa {
             style.normal.textColor = new Color (0.0f, 0.0f, 0.5f, 1.0f);
             // The ms figure shows the time gathered in the current window, not the time of a
             // single frame.
-            double msec = deltaTime * 1000.0f;
+            double msec = elapsedTime * 1000.0f;
             string text = string.Format("{0:0.0} ms ({1:0.} fps)", msec, framesPerSecond);
             GUI.Label(rect, text, style);
         }

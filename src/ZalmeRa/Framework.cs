@@ -48,25 +48,25 @@ namespace ZalmeRa
 
 		public static GameObject[] SortAlphabetically(GameObject[] input, bool sortAscending)
 		{
-			string[] stringArray = new string[input.Length];
+			string[] sortedNames = new string[input.Length];
 			GameObject[] returnValue = new GameObject[input.Length];
 
 			for (int i = 0; i < input.Length; i++)
 			{
-				stringArray[i] = input[i].name;
+				sortedNames[i] = input[i].name;
 			}
 
-			System.Array.Sort(stringArray);
+			System.Array.Sort(sortedNames);
 
 			if (!sortAscending)
-				System.Array.Reverse(stringArray);
+				System.Array.Reverse(sortedNames);
 
 			for (int i = 0; i < input.Length; i++)
 			{
 				for (int j = 0; j < input.Length; j++)
 				{
 					// With duplicate names, each slot takes the first matching object not placed yet.
-					if (stringArray[i].Equals(input[j].name) && System.Array.IndexOf(returnValue, input[j]) < 0)
+					if (sortedNames[i].Equals(input[j].name) && System.Array.IndexOf(returnValue, input[j]) < 0)
 					{
 						returnValue[i] = input[j];
 						break;
@@ -81,21 +81,20 @@ namespace ZalmeRa
 		public static void PrintHeirarchy(Transform transform)
 		{			
 			string debugString = transform.name + ": ";
-			Transform temporary = transform;
-			Transform oldTransform = transform.parent;
+			Transform originalParent = transform.parent;
 
 			// Without a parent, the log is just the name and a colon; ancestor names are appended
 			// with no separator.
-			if (temporary.parent != null)
+			if (transform.parent != null)
 			{
-				debugString += temporary.parent.name;
-				while (temporary.parent.parent != null) 
+				debugString += transform.parent.name;
+				while (transform.parent.parent != null) 
 				{
-					temporary.parent = temporary.parent.parent;
-					debugString += temporary.parent.name;
+					transform.parent = transform.parent.parent;
+					debugString += transform.parent.name;
 				}
 			}
-			transform.parent = oldTransform;
+			transform.parent = originalParent;
 
 			Debug.Log(debugString);
 		}

@@ -70,7 +70,7 @@ namespace ZalmeRa
 			
 			// The prefab's object must carry a TransitionalObject, since the pool stores the
 			// component fetched here.
-			GameObject go = Instantiate(prefab.gameObject, CalculatePosition(pool.Count), Quaternion.identity) as GameObject;
+			GameObject go = Instantiate(prefab.gameObject, CalculatePosition(pool.Count), Quaternion.identity);
 			go.transform.parent = transform;
 			pool.Add(go.GetComponent<TransitionalObject>());
 			pool[pool.Count - 1].TriggerTransition();

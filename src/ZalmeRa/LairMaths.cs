@@ -25,11 +25,10 @@ namespace ZalmeRa
 		public static int ProportionalOffset(int input, int inputMin, int inputMax, 
 		                                     int outputMin, int outputMax)
 		{
-			float tmpValue = ProportionalOffset(input, inputMin, inputMax);
+			float fraction = ProportionalOffset(input, inputMin, inputMax);
 			// The cast truncates toward zero and nothing is clamped: input 76 gives 0.52 times 10,
 			// so 5, while input 120 gives 14.
-			int returnValue = (int) (tmpValue * (outputMax - outputMin)) + outputMin;
-			return returnValue;
+			return (int) (fraction * (outputMax - outputMin)) + outputMin;
 		}
 		
 		//This is the same as above, but simply returns a value between 0 and 1
@@ -277,25 +276,25 @@ namespace ZalmeRa
 
 		public static GameObject[] SortAlphabetically(GameObject[] input, bool sortAscending)
 		{
-			string[] stringArray = new string[input.Length];
+			string[] sortedNames = new string[input.Length];
 			GameObject[] returnValue = new GameObject[input.Length];
 
 			for (int i = 0; i < input.Length; i++)
 			{
-				stringArray[i] = input[i].name;
+				sortedNames[i] = input[i].name;
 			}
 			
-			System.Array.Sort(stringArray);
+			System.Array.Sort(sortedNames);
 
 			if (!sortAscending)
-				System.Array.Reverse(stringArray);
+				System.Array.Reverse(sortedNames);
 
 			for (int i = 0; i < input.Length; i++)
 			{
 				for (int j = 0; j < input.Length; j++)
 				{
 					// As in Framework, duplicate names take the matching objects in turn.
-					if (stringArray[i].Equals(input[j].name) && System.Array.IndexOf(returnValue, input[j]) < 0)
+					if (sortedNames[i].Equals(input[j].name) && System.Array.IndexOf(returnValue, input[j]) < 0)
 					{
 						returnValue[i] = input[j];
 						break;
@@ -411,13 +410,11 @@ namespace ZalmeRa
 			return rotationValue;
 		}
 
-		static public float calculateRotation(Vector2 pos2)
+		static public float calculateRotation(Vector2 direction)
 		{
-			pos2.Normalize();
-			float rotationValue;
+			direction.Normalize();
 			// The result is in radians, 0..pi, with no sign: (0,1) and (0,-1) both give pi/2.
-			rotationValue = Mathf.Acos(Vector2.Dot(new Vector2(1, 0), pos2));
-			return rotationValue;
+			return Mathf.Acos(Vector2.Dot(new Vector2(1, 0), direction));
 		}
 		
 		static public float calculateRotation(Vector2 pos1, Vector2 pos2)
@@ -425,10 +422,8 @@ namespace ZalmeRa
 			pos1.Normalize();
 			pos2.Normalize();
 			
-			float rotationValue;
 			// Unsigned angle in radians between the two normalized directions, from 0 to pi.
-			rotationValue = Mathf.Acos(Vector2.Dot(pos1, pos2));
-			return rotationValue;
+			return Mathf.Acos(Vector2.Dot(pos1, pos2));
 		}
 		
 		
@@ -553,14 +548,14 @@ namespace ZalmeRa
 		
 		public static int SizeOfInt(int value)
 		{
-			short numbers = 1;
+			short digits = 1;
 			// Counts the digits, one per power of ten that value reaches: 42 reaches 10 but not 100,
 			// giving 2, and zero and negatives give 1. A double holds every int and power of ten
 			// exactly, where a float rounds 99,999,999 up to 100,000,000.
-			for (short radix = 10; value >= System.Math.Pow(radix, numbers); numbers++)
+			for (short radix = 10; value >= System.Math.Pow(radix, digits); digits++)
 			{
 			}
-			return numbers;
+			return digits;
 		}
 
 		//use for changing mouse/touchpoint values to Shader Uv Coordinates for post processing (e.g. vignettes)
@@ -617,10 +612,10 @@ namespace ZalmeRa
 			}
 		}
 	
-		public static void RemoveFromArray<Type>(int index, ref Type[] array)
+		public static void RemoveFromArray<T>(int index, ref T[] array)
 		{
 		
-			List<Type> list = new List<Type>();
+			List<T> list = new List<T>();
 			
 			list.AddRange(array);
 			
@@ -643,11 +638,11 @@ namespace ZalmeRa
 		{
 			// Assigning to a Vector2 drops z; the zero-length ray then hits only a 2D collider
 			// overlapping that point.
-			Vector2 tmp = camera.ScreenToWorldPoint(position);
-			RaycastHit2D returnValue = Physics2D.Raycast(new Vector2(tmp.x, tmp.y), Vector2.zero, 0.0f);
+			Vector2 worldPoint = camera.ScreenToWorldPoint(position);
+			RaycastHit2D hit = Physics2D.Raycast(new Vector2(worldPoint.x, worldPoint.y), Vector2.zero, 0.0f);
 			// A miss returns Vector3.zero, which a caller cannot tell apart from a hit at the
 			// origin.
-			return (returnValue) ? new Vector3(returnValue.point.x, returnValue.point.y, 0) : Vector3.zero;
+			return (hit) ? new Vector3(hit.point.x, hit.point.y, 0) : Vector3.zero;
 		}
 		
 		public static Vector3 ConvertInputToWorld(Vector3 startPoint)
@@ -707,23 +702,23 @@ namespace ZalmeRa
             // Each line is put in the form A x + B y = C and solved by Cramer's rule for infinite
             // lines, not segments: (0,0)-(2,2) and (0,2)-(2,0) give a determinant of -8 and meet
             // at (1,1).
-            float slopeA = end1.y - start1.y;
-            float slopeB = start1.x - end1.x;
-            float constantA = slopeA * start1.x + slopeB * start1.y;
+            float a1 = end1.y - start1.y;
+            float b1 = start1.x - end1.x;
+            float c1 = a1 * start1.x + b1 * start1.y;
 
-            float slopeC = end2.y - start2.y;
-            float slopeD = start2.x - end2.x;
-            float constantB = slopeC * start2.x + slopeD * start2.y;
+            float a2 = end2.y - start2.y;
+            float b2 = start2.x - end2.x;
+            float c2 = a2 * start2.x + b2 * start2.y;
 
-            float determinant = (slopeA * slopeD) - (slopeC * slopeB);
+            float determinant = (a1 * b2) - (a2 * b1);
             // Parallel or coincident lines give a zero determinant and return (0,0), the same as a
             // real crossing at the origin.
             if (determinant == 0) 
                 return new Vector2(0,0);
             else
             {
-                return new Vector2((slopeD * constantA - slopeB * constantB) / determinant,
-                    (slopeA * constantB - slopeC * constantA) / determinant);
+                return new Vector2((b2 * c1 - b1 * c2) / determinant,
+                    (a1 * c2 - a2 * c1) / determinant);
             }
         }
 	}

@@ -40,8 +40,7 @@ namespace ZalmeRa
 			float x = float.Parse(split[0]);
 			float y = float.Parse(split[1]);
 			float z = float.Parse(split[2]);
-			Vector3 returnValue = new Vector3(x,y,z);
-			return returnValue;
+			return new Vector3(x,y,z);
 		}
 
 	}

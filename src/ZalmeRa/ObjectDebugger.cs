@@ -16,7 +16,7 @@ namespace ZalmeRa
 
         private static List<ObjectLabel> bubbles = new List<ObjectLabel>();
 
-        public static void Log(GameObject sender, string theValue, int id)
+        public static void Log(GameObject sender, string message, int id)
         {
             if (infoBubble == null)
             {
@@ -34,26 +34,26 @@ namespace ZalmeRa
                         // lines lands at index 2.
                         if (bubbles[i].messages.Count < id + 1)
                         {
-                            bubbles[i].messages.Add(theValue);
+                            bubbles[i].messages.Add(message);
                         }
                         else
                         {
-                            bubbles[i].messages[id] = theValue;
+                            bubbles[i].messages[id] = message;
                         }
                         return;
                     }
                 }
 
                 // adding it if it hasn't been found already
-                bubbles.Add((ObjectLabel)MonoBehaviour.Instantiate(infoBubble));
-                bubbles[bubbles.Count - 1].messages.Add(theValue);
+                bubbles.Add(MonoBehaviour.Instantiate(infoBubble));
+                bubbles[bubbles.Count - 1].messages.Add(message);
                 bubbles[bubbles.Count - 1].target = sender.transform;
                 bubbles[bubbles.Count - 1].uniqueID = sender.GetInstanceID();
             }
         }
-        public static void RemoveObject(ObjectLabel theObject)
+        public static void RemoveObject(ObjectLabel label)
         {
-            bubbles.Remove(theObject);
+            bubbles.Remove(label);
         }
     }
 }
