@@ -43,11 +43,11 @@ namespace Braroria
 		public static int blockCount = 0;
 
 		/// <summary>
-		/// faceCount is the index of the next render vertex. solidFaceCount and triggerFaceCount do
+		/// vertexCount is the index of the next render vertex. solidVertexCount and triggerVertexCount do
 		/// the same for the two collider vertex lists. Each must match the count of its own vertex
 		/// list, or the triangle indices point at the wrong vertices.
 		/// </summary>
-		private int faceCount, solidFaceCount, triggerFaceCount;
+		private int vertexCount, solidVertexCount, triggerVertexCount;
 		
 		private Mesh mesh;
 		private Vector3[] vertices;
@@ -157,7 +157,7 @@ namespace Braroria
 				this.triggerColliderVerticesList.Clear();
 				this.triggerColliderFacesList.Clear();
 				
-				this.faceCount = this.solidFaceCount = this.triggerFaceCount = 0;
+				this.vertexCount = this.solidVertexCount = this.triggerVertexCount = 0;
 				
 				Direction uvDirection = Direction.Front;
 				Direction leftDirection = Direction.Left;
@@ -371,9 +371,9 @@ namespace Braroria
 		private void AddColliderAndUVS(Block block, ColliderType colliderType, Direction uvDirection){
 			if(colliderType == ColliderType.Cube){
 				if(block.colliderIsTrigger){
-					this.GenerateColliderFace(ref this.triggerColliderVerticesList, ref this.triggerColliderFacesList, ref this.triggerFaceCount);
+					this.GenerateColliderFace(ref this.triggerColliderVerticesList, ref this.triggerColliderFacesList, ref this.triggerVertexCount);
 				}else{
-					this.GenerateColliderFace(ref this.solidColliderVerticesList, ref this.solidColliderFacesList, ref this.solidFaceCount);
+					this.GenerateColliderFace(ref this.solidColliderVerticesList, ref this.solidColliderFacesList, ref this.solidVertexCount);
 				}
 			}
 			this.AddUVS(block, uvDirection);
@@ -479,7 +479,7 @@ namespace Braroria
 		}
 		
 		private void CreateLeftFace(Block block, int x, int y, int z, ColliderType colliderType, Direction uvDirection){
-			this.CreateLeftFace((float)x,(float)y,(float)z);
+			this.CreateLeftFace(x,y,z);
 			this.AddColliderAndUVS(block, colliderType, uvDirection);			
 		}
 		
@@ -491,7 +491,7 @@ namespace Braroria
 		}
 		
 		private void CreateFlippedLeftFace(Block block, int x, int y, int z, Direction uvDirection){
-			this.CreateLeftFace((float)x,(float)y,(float)z);
+			this.CreateLeftFace(x,y,z);
 			this.AddFlippedUVS(block, ChunkManager.Instance.GetTextureIndex(block, uvDirection));
 		}
 		
@@ -503,21 +503,21 @@ namespace Braroria
 		
 		/// <summary>
 		/// This adds the UVs and the two triangles, (0,1,3) and (1,2,3), for the last four vertices
-		/// added. faceCount moves forward by 4, so it must be called exactly once per quad.
+		/// added. vertexCount moves forward by 4, so it must be called exactly once per quad.
 		/// </summary>
 		private void AddUVS(Block block, int textureIndex){
-			this.uvList.Add(new Vector3(0f, 0f, (float)textureIndex));
-			this.uvList.Add(new Vector3(1f, 0f, (float)textureIndex));
-			this.uvList.Add(new Vector3(1f, 1f, (float)textureIndex));
-			this.uvList.Add(new Vector3(0f, 1f, (float)textureIndex));
+			this.uvList.Add(new Vector3(0f, 0f, textureIndex));
+			this.uvList.Add(new Vector3(1f, 0f, textureIndex));
+			this.uvList.Add(new Vector3(1f, 1f, textureIndex));
+			this.uvList.Add(new Vector3(0f, 1f, textureIndex));
 			
-			this.faceList[block.materialIndex].Add(this.faceCount); 	
-			this.faceList[block.materialIndex].Add(this.faceCount+1); 	
-			this.faceList[block.materialIndex].Add(this.faceCount+3); 	
-			this.faceList[block.materialIndex].Add(this.faceCount+1); 	
-			this.faceList[block.materialIndex].Add(this.faceCount+2); 	
-			this.faceList[block.materialIndex].Add(this.faceCount+3);
-			this.faceCount += 4;
+			this.faceList[block.materialIndex].Add(this.vertexCount); 	
+			this.faceList[block.materialIndex].Add(this.vertexCount+1); 	
+			this.faceList[block.materialIndex].Add(this.vertexCount+3); 	
+			this.faceList[block.materialIndex].Add(this.vertexCount+1); 	
+			this.faceList[block.materialIndex].Add(this.vertexCount+2); 	
+			this.faceList[block.materialIndex].Add(this.vertexCount+3);
+			this.vertexCount += 4;
 		}
 
 		/// <summary>
@@ -526,18 +526,18 @@ namespace Braroria
 		/// </summary>
 		private void AddUVS(Block block, int textureIndex, float xScale)
 		{
-			this.uvList.Add(new Vector3(0f, 0f, (float)textureIndex));
-			this.uvList.Add(new Vector3(xScale, 0f, (float)textureIndex));
-			this.uvList.Add(new Vector3(xScale, 1f, (float)textureIndex));
-			this.uvList.Add(new Vector3(0f, 1f, (float)textureIndex));
+			this.uvList.Add(new Vector3(0f, 0f, textureIndex));
+			this.uvList.Add(new Vector3(xScale, 0f, textureIndex));
+			this.uvList.Add(new Vector3(xScale, 1f, textureIndex));
+			this.uvList.Add(new Vector3(0f, 1f, textureIndex));
 
-			this.faceList[block.materialIndex].Add(this.faceCount); 	
-			this.faceList[block.materialIndex].Add(this.faceCount+1); 	
-			this.faceList[block.materialIndex].Add(this.faceCount+3); 	
-			this.faceList[block.materialIndex].Add(this.faceCount+1); 	
-			this.faceList[block.materialIndex].Add(this.faceCount+2); 	
-			this.faceList[block.materialIndex].Add(this.faceCount+3);
-			this.faceCount += 4;
+			this.faceList[block.materialIndex].Add(this.vertexCount); 	
+			this.faceList[block.materialIndex].Add(this.vertexCount+1); 	
+			this.faceList[block.materialIndex].Add(this.vertexCount+3); 	
+			this.faceList[block.materialIndex].Add(this.vertexCount+1); 	
+			this.faceList[block.materialIndex].Add(this.vertexCount+2); 	
+			this.faceList[block.materialIndex].Add(this.vertexCount+3);
+			this.vertexCount += 4;
 		}
 
 		/// <summary>
@@ -545,37 +545,37 @@ namespace Braroria
 		/// corners face the other way. The V coordinates are mirrored to match.
 		/// </summary>
 		private void AddFlippedUVS(Block block, int textureIndex){
-			this.uvList.Add(new Vector3(0f, 1f, (float)textureIndex));
-			this.uvList.Add(new Vector3(1f, 1f, (float)textureIndex));
-			this.uvList.Add(new Vector3(1f, 0f, (float)textureIndex));
-			this.uvList.Add(new Vector3(0f, 0f, (float)textureIndex));
+			this.uvList.Add(new Vector3(0f, 1f, textureIndex));
+			this.uvList.Add(new Vector3(1f, 1f, textureIndex));
+			this.uvList.Add(new Vector3(1f, 0f, textureIndex));
+			this.uvList.Add(new Vector3(0f, 0f, textureIndex));
 			
-			this.faceList[block.materialIndex].Add(this.faceCount+3);
-			this.faceList[block.materialIndex].Add(this.faceCount+2);
-			this.faceList[block.materialIndex].Add(this.faceCount+1);
-			this.faceList[block.materialIndex].Add(this.faceCount+3);
-			this.faceList[block.materialIndex].Add(this.faceCount+1);
-			this.faceList[block.materialIndex].Add(this.faceCount);
-			this.faceCount += 4;
+			this.faceList[block.materialIndex].Add(this.vertexCount+3);
+			this.faceList[block.materialIndex].Add(this.vertexCount+2);
+			this.faceList[block.materialIndex].Add(this.vertexCount+1);
+			this.faceList[block.materialIndex].Add(this.vertexCount+3);
+			this.faceList[block.materialIndex].Add(this.vertexCount+1);
+			this.faceList[block.materialIndex].Add(this.vertexCount);
+			this.vertexCount += 4;
 		}
 
 		/// <summary>
 		/// This copies the four most recent render vertices into a collider list as one quad with
 		/// the same triangle pattern. The caller must add those four vertices just before the call.
 		/// </summary>
-		private void GenerateColliderFace(ref List<Vector3> vertices, ref List<int> faceList, ref int faceCount){
+		private void GenerateColliderFace(ref List<Vector3> vertices, ref List<int> faceList, ref int vertexCount){
 			vertices.Add(verticeList[verticeList.Count-4]);
 			vertices.Add(verticeList[verticeList.Count-3]);
 			vertices.Add(verticeList[verticeList.Count-2]);
 			vertices.Add(verticeList[verticeList.Count-1]);
 			
-			faceList.Add(faceCount+0);
-			faceList.Add(faceCount+1);
-			faceList.Add(faceCount+3);
-			faceList.Add(faceCount+1);
-			faceList.Add(faceCount+2);
-			faceList.Add(faceCount+3);
-			faceCount = faceCount + 4;
+			faceList.Add(vertexCount+0);
+			faceList.Add(vertexCount+1);
+			faceList.Add(vertexCount+3);
+			faceList.Add(vertexCount+1);
+			faceList.Add(vertexCount+2);
+			faceList.Add(vertexCount+3);
+			vertexCount = vertexCount + 4;
 		}
 		
 		/* Special Blocks */
@@ -584,12 +584,12 @@ namespace Braroria
 			int textureIndex = ChunkManager.Instance.GetTextureIndex(block, Direction.Top);
 			
 			float[] waterHeight = new float[8];
-			float[] lowestPoint = new float[4];
+			float[] cornerHeight = new float[4];
 			bool[] waterOverlap = new bool[4];
 
-			bool[] hiddenUnderBlock = new bool[8];
+			bool[] sideIsAir = new bool[8];
 			bool[] airAdjacent = new bool[8];
-			bool[] uncalculatedBlock = new bool[8];
+			bool[] sideIsBlock = new bool[8];
 
 			Block tempBlock;
 			
@@ -598,8 +598,8 @@ namespace Braroria
 			// WaterManager heights are absolute, indexed by world column, which is the chunk
 			// origin plus the local coordinates. Taking off the chunk's base makes them local, and
 			// the next subtraction makes the height relative to this block.
-			float currentWaterHeight = (float)WaterManager.Instance.GetWaterHeight(chunk.indexX + x, chunk.indexZ + z) - chunk.indexY; 
-			float tempHeight = 0, yFrontLeft = 0, yFrontRight = 0, yBackLeft = 0, yBackRight = 0;
+			float currentWaterHeight = WaterManager.Instance.GetWaterHeight(chunk.indexX + x, chunk.indexZ + z) - chunk.indexY; 
+			float tempHeight = 0, frontEdgeOffset = 0, rightEdgeOffset = 0, leftEdgeOffset = 0, backEdgeOffset = 0;
 			
 			currentWaterHeight -= y;
 			
@@ -609,7 +609,7 @@ namespace Braroria
 				{
 					if(i == 0 && j == 0) continue;
 					
-					tempHeight = (float)WaterManager.Instance.GetWaterHeight(chunk.indexX + x + j, chunk.indexZ + z + i) - chunk.indexY; 
+					tempHeight = WaterManager.Instance.GetWaterHeight(chunk.indexX + x + j, chunk.indexZ + z + i) - chunk.indexY; 
 					
 					// A neighbour with water gets its height relative to this block, clamped at
 					// zero. A neighbour whose water floor lies below this block's level counts as
@@ -634,14 +634,14 @@ namespace Braroria
 					else // no water so check block for decoration check
 					{
 						// With no water, the neighbour copies this block's own height.
-						// hiddenUnderBlock is true when the cell beside is air. uncalculatedBlock
+						// sideIsAir is true when the cell beside is air. sideIsBlock
 						// is true when it holds something other than air or Uncalculated.
 						// airAdjacent is true when the cell below that neighbour is air or a
 						// decoration, so the water can spill down there.
 						tempBlock = chunk.GetBlock(x + j, (int)y, z + i);
 						
-						hiddenUnderBlock[count] = tempBlock.type == BlockType.Air ? true : false;
-						uncalculatedBlock[count] = tempBlock.type != BlockType.Air && tempBlock.type != BlockType.Uncalculated ? true : false;
+						sideIsAir[count] = tempBlock.type == BlockType.Air ? true : false;
+						sideIsBlock[count] = tempBlock.type != BlockType.Air && tempBlock.type != BlockType.Uncalculated ? true : false;
 						
 						waterHeight[count] = currentWaterHeight;
 						
@@ -659,63 +659,63 @@ namespace Braroria
 			// has height 0, the corner sits at the block base. Otherwise it takes the highest of
 			// the four. A value above 1 drops by one and marks an overlap. For example, heights of
 			// 1.4, 1.2, 1.0 and 0.8 give 1.4, then 0.4 with an overlap.
-			if(waterHeight[0] == 0 || waterHeight[1] == 0 || waterHeight[3] == 0) // Forward Left	
+			if(waterHeight[ForwardLeft] == 0 || waterHeight[Forward] == 0 || waterHeight[Left] == 0) // Forward Left	
 			{ 	
-				lowestPoint[0] = 0; 
+				cornerHeight[0] = 0; 
 			}
 			else
 			{
-				lowestPoint[0] = Mathf.Max(new float[] { waterHeight[0], waterHeight[1], waterHeight[3], currentWaterHeight });
+				cornerHeight[0] = Mathf.Max(new float[] { waterHeight[ForwardLeft], waterHeight[Forward], waterHeight[Left], currentWaterHeight });
 				
 				// add water overlay to create a smooth transition between different water heights
-				if(lowestPoint[0] > 1)
+				if(cornerHeight[0] > 1)
 				{
-					lowestPoint[0]--;
+					cornerHeight[0]--;
 					waterOverlap[0] = true;		
 				}
 			}
 			
-			if(waterHeight[1] == 0 || waterHeight[2] == 0 || waterHeight[4] == 0) // Forward Right
+			if(waterHeight[Forward] == 0 || waterHeight[ForwardRight] == 0 || waterHeight[Right] == 0) // Forward Right
 			{
-				lowestPoint[1] = 0;
+				cornerHeight[1] = 0;
 			}
 			else
 			{
-				lowestPoint[1] = Mathf.Max(new float[] { waterHeight[1], waterHeight[2], waterHeight[4], currentWaterHeight });
+				cornerHeight[1] = Mathf.Max(new float[] { waterHeight[Forward], waterHeight[ForwardRight], waterHeight[Right], currentWaterHeight });
 				
-				if(lowestPoint[1] > 1)
+				if(cornerHeight[1] > 1)
 				{
-					lowestPoint[1]--;
+					cornerHeight[1]--;
 					waterOverlap[1] = true;					
 				}
 			}
 			
-			if(waterHeight[3] == 0 || waterHeight[5] == 0 || waterHeight[6] == 0) // Back Left
+			if(waterHeight[Left] == 0 || waterHeight[BackLeft] == 0 || waterHeight[Back] == 0) // Back Left
 			{
-				lowestPoint[2] = 0;
+				cornerHeight[2] = 0;
 			}
 			else
 			{
-				lowestPoint[2] = Mathf.Max(new float[] { waterHeight[3], waterHeight[5], waterHeight[6], currentWaterHeight });
+				cornerHeight[2] = Mathf.Max(new float[] { waterHeight[Left], waterHeight[BackLeft], waterHeight[Back], currentWaterHeight });
 				
-				if(lowestPoint[2] > 1)
+				if(cornerHeight[2] > 1)
 				{
-					lowestPoint[2]--;
+					cornerHeight[2]--;
 					waterOverlap[2] = true;					
 				}
 			}
 			
-			if(waterHeight[4] == 0 || waterHeight[6] == 0 || waterHeight[7] == 0) // Back Right
+			if(waterHeight[Right] == 0 || waterHeight[Back] == 0 || waterHeight[BackRight] == 0) // Back Right
 			{
-				lowestPoint[3] = 0;
+				cornerHeight[3] = 0;
 			}
 			else
 			{
-				lowestPoint[3] = Mathf.Max(new float[] { waterHeight[4], waterHeight[6], waterHeight[7], currentWaterHeight });
+				cornerHeight[3] = Mathf.Max(new float[] { waterHeight[Right], waterHeight[Back], waterHeight[BackRight], currentWaterHeight });
 				
-				if(lowestPoint[3] > 1)
+				if(cornerHeight[3] > 1)
 				{
-					lowestPoint[3]--;	
+					cornerHeight[3]--;	
 					waterOverlap[3] = true;										
 				}
 			}
@@ -732,49 +732,49 @@ namespace Braroria
 			
 			if(waterOverlap[1] && waterOverlap[3])
 			{
-				yFrontRight = -WaterOverlapWidth;
+				rightEdgeOffset = -WaterOverlapWidth;
 				forthTopRight.x -= WaterOverlapWidth;
 				backTopRight.x -= WaterOverlapWidth;
 			}
 			if(waterOverlap[0] && waterOverlap[2])
 			{
-				yBackLeft = WaterOverlapWidth;
+				leftEdgeOffset = WaterOverlapWidth;
 				forthTopLeft.x += WaterOverlapWidth;
 				backTopLeft.x += WaterOverlapWidth;
 			}
 			
 			if(waterOverlap[0] && waterOverlap[1])
 			{
-				yFrontLeft = -WaterOverlapWidth;
+				frontEdgeOffset = -WaterOverlapWidth;
 				forthTopLeft.z -= WaterOverlapWidth;
 				forthTopRight.z -= WaterOverlapWidth;
 				
-				if(waterHeight[2] > 0 && waterHeight[2] < 1)	
+				if(waterHeight[ForwardRight] > 0 && waterHeight[ForwardRight] < 1)	
 				{
-					if(!uncalculatedBlock[2] || !uncalculatedBlock[4])
+					if(!sideIsBlock[ForwardRight] || !sideIsBlock[Right])
 					{
 						backTopRight.x = forthTopRight.x = 0.6f;
 					}
 				}
 				
-				if(waterHeight[0] < 1 && waterHeight[3] < 1)
+				if(waterHeight[ForwardLeft] < 1 && waterHeight[Left] < 1)
 				{
-					yBackLeft = -WaterOverlapWidth;
+					leftEdgeOffset = -WaterOverlapWidth;
 					forthTopLeft.x = backTopLeft.x = -0.6f;
 				}
 			}
 			
 			if(waterOverlap[2] && waterOverlap[3])
 			{
-				yBackRight = WaterOverlapWidth;
+				backEdgeOffset = WaterOverlapWidth;
 				backTopLeft.z += WaterOverlapWidth;
 				backTopRight.z = -0.4f;
 			}
 			
 			if(waterOverlap[0] && !waterOverlap[1] && !waterOverlap[2] && !waterOverlap[3])
 			{
-				yBackLeft = WaterOverlapWidth;
-				yFrontLeft = -WaterOverlapWidth;
+				leftEdgeOffset = WaterOverlapWidth;
+				frontEdgeOffset = -WaterOverlapWidth;
 				backTopLeft.x = -0.4f;
 				forthTopLeft.x = -0.4f;
 				forthTopLeft.z = 0.4f;
@@ -783,8 +783,8 @@ namespace Braroria
 			
 			if(waterOverlap[2] && !waterOverlap[0] && !waterOverlap[1] && !waterOverlap[3]) 
 			{
-				yFrontRight = WaterOverlapWidth;
-				yFrontLeft = -WaterOverlapWidth;
+				rightEdgeOffset = WaterOverlapWidth;
+				frontEdgeOffset = -WaterOverlapWidth;
 				backTopRight.x = 0.6f;
 				forthTopRight.x = 0.6f;
 				forthTopRight.z = 0.6f;
@@ -793,8 +793,8 @@ namespace Braroria
 			
 			if(waterOverlap[1] && !waterOverlap[0] && !waterOverlap[2] && !waterOverlap[3])
 			{
-				yFrontRight = WaterOverlapWidth;
-				yFrontLeft = -WaterOverlapWidth;
+				rightEdgeOffset = WaterOverlapWidth;
+				frontEdgeOffset = -WaterOverlapWidth;
 				backTopRight.x = 0.4f;
 				forthTopRight.x = 0.4f;
 				forthTopRight.z = 0.4f;
@@ -803,8 +803,8 @@ namespace Braroria
 			
 			if(waterOverlap[3] && !waterOverlap[0] && !waterOverlap[1] && !waterOverlap[2])
 			{
-				yFrontRight = WaterOverlapWidth;
-				yFrontLeft = -WaterOverlapWidth;
+				rightEdgeOffset = WaterOverlapWidth;
+				frontEdgeOffset = -WaterOverlapWidth;
 				forthTopRight.x = 0.4f;
 				backTopRight.x = 0.4f;
 				backTopRight.z = -0.4f;
@@ -812,62 +812,62 @@ namespace Braroria
 			}
 			
 			/* cut corner off where waterfalls overlap	*/
-			if(waterHeight[1] > 1 && waterHeight[2] < 1 && waterHeight[3] < 1 && yFrontLeft < 0)
-				yFrontRight = WaterOverlapWidth;
+			if(waterHeight[Forward] > 1 && waterHeight[ForwardRight] < 1 && waterHeight[Left] < 1 && frontEdgeOffset < 0)
+				rightEdgeOffset = WaterOverlapWidth;
 			
-			if(waterHeight[5] < 1 && waterHeight[6] < 1 && waterHeight[3] > 1)
-				yBackRight = -WaterOverlapWidth;
+			if(waterHeight[BackLeft] < 1 && waterHeight[Back] < 1 && waterHeight[Left] > 1)
+				backEdgeOffset = -WaterOverlapWidth;
 			
-			if(waterHeight[4] > 1 && waterHeight[7] < 1 && waterHeight[6] < 1)
+			if(waterHeight[Right] > 1 && waterHeight[BackRight] < 1 && waterHeight[Back] < 1)
 			{
-				yBackRight = -WaterOverlapWidth;
+				backEdgeOffset = -WaterOverlapWidth;
 				backTopRight.z = -0.6f;
 			}
 			
-			if(waterHeight[4] > 1 && waterHeight[2] < 1 && waterHeight[1] < 1)
+			if(waterHeight[Right] > 1 && waterHeight[ForwardRight] < 1 && waterHeight[Forward] < 1)
 			{
-				yFrontLeft = WaterOverlapWidth;
+				frontEdgeOffset = WaterOverlapWidth;
 				forthTopRight.z = 0.6f;
 				forthTopLeft.z = 0.6f;
 			}
 			
-			if(waterHeight[6] > 1 & waterHeight[5] < 1 && waterHeight[3] < 1)
+			if(waterHeight[Back] > 1 & waterHeight[BackLeft] < 1 && waterHeight[Left] < 1)
 			{
-				yBackLeft = -WaterOverlapWidth;
+				leftEdgeOffset = -WaterOverlapWidth;
 				forthTopLeft.x = backTopLeft.x = -0.6f;
 			}
 			
-			if(hiddenUnderBlock[Forward])
+			if(sideIsAir[Forward])
 			{
-				yFrontLeft = WaterOverlapWidth;
+				frontEdgeOffset = WaterOverlapWidth;
 				forthTopLeft.z = 0.6f;
 				forthTopRight.z = 0.6f;
 				
-				if(waterHeight[4] == 0)
-					yFrontRight = WaterOverlapWidth;
+				if(waterHeight[Right] == 0)
+					rightEdgeOffset = WaterOverlapWidth;
 				
-				if(waterHeight[3] == 0)
-					yBackLeft = WaterOverlapWidth;
+				if(waterHeight[Left] == 0)
+					leftEdgeOffset = WaterOverlapWidth;
 			}
 			
-			if(hiddenUnderBlock[Back])
+			if(sideIsAir[Back])
 			{
-				yBackRight = -WaterOverlapWidth;
+				backEdgeOffset = -WaterOverlapWidth;
 				backTopLeft.y = 0;
 				backTopRight.y = 0;
 				backTopLeft.z = -0.6f;
 				backTopRight.z = -0.6f;
 				
-				if(waterHeight[4] == 0)
-					yFrontRight = WaterOverlapWidth;
+				if(waterHeight[Right] == 0)
+					rightEdgeOffset = WaterOverlapWidth;
 				
-				if(waterHeight[3] == 0)
-					yBackLeft = WaterOverlapWidth;
+				if(waterHeight[Left] == 0)
+					leftEdgeOffset = WaterOverlapWidth;
 			}
 			
-			if(hiddenUnderBlock[Left])
+			if(sideIsAir[Left])
 			{
-				yBackLeft = -WaterOverlapWidth;
+				leftEdgeOffset = -WaterOverlapWidth;
 				backTopLeft.y = 0;
 				forthTopLeft.y = 0;
 				backTopLeft.x = -0.6f;
@@ -875,9 +875,9 @@ namespace Braroria
 				
 			}
 			
-			if(hiddenUnderBlock[Right])
+			if(sideIsAir[Right])
 			{
-				yFrontRight = WaterOverlapWidth;
+				rightEdgeOffset = WaterOverlapWidth;
 				forthTopRight.y = 0;
 				backTopRight.y = 0;
 				forthTopRight.x = 0.6f;
@@ -891,38 +891,38 @@ namespace Braroria
 			
 			// if point walling
 			
-			if(waterHeight[0] == 0 && waterHeight[3] > 0 && waterHeight[1] > 0)
+			if(waterHeight[ForwardLeft] == 0 && waterHeight[Left] > 0 && waterHeight[Forward] > 0)
 			{
 				forthTopLeft.x = -0.6f;
 				forthTopLeft.y = WaterOverlapWidth;
 				forthTopLeft.z = 0.6f;
 			}
 			
-			if(waterHeight[0] > 1 && waterHeight[1] < 1)
+			if(waterHeight[ForwardLeft] > 1 && waterHeight[Forward] < 1)
 			{
 				forthTopRight.z = .5f;
 			}
 			
-			if(waterHeight[5] == 0 && waterHeight[3] > 0 && waterHeight[6] > 0)
+			if(waterHeight[BackLeft] == 0 && waterHeight[Left] > 0 && waterHeight[Back] > 0)
 			{
 				backTopLeft.x = -0.6f;
 				backTopLeft.y = WaterOverlapWidth;
 				backTopLeft.z = -0.6f;
 			}
 			
-			if(waterHeight[3] > 1 && waterHeight[6] < 1)
+			if(waterHeight[Left] > 1 && waterHeight[Back] < 1)
 			{
 				backTopLeft.z = -0.6f;
 			}
 			
-			if(waterHeight[2] == 0 && waterHeight[4] > 0 && waterHeight[1] > 0)
+			if(waterHeight[ForwardRight] == 0 && waterHeight[Right] > 0 && waterHeight[Forward] > 0)
 			{
 				forthTopRight.x = 0.6f;
 				forthTopRight.y = WaterOverlapWidth;
 				forthTopRight.z = 0.6f;
 			}
 			
-			if(waterHeight[7] == 0 && waterHeight[4] > 0 && waterHeight[6] > 0)
+			if(waterHeight[BackRight] == 0 && waterHeight[Right] > 0 && waterHeight[Back] > 0)
 			{
 				backTopRight.x = 0.6f;
 				backTopRight.y = WaterOverlapWidth;
@@ -933,13 +933,13 @@ namespace Braroria
 			 *	Shunt
 			 */
 			
-			if(waterHeight[4] == 0 || airAdjacent[4])
+			if(waterHeight[Right] == 0 || airAdjacent[Right])
  			{
 				forthTopRight.x = 0.6f;
 				
-				if(waterHeight[2] > 0 && !hiddenUnderBlock[2])
+				if(waterHeight[ForwardRight] > 0 && !sideIsAir[ForwardRight])
 				{
-					if(!uncalculatedBlock[2] || !uncalculatedBlock[4])
+					if(!sideIsBlock[ForwardRight] || !sideIsBlock[Right])
 					{
 						forthTopRight.z = 0.4f;	
 					}	
@@ -947,26 +947,26 @@ namespace Braroria
 				
 				backTopRight.x = 0.6f;
 				
-				if(!hiddenUnderBlock[4] || airAdjacent[4])
+				if(!sideIsAir[Right] || airAdjacent[Right])
 				{
-					if(!hiddenUnderBlock[7] && !airAdjacent[6])
+					if(!sideIsAir[BackRight] && !airAdjacent[Back])
 						backTopRight.y = WaterOverlapWidth;
 					
-					if(!hiddenUnderBlock[2] && waterHeight[4] == 0)
+					if(!sideIsAir[ForwardRight] && waterHeight[Right] == 0)
 						forthTopRight.y = WaterOverlapWidth;
 				}
 				
-				if(waterHeight[7] > 0 && !hiddenUnderBlock[7])
+				if(waterHeight[BackRight] > 0 && !sideIsAir[BackRight])
 					backTopRight.z = -0.4f;
 			}
 			
-			if(waterHeight[3] == 0 || airAdjacent[3])
+			if(waterHeight[Left] == 0 || airAdjacent[Left])
 			{
 				forthTopLeft.x = -0.6f;
 				
-				if(waterHeight[0] > 0 && !hiddenUnderBlock[0])
+				if(waterHeight[ForwardLeft] > 0 && !sideIsAir[ForwardLeft])
 				{
-					if(!uncalculatedBlock[0] || !uncalculatedBlock[3])
+					if(!sideIsBlock[ForwardLeft] || !sideIsBlock[Left])
 					{
 						forthTopLeft.z = .4f; 
 					}	
@@ -974,57 +974,57 @@ namespace Braroria
 				
 				backTopLeft.x = -0.6f;
 				
-				if(!hiddenUnderBlock[3] || airAdjacent[3])
+				if(!sideIsAir[Left] || airAdjacent[Left])
 				{
-					if(!hiddenUnderBlock[5] && !airAdjacent[6])
+					if(!sideIsAir[BackLeft] && !airAdjacent[Back])
 						backTopLeft.y = WaterOverlapWidth;
 					
-					if(!hiddenUnderBlock[0] && waterHeight[3] == 0)
+					if(!sideIsAir[ForwardLeft] && waterHeight[Left] == 0)
 						forthTopLeft.y = WaterOverlapWidth;
 				}
 				
-				if(waterHeight[5] > 0 && !hiddenUnderBlock[5])
+				if(waterHeight[BackLeft] > 0 && !sideIsAir[BackLeft])
 					backTopLeft.z = -0.4f;
 			}
 			
-			if(waterHeight[6] == 0 || airAdjacent[6])
+			if(waterHeight[Back] == 0 || airAdjacent[Back])
 			{
-				yBackRight = 0;
+				backEdgeOffset = 0;
 				
-				if(waterHeight[5] > 0 && !hiddenUnderBlock[5])
+				if(waterHeight[BackLeft] > 0 && !sideIsAir[BackLeft])
 				{
-					if(!uncalculatedBlock[5] || !uncalculatedBlock[3])
+					if(!sideIsBlock[BackLeft] || !sideIsBlock[Left])
 					{
 						backTopLeft.x = -0.4f;
 					}	
 				}
 				
-				if(waterHeight[7] > 0 && !hiddenUnderBlock[7])
+				if(waterHeight[BackRight] > 0 && !sideIsAir[BackRight])
 				{
-					if(!uncalculatedBlock[7] || !uncalculatedBlock[4])
+					if(!sideIsBlock[BackRight] || !sideIsBlock[Right])
 					{
 						backTopRight.x = .4f;
 					}	
 				}
 				
-				if(!hiddenUnderBlock[3] && !hiddenUnderBlock[5])
+				if(!sideIsAir[Left] && !sideIsAir[BackLeft])
                     backTopLeft.y = WaterOverlapWidth;
 				
 				backTopLeft.z = -0.6f;
 				backTopRight.z = -0.6f;
 				
-				if(!airAdjacent[6] && !hiddenUnderBlock[4])
+				if(!airAdjacent[Back] && !sideIsAir[Right])
 					backTopRight.y = WaterOverlapWidth;
 			
 			}
 			
-			if(waterHeight[1] == 0 || airAdjacent[1])
+			if(waterHeight[Forward] == 0 || airAdjacent[Forward])
 			{
-				yFrontLeft = 0;
+				frontEdgeOffset = 0;
 				
-				if(waterHeight[2] > 0 && !hiddenUnderBlock[2])
+				if(waterHeight[ForwardRight] > 0 && !sideIsAir[ForwardRight])
 				{
-					if(!uncalculatedBlock[2] || !uncalculatedBlock[4])
+					if(!sideIsBlock[ForwardRight] || !sideIsBlock[Right])
 					{
 						forthTopRight.x = 0.4f;
 					}	
@@ -1033,12 +1033,12 @@ namespace Braroria
                 forthTopRight.z = 0.6f;
                 forthTopLeft.z = 0.6f;
 
-                if(!airAdjacent[1])
+                if(!airAdjacent[Forward])
 				{
-					if(!hiddenUnderBlock[3])
+					if(!sideIsAir[Left])
                         forthTopLeft.y = WaterOverlapWidth;
 
-                    if(!hiddenUnderBlock[4])
+                    if(!sideIsAir[Right])
                         forthTopRight.y = WaterOverlapWidth;
 				}
 			}
@@ -1056,13 +1056,13 @@ namespace Braroria
 				y--;
 				x++;
 					
-				if(waterHeight[1] == 0)
-					yFrontLeft = WaterOverlapWidth;
+				if(waterHeight[Forward] == 0)
+					frontEdgeOffset = WaterOverlapWidth;
 				
 				if(waterHeight[Back] == 0)
-					yBackRight = -WaterOverlapWidth;
+					backEdgeOffset = -WaterOverlapWidth;
 
-				forthBottomLeftOffset.y = lowestPoint[3];
+				forthBottomLeftOffset.y = cornerHeight[3];
 				
 			}
 			else
@@ -1073,44 +1073,44 @@ namespace Braroria
 			// This is a wall quad on the right, 0.1 outside the edge, running from the base up to
 			// the corner heights. It is emitted only when that side is next to air and does not
 			// spill down.
-			if(hiddenUnderBlock[Right] && !airAdjacent[Right])
+			if(sideIsAir[Right] && !airAdjacent[Right])
 			{
-				this.verticeList.Add(new Vector3(x+0.5f+WaterOverlapWidth, y + lowestPoint[3], z-0.5f+(hiddenUnderBlock[Back] ? yBackRight : 0)));
-				this.verticeList.Add(new Vector3(x+0.5f+WaterOverlapWidth, y + lowestPoint[Forward], z+0.5f+(hiddenUnderBlock[Forward] ? yFrontLeft : 0)));
-				this.verticeList.Add(new Vector3(x+0.5f+WaterOverlapWidth, y + 0, z+0.5f+(hiddenUnderBlock[Forward] ? yFrontLeft : 0)));
-				this.verticeList.Add(new Vector3(x+0.5f+WaterOverlapWidth, y + 0, z-0.5f+(hiddenUnderBlock[Back] ? yBackRight : 0)));
+				this.verticeList.Add(new Vector3(x+0.5f+WaterOverlapWidth, y + cornerHeight[3], z-0.5f+(sideIsAir[Back] ? backEdgeOffset : 0)));
+				this.verticeList.Add(new Vector3(x+0.5f+WaterOverlapWidth, y + cornerHeight[1], z+0.5f+(sideIsAir[Forward] ? frontEdgeOffset : 0)));
+				this.verticeList.Add(new Vector3(x+0.5f+WaterOverlapWidth, y + 0, z+0.5f+(sideIsAir[Forward] ? frontEdgeOffset : 0)));
+				this.verticeList.Add(new Vector3(x+0.5f+WaterOverlapWidth, y + 0, z-0.5f+(sideIsAir[Back] ? backEdgeOffset : 0)));
 
 				this.AddUVS(block, textureIndex);
-				this.GenerateColliderFace(ref this.triggerColliderVerticesList, ref this.triggerColliderFacesList, ref this.triggerFaceCount);
+				this.GenerateColliderFace(ref this.triggerColliderVerticesList, ref this.triggerColliderFacesList, ref this.triggerVertexCount);
 			}
 			
 			if(waterOverlap[0] && waterOverlap[2] || airAdjacent[Right])
 			{
-				if(waterHeight[3] > 1)
+				if(waterHeight[Left] > 1)
 				{
-					if(waterHeight[0] < 1)
+					if(waterHeight[ForwardLeft] < 1)
 					{
-						yFrontLeft = WaterOverlapWidth;
+						frontEdgeOffset = WaterOverlapWidth;
 					}
-					if(waterHeight[5] < 1)
+					if(waterHeight[BackLeft] < 1)
 					{
-						yBackRight = -WaterOverlapWidth;
+						backEdgeOffset = -WaterOverlapWidth;
 					}	
 				}
 				
-				this.verticeList.Add(new Vector3(x-0.5f+WaterOverlapWidth, y+1+(hiddenUnderBlock[Back] ? 0 : forthBottomLeftOffset.y), z-0.5f+yBackRight));
+				this.verticeList.Add(new Vector3(x-0.5f+WaterOverlapWidth, y+1+(sideIsAir[Back] ? 0 : forthBottomLeftOffset.y), z-0.5f+backEdgeOffset));
 				
-				if(hiddenUnderBlock[Forward])
+				if(sideIsAir[Forward])
 					forthBottomLeftOffset.y = 0;
 				else if(airAdjacent[Right])
-					forthBottomLeftOffset.y = lowestPoint[Forward];
+					forthBottomLeftOffset.y = cornerHeight[1];
 				
-				this.verticeList.Add(new Vector3(x-0.5f+WaterOverlapWidth, y+1+forthBottomLeftOffset.y, z+0.5f+yFrontLeft));
-				this.verticeList.Add(new Vector3(x-0.5f+WaterOverlapWidth, y+(airAdjacent[Right] ? 0 : lowestPoint[0]), z+0.5f+yFrontLeft));		
-				this.verticeList.Add(new Vector3(x-0.5f+WaterOverlapWidth, y+(airAdjacent[Right] ? 0 : lowestPoint[2]), z-0.5f+yBackRight));	
+				this.verticeList.Add(new Vector3(x-0.5f+WaterOverlapWidth, y+1+forthBottomLeftOffset.y, z+0.5f+frontEdgeOffset));
+				this.verticeList.Add(new Vector3(x-0.5f+WaterOverlapWidth, y+(airAdjacent[Right] ? 0 : cornerHeight[0]), z+0.5f+frontEdgeOffset));		
+				this.verticeList.Add(new Vector3(x-0.5f+WaterOverlapWidth, y+(airAdjacent[Right] ? 0 : cornerHeight[2]), z-0.5f+backEdgeOffset));	
 
 				this.AddUVS(block, textureIndex);
-				this.GenerateColliderFace(ref this.triggerColliderVerticesList, ref this.triggerColliderFacesList, ref this.triggerFaceCount);
+				this.GenerateColliderFace(ref this.triggerColliderVerticesList, ref this.triggerColliderFacesList, ref this.triggerVertexCount);
 			}
 			
 			if(airAdjacent[Right])
@@ -1118,66 +1118,66 @@ namespace Braroria
 				y++;
 				x--;
 				
-				if(waterHeight[1] == 0)
-					yFrontLeft = 0;
+				if(waterHeight[Forward] == 0)
+					frontEdgeOffset = 0;
 				
 				if(waterHeight[Back] == 0)
-					yBackRight = 0;
+					backEdgeOffset = 0;
 			}
 
 			// This is the mirror of the right-side shift, toward x-1 and one lower.
-			if(airAdjacent[3])
+			if(airAdjacent[Left])
 			{
 				y--;
 				x--;	
 			}
 			
-			if(hiddenUnderBlock[3] && !airAdjacent[3])
+			if(sideIsAir[Left] && !airAdjacent[Left])
 			{
-				this.verticeList.Add(new Vector3(x-0.5f-WaterOverlapWidth, y, z-0.5f+(hiddenUnderBlock[Back] ? yBackRight : 0)));
-				this.verticeList.Add(new Vector3(x-0.5f-WaterOverlapWidth, y, z+0.5f+(hiddenUnderBlock[Forward] ? yFrontLeft : 0)));
-				this.verticeList.Add(new Vector3(x-0.5f-WaterOverlapWidth, y+lowestPoint[0], z+0.5f+(hiddenUnderBlock[Forward] ? yFrontLeft : 0)));
-				this.verticeList.Add(new Vector3(x-0.5f-WaterOverlapWidth, y+lowestPoint[2], z-0.5f+(hiddenUnderBlock[Back] ? yBackRight : 0)));	
+				this.verticeList.Add(new Vector3(x-0.5f-WaterOverlapWidth, y, z-0.5f+(sideIsAir[Back] ? backEdgeOffset : 0)));
+				this.verticeList.Add(new Vector3(x-0.5f-WaterOverlapWidth, y, z+0.5f+(sideIsAir[Forward] ? frontEdgeOffset : 0)));
+				this.verticeList.Add(new Vector3(x-0.5f-WaterOverlapWidth, y+cornerHeight[0], z+0.5f+(sideIsAir[Forward] ? frontEdgeOffset : 0)));
+				this.verticeList.Add(new Vector3(x-0.5f-WaterOverlapWidth, y+cornerHeight[2], z-0.5f+(sideIsAir[Back] ? backEdgeOffset : 0)));	
 				
 				this.AddUVS(block, textureIndex);
-				this.GenerateColliderFace(ref this.triggerColliderVerticesList, ref this.triggerColliderFacesList, ref this.triggerFaceCount);
+				this.GenerateColliderFace(ref this.triggerColliderVerticesList, ref this.triggerColliderFacesList, ref this.triggerVertexCount);
 			}
 			
-			if(waterOverlap[1] && waterOverlap[3] || airAdjacent[3])
+			if(waterOverlap[1] && waterOverlap[3] || airAdjacent[Left])
 			{
-				if(waterHeight[4] > 1)
+				if(waterHeight[Right] > 1)
 				{
-					if(waterHeight[2] < 1)
+					if(waterHeight[ForwardRight] < 1)
 					{
-						yFrontLeft = WaterOverlapWidth;
+						frontEdgeOffset = WaterOverlapWidth;
 					}
-					if(waterHeight[7] < 1)
+					if(waterHeight[BackRight] < 1)
 					{
-						yBackRight = -WaterOverlapWidth;
+						backEdgeOffset = -WaterOverlapWidth;
 					}
 				}
 
-				if(hiddenUnderBlock[Forward])
-                    forthBottomLeftOffset.y = lowestPoint[Forward];
+				if(sideIsAir[Forward])
+                    forthBottomLeftOffset.y = cornerHeight[1];
                 else
                     forthBottomLeftOffset.y = WaterOverlapWidth;
 				
-				this.verticeList.Add(new Vector3(x+0.5f-WaterOverlapWidth, y+1+forthBottomLeftOffset.y, z+0.5f+yFrontLeft));
+				this.verticeList.Add(new Vector3(x+0.5f-WaterOverlapWidth, y+1+forthBottomLeftOffset.y, z+0.5f+frontEdgeOffset));
 				
-				if(hiddenUnderBlock[Back])
-                    forthBottomLeftOffset.y = lowestPoint[3];
+				if(sideIsAir[Back])
+                    forthBottomLeftOffset.y = cornerHeight[3];
                 else
                     forthBottomLeftOffset.y = WaterOverlapWidth;
 				
-				this.verticeList.Add(new Vector3(x+0.5f-WaterOverlapWidth, y+1+forthBottomLeftOffset.y, z-0.5f+yBackRight));
-				this.verticeList.Add(new Vector3(x+0.5f-WaterOverlapWidth, y+(airAdjacent[3] ? 0 : lowestPoint[3]) , z-0.5f+yBackRight));
-				this.verticeList.Add(new Vector3(x+0.5f-WaterOverlapWidth, y+(airAdjacent[3] ? 0 : lowestPoint[1]) , z+0.5f+yFrontLeft));
+				this.verticeList.Add(new Vector3(x+0.5f-WaterOverlapWidth, y+1+forthBottomLeftOffset.y, z-0.5f+backEdgeOffset));
+				this.verticeList.Add(new Vector3(x+0.5f-WaterOverlapWidth, y+(airAdjacent[Left] ? 0 : cornerHeight[3]) , z-0.5f+backEdgeOffset));
+				this.verticeList.Add(new Vector3(x+0.5f-WaterOverlapWidth, y+(airAdjacent[Left] ? 0 : cornerHeight[1]) , z+0.5f+frontEdgeOffset));
 				
 				this.AddUVS(block, textureIndex);
-				this.GenerateColliderFace(ref this.triggerColliderVerticesList, ref this.triggerColliderFacesList, ref this.triggerFaceCount);
+				this.GenerateColliderFace(ref this.triggerColliderVerticesList, ref this.triggerColliderFacesList, ref this.triggerVertexCount);
 			}
 			
-			if(airAdjacent[3])
+			if(airAdjacent[Left])
 			{
 				y++;
 				x++;
@@ -1189,59 +1189,59 @@ namespace Braroria
 				y--;
 				z++;
 				
-				if(waterHeight[4] == 0)
-					yFrontRight = WaterOverlapWidth;
+				if(waterHeight[Right] == 0)
+					rightEdgeOffset = WaterOverlapWidth;
 				else
-					yFrontRight = 0;
+					rightEdgeOffset = 0;
 				
-				if(waterHeight[3] == 0 || hiddenUnderBlock[3])
-					yBackLeft = -WaterOverlapWidth;
+				if(waterHeight[Left] == 0 || sideIsAir[Left])
+					leftEdgeOffset = -WaterOverlapWidth;
 				else
-					yBackLeft = 0;
+					leftEdgeOffset = 0;
 			}
 			
-			if(hiddenUnderBlock[Forward] && !airAdjacent[Forward])
+			if(sideIsAir[Forward] && !airAdjacent[Forward])
 			{
-                verticeList.Add(new Vector3(x-0.5f+(hiddenUnderBlock[Forward] ? yBackLeft : 0), y, z+0.5f+WaterOverlapWidth));
-                verticeList.Add(new Vector3(x+0.5f+(hiddenUnderBlock[Forward] ? yFrontRight : 0), y, z+0.5f+WaterOverlapWidth));
-                verticeList.Add(new Vector3(x+0.5f+(hiddenUnderBlock[Forward] ? yFrontRight : 0), y+lowestPoint[Forward], z+0.5f+WaterOverlapWidth));
-                verticeList.Add(new Vector3(x-0.5f+(hiddenUnderBlock[Forward] ? yBackLeft : 0), y+lowestPoint[0], z+0.5f+WaterOverlapWidth));
+                verticeList.Add(new Vector3(x-0.5f+(sideIsAir[Forward] ? leftEdgeOffset : 0), y, z+0.5f+WaterOverlapWidth));
+                verticeList.Add(new Vector3(x+0.5f+(sideIsAir[Forward] ? rightEdgeOffset : 0), y, z+0.5f+WaterOverlapWidth));
+                verticeList.Add(new Vector3(x+0.5f+(sideIsAir[Forward] ? rightEdgeOffset : 0), y+cornerHeight[1], z+0.5f+WaterOverlapWidth));
+                verticeList.Add(new Vector3(x-0.5f+(sideIsAir[Forward] ? leftEdgeOffset : 0), y+cornerHeight[0], z+0.5f+WaterOverlapWidth));
 
                 AddUVS(block, textureIndex);
-                GenerateColliderFace(ref triggerColliderVerticesList, ref triggerColliderFacesList, ref triggerFaceCount);
+                GenerateColliderFace(ref triggerColliderVerticesList, ref triggerColliderFacesList, ref triggerVertexCount);
             }
 			
 			if(waterOverlap[2] && waterOverlap[3] || airAdjacent[Forward])
 			{
 				if(waterHeight[Back] > 1)
 				{
-					if(waterHeight[7] < 1)
+					if(waterHeight[BackRight] < 1)
 					{
-						yFrontRight = WaterOverlapWidth;
+						rightEdgeOffset = WaterOverlapWidth;
 					}
-					if(waterHeight[5] < 1)
+					if(waterHeight[BackLeft] < 1)
 					{
-						yBackLeft = -WaterOverlapWidth;
+						leftEdgeOffset = -WaterOverlapWidth;
 					}
 				}
 
                 forthBottomLeftOffset.y = WaterOverlapWidth;
 				if(airAdjacent[Forward])
-                    forthBottomLeftOffset.y = lowestPoint[0];
+                    forthBottomLeftOffset.y = cornerHeight[0];
 				
-				verticeList.Add(new Vector3(x+0.5f+yFrontRight, y+1+forthBottomLeftOffset.y, z-0.5f+WaterOverlapWidth));
+				verticeList.Add(new Vector3(x+0.5f+rightEdgeOffset, y+1+forthBottomLeftOffset.y, z-0.5f+WaterOverlapWidth));
 
                 if(airAdjacent[Forward])
-                    forthBottomLeftOffset.y = lowestPoint[Forward];
+                    forthBottomLeftOffset.y = cornerHeight[1];
                 else
                     forthBottomLeftOffset.y = WaterOverlapWidth;
 				
-				verticeList.Add(new Vector3(x-0.5f+yBackLeft, y+1+forthBottomLeftOffset.y, z-0.5f+WaterOverlapWidth));
-				verticeList.Add(new Vector3(x-0.5f+yBackLeft, y+(airAdjacent[Forward] ? 0 : lowestPoint[2]), z-0.5f+WaterOverlapWidth));
-				verticeList.Add(new Vector3(x+0.5f+yFrontRight, y+(airAdjacent[Forward] ? 0 : lowestPoint[3]), z-0.5f+WaterOverlapWidth));
+				verticeList.Add(new Vector3(x-0.5f+leftEdgeOffset, y+1+forthBottomLeftOffset.y, z-0.5f+WaterOverlapWidth));
+				verticeList.Add(new Vector3(x-0.5f+leftEdgeOffset, y+(airAdjacent[Forward] ? 0 : cornerHeight[2]), z-0.5f+WaterOverlapWidth));
+				verticeList.Add(new Vector3(x+0.5f+rightEdgeOffset, y+(airAdjacent[Forward] ? 0 : cornerHeight[3]), z-0.5f+WaterOverlapWidth));
  
                 AddUVS(block, textureIndex);
-                GenerateColliderFace(ref triggerColliderVerticesList, ref triggerColliderFacesList, ref triggerFaceCount);
+                GenerateColliderFace(ref triggerColliderVerticesList, ref triggerColliderFacesList, ref triggerVertexCount);
 			}
 			
 			if(airAdjacent[Forward])
@@ -1257,13 +1257,13 @@ namespace Braroria
 				y--;
 				z--;
 				
-				if(waterHeight[4] == 0)
-					yFrontRight = WaterOverlapWidth;
+				if(waterHeight[Right] == 0)
+					rightEdgeOffset = WaterOverlapWidth;
 				
-				if(waterHeight[3] == 0)
-					yBackLeft = -WaterOverlapWidth;
+				if(waterHeight[Left] == 0)
+					leftEdgeOffset = -WaterOverlapWidth;
 				
-				if(waterHeight[3] > 0 && hiddenUnderBlock[5] && airAdjacent[5] && !uncalculatedBlock[3])
+				if(waterHeight[Left] > 0 && sideIsAir[BackLeft] && airAdjacent[BackLeft] && !sideIsBlock[Left])
 				{
 					this.verticeList.Add(new Vector3(x-0.5f-WaterOverlapWidth, y+1+currentWaterHeight, z+0.5f));
 					verticeList.Add(new Vector3(x-0.5f-WaterOverlapWidth, y+1+currentWaterHeight, z+0.5f-WaterOverlapWidth));
@@ -1271,10 +1271,10 @@ namespace Braroria
 					verticeList.Add(new Vector3(x-0.5f-WaterOverlapWidth, y, z+0.5f));
 
                     AddUVS(block, textureIndex, WaterOverlapWidth);
-                    GenerateColliderFace(ref triggerColliderVerticesList, ref triggerColliderFacesList, ref triggerFaceCount);
+                    GenerateColliderFace(ref triggerColliderVerticesList, ref triggerColliderFacesList, ref triggerVertexCount);
 				}
 				
-				if(waterHeight[4] > 0 && hiddenUnderBlock[7] && airAdjacent[7] && !uncalculatedBlock[4])
+				if(waterHeight[Right] > 0 && sideIsAir[BackRight] && airAdjacent[BackRight] && !sideIsBlock[Right])
 				{
 					verticeList.Add(new Vector3(x+0.5f+WaterOverlapWidth, y, z+0.5f));
 					verticeList.Add(new Vector3(x+0.5f+WaterOverlapWidth, y, z+0.5f-WaterOverlapWidth));
@@ -1282,107 +1282,107 @@ namespace Braroria
 					verticeList.Add(new Vector3(x+0.5f+WaterOverlapWidth, y+1+currentWaterHeight, z+0.5f));
 					
 					this.AddUVS(block, textureIndex, WaterOverlapWidth);
-					this.GenerateColliderFace(ref this.triggerColliderVerticesList, ref this.triggerColliderFacesList, ref this.triggerFaceCount);
+					this.GenerateColliderFace(ref this.triggerColliderVerticesList, ref this.triggerColliderFacesList, ref this.triggerVertexCount);
 				}
 			}
 			
-			if(hiddenUnderBlock[Back] && !airAdjacent[Back])
+			if(sideIsAir[Back] && !airAdjacent[Back])
 			{
-                verticeList.Add(new Vector3(x-0.5f+(hiddenUnderBlock[Left] ? yBackLeft : 0), y+lowestPoint[2], z-0.5f-WaterOverlapWidth));
-                verticeList.Add(new Vector3(x+0.5f+(hiddenUnderBlock[Right] ? yFrontRight : 0), y+lowestPoint[3], z-0.5f-WaterOverlapWidth));
-                verticeList.Add(new Vector3(x+0.5f+(hiddenUnderBlock[Right] ? yFrontRight : 0), y, z-0.5f-WaterOverlapWidth));
-                verticeList.Add(new Vector3(x-0.5f+(hiddenUnderBlock[Left] ? yBackLeft : 0), y, z-0.5f-WaterOverlapWidth));
+                verticeList.Add(new Vector3(x-0.5f+(sideIsAir[Left] ? leftEdgeOffset : 0), y+cornerHeight[2], z-0.5f-WaterOverlapWidth));
+                verticeList.Add(new Vector3(x+0.5f+(sideIsAir[Right] ? rightEdgeOffset : 0), y+cornerHeight[3], z-0.5f-WaterOverlapWidth));
+                verticeList.Add(new Vector3(x+0.5f+(sideIsAir[Right] ? rightEdgeOffset : 0), y, z-0.5f-WaterOverlapWidth));
+                verticeList.Add(new Vector3(x-0.5f+(sideIsAir[Left] ? leftEdgeOffset : 0), y, z-0.5f-WaterOverlapWidth));
 				
 				this.AddUVS(block, textureIndex);
-				this.GenerateColliderFace(ref this.triggerColliderVerticesList, ref this.triggerColliderFacesList, ref this.triggerFaceCount);
+				this.GenerateColliderFace(ref this.triggerColliderVerticesList, ref this.triggerColliderFacesList, ref this.triggerVertexCount);
 			}
 			
 			if(waterOverlap[0] && waterOverlap[1] || airAdjacent[Back])
 			{
-				if(waterHeight[1] > 1)
+				if(waterHeight[Forward] > 1)
 				{
-					if(waterHeight[2] < 1)
+					if(waterHeight[ForwardRight] < 1)
 					{
-						yFrontRight = WaterOverlapWidth;
+						rightEdgeOffset = WaterOverlapWidth;
 					}
-					if(waterHeight[0] < 1)
+					if(waterHeight[ForwardLeft] < 1)
 					{
-						yBackLeft = -WaterOverlapWidth;
+						leftEdgeOffset = -WaterOverlapWidth;
 					}		
 				}
 
 				forthBottomLeftOffset = Vector3.zero;
 
 				if(airAdjacent[Back])
-					forthBottomLeftOffset.z = -.1f;
+					forthBottomLeftOffset.z = -WaterOverlapWidth;
 
-				if(hiddenUnderBlock[Back] && airAdjacent[Back])
+				if(sideIsAir[Back] && airAdjacent[Back])
 				{
-					forthBottomLeftOffset.y = lowestPoint[2];
-					forthBottomLeftOffset.z = -.1f;
+					forthBottomLeftOffset.y = cornerHeight[2];
+					forthBottomLeftOffset.z = -WaterOverlapWidth;
 				}
-				else if(hiddenUnderBlock[Left] && !airAdjacent[Forward])
+				else if(sideIsAir[Left] && !airAdjacent[Forward])
 					forthBottomLeftOffset.y = 0;
 				else
 				{
 					forthBottomLeftOffset.y = WaterOverlapWidth;
-					forthBottomLeftOffset.z = -.1f;
+					forthBottomLeftOffset.z = -WaterOverlapWidth;
 				}
 				
-				if(uncalculatedBlock[Right])
-					yFrontRight = 0;
+				if(sideIsBlock[Right])
+					rightEdgeOffset = 0;
 				
-				if(uncalculatedBlock[Left])
-					yBackLeft = 0;
+				if(sideIsBlock[Left])
+					leftEdgeOffset = 0;
 				
-				this.verticeList.Add(new Vector3(x-0.5f+yBackLeft, y+1+forthBottomLeftOffset.y, z+0.5f+forthBottomLeftOffset.z));
+				this.verticeList.Add(new Vector3(x-0.5f+leftEdgeOffset, y+1+forthBottomLeftOffset.y, z+0.5f+forthBottomLeftOffset.z));
 				
-				if(hiddenUnderBlock[Right] && !airAdjacent[Back])
+				if(sideIsAir[Right] && !airAdjacent[Back])
 					forthBottomLeftOffset.y = 0;
-				else if(hiddenUnderBlock[Back] && airAdjacent[Back])
+				else if(sideIsAir[Back] && airAdjacent[Back])
 				{
-					forthBottomLeftOffset.y = lowestPoint[3];
-					forthBottomLeftOffset.z = -.1f;
+					forthBottomLeftOffset.y = cornerHeight[3];
+					forthBottomLeftOffset.z = -WaterOverlapWidth;
 				}
 				else
 				{
 					forthBottomLeftOffset.y = WaterOverlapWidth;
-					forthBottomLeftOffset.z = -.1f;
+					forthBottomLeftOffset.z = -WaterOverlapWidth;
 				}
 				
-				this.verticeList.Add(new Vector3(x+0.5f+yFrontRight, y+1+forthBottomLeftOffset.y,  z+0.5f+forthBottomLeftOffset.z));
-				this.verticeList.Add(new Vector3(x+0.5f+yFrontRight, y+(airAdjacent[Back] ? 0 : lowestPoint[1]),  z+0.5f+forthBottomLeftOffset.z));
+				this.verticeList.Add(new Vector3(x+0.5f+rightEdgeOffset, y+1+forthBottomLeftOffset.y,  z+0.5f+forthBottomLeftOffset.z));
+				this.verticeList.Add(new Vector3(x+0.5f+rightEdgeOffset, y+(airAdjacent[Back] ? 0 : cornerHeight[1]),  z+0.5f+forthBottomLeftOffset.z));
 				
-				if(hiddenUnderBlock[Right])
-					forthBottomLeftOffset.z = -.1f;
+				if(sideIsAir[Right])
+					forthBottomLeftOffset.z = -WaterOverlapWidth;
 				
 
-				this.verticeList.Add(new Vector3(x-0.5f+yBackLeft, y+(airAdjacent[Back] ? 0 : lowestPoint[0]),  z+0.5f+forthBottomLeftOffset.z));
+				this.verticeList.Add(new Vector3(x-0.5f+leftEdgeOffset, y+(airAdjacent[Back] ? 0 : cornerHeight[0]),  z+0.5f+forthBottomLeftOffset.z));
 
 				this.AddUVS(block, textureIndex);
-				this.GenerateColliderFace(ref this.triggerColliderVerticesList, ref this.triggerColliderFacesList, ref this.triggerFaceCount);
+				this.GenerateColliderFace(ref this.triggerColliderVerticesList, ref this.triggerColliderFacesList, ref this.triggerVertexCount);
 			}
 			if(airAdjacent[Back])
 			{
 				y++;
 				z++;
 				
-				if(waterHeight[4] == 0)
-					yFrontRight = 0;
+				if(waterHeight[Right] == 0)
+					rightEdgeOffset = 0;
 				
-				if(waterHeight[3] == 0)
-					yBackLeft = 0;
+				if(waterHeight[Left] == 0)
+					leftEdgeOffset = 0;
 			}
 			
 			// The top surface always comes last. Its corners are the base plus each corner's
-			// lowestPoint plus the adjusted offsets. The collider quad is copied before the UVs
+			// cornerHeight plus the adjusted offsets. The collider quad is copied before the UVs
 			// are added, which is fine because GenerateColliderFace only reads vertices.
-			this.verticeList.Add(new Vector3(x, y + lowestPoint[0], (float)z) + forthTopLeft);
-			this.verticeList.Add(new Vector3(x, y + lowestPoint[1], (float)z) + forthTopRight);
-			this.verticeList.Add(new Vector3(x, y + lowestPoint[3], (float)z) + backTopRight);
-			this.verticeList.Add(new Vector3(x, y + lowestPoint[2], (float)z) + backTopLeft);
+			this.verticeList.Add(new Vector3(x, y + cornerHeight[0], z) + forthTopLeft);
+			this.verticeList.Add(new Vector3(x, y + cornerHeight[1], z) + forthTopRight);
+			this.verticeList.Add(new Vector3(x, y + cornerHeight[3], z) + backTopRight);
+			this.verticeList.Add(new Vector3(x, y + cornerHeight[2], z) + backTopLeft);
 			
-			this.GenerateColliderFace(ref this.triggerColliderVerticesList, ref this.triggerColliderFacesList, ref this.triggerFaceCount);
+			this.GenerateColliderFace(ref this.triggerColliderVerticesList, ref this.triggerColliderFacesList, ref this.triggerVertexCount);
 			this.AddUVS(block, textureIndex);
 			
 			y+=.5f;
@@ -1405,7 +1405,7 @@ namespace Braroria
 
 		/// <summary>
 		/// This appends a prebuilt mesh through the given transform. Its face indices are offset by
-		/// faceCount, so the mesh's vertex and UV lists must be the same length, or later quads are
+		/// vertexCount, so the mesh's vertex and UV lists must be the same length, or later quads are
 		/// misindexed.
 		/// </summary>
 		private void CreateCustomMesh(Block block, int x, int y, int z, Matrix4x4 direction)
@@ -1436,18 +1436,18 @@ namespace Braroria
 			// add the UV's from the custom mesh
 			if(ChunkManager.Instance.customMeshData[(int)block.type].ignoreUVData){
 				foreach(Vector3 uv in ChunkManager.Instance.customMeshData[(int)block.type].customMeshUVs)
-					this.uvList.Add(new Vector3(uv.x, uv.y, (float)BlockDatabase.Instance.blocks[(int)block.type].texture[0]));
+					this.uvList.Add(new Vector3(uv.x, uv.y, BlockDatabase.Instance.blocks[(int)block.type].texture[0]));
 			}else{
 				foreach(Vector3 uv in ChunkManager.Instance.customMeshData[(int)block.type].customMeshUVs)
-					this.uvList.Add(new Vector3(uv.x, uv.y, (float)uv.z));
+					this.uvList.Add(new Vector3(uv.x, uv.y, uv.z));
 			}
 
 			// add the custom faces
 			foreach(int value in ChunkManager.Instance.customMeshData[(int)block.type].customMeshFaces)
-				faceList.Add(faceCount + value);
+				faceList.Add(vertexCount + value);
 
 			// change the face count
-			faceCount += ChunkManager.Instance.customMeshData[(int)block.type].customMeshVerticeCount;
+			vertexCount += ChunkManager.Instance.customMeshData[(int)block.type].customMeshVerticeCount;
 			
 			// Rails are drawn only toward the +x and +z neighbours. Each pair of adjacent posts
 			// then gets one rail, drawn by the post on the lower coordinate.
@@ -1491,18 +1491,18 @@ namespace Braroria
 						this.triggerColliderVerticesList.Add(direction.MultiplyPoint(vertice));
 					
 					foreach(int value in ChunkManager.Instance.customMeshData[(int)block.type].customMeshFaces)
-						this.triggerColliderFacesList.Add(this.triggerFaceCount + value);	
+						this.triggerColliderFacesList.Add(this.triggerVertexCount + value);	
 					
-					this.triggerFaceCount += ChunkManager.Instance.customMeshData[(int)block.type].customMeshVerticeCount;
+					this.triggerVertexCount += ChunkManager.Instance.customMeshData[(int)block.type].customMeshVerticeCount;
 				}else{
 					// add colliders
 					foreach(Vector3 vertice in ChunkManager.Instance.customMeshData[(int)block.type].customMeshVertices)
 						this.solidColliderVerticesList.Add(direction.MultiplyPoint(vertice));
 					
 					foreach(int value in ChunkManager.Instance.customMeshData[(int)block.type].customMeshFaces)
-						this.solidColliderFacesList.Add(this.solidFaceCount + value);	
+						this.solidColliderFacesList.Add(this.solidVertexCount + value);	
 					
-					this.solidFaceCount += ChunkManager.Instance.customMeshData[(int)block.type].customMeshVerticeCount;
+					this.solidVertexCount += ChunkManager.Instance.customMeshData[(int)block.type].customMeshVerticeCount;
 				}
 			}else if(block.colliderType == ColliderType.Cube){
 				// The cube collider is centred on the block, so the half block taken off for the
@@ -1579,17 +1579,17 @@ namespace Braroria
 					this.triggerColliderVerticesList.Add(direction.MultiplyPoint(ChunkMeshCreator.cubeVertices[i]));
 				
 				for(int i = 0; i < ChunkMeshCreator.cubeFaces.Length; i++)
-					this.triggerColliderFacesList.Add(this.triggerFaceCount + ChunkMeshCreator.cubeFaces[i]);
+					this.triggerColliderFacesList.Add(this.triggerVertexCount + ChunkMeshCreator.cubeFaces[i]);
 				
-				this.triggerFaceCount += 24;
+				this.triggerVertexCount += 24;
 			}else{
 				for(int i = 0; i < ChunkMeshCreator.cubeVertices.Length; i++)
 					this.solidColliderVerticesList.Add(direction.MultiplyPoint(ChunkMeshCreator.cubeVertices[i]));
 				
 				for(int i = 0; i < ChunkMeshCreator.cubeFaces.Length; i++)
-					this.solidColliderFacesList.Add(this.solidFaceCount + ChunkMeshCreator.cubeFaces[i]);
+					this.solidColliderFacesList.Add(this.solidVertexCount + ChunkMeshCreator.cubeFaces[i]);
 				
-				this.solidFaceCount += 24;
+				this.solidVertexCount += 24;
 			}
 		}
 		
