@@ -41,7 +41,7 @@ namespace Braroria
                 icons = new Image[count];
                 for (int i = 0; i < count; i++)
                 {
-                    GameObject obj = (GameObject)Instantiate(iconPrefab.gameObject);
+                    GameObject obj = Instantiate(iconPrefab.gameObject);
                     obj.transform.SetParent(transform, false);
                     icons[i] = obj.GetComponent<Image>();
                 }

@@ -106,7 +106,7 @@ namespace Braroria
             /// </summary>
             public InventoryUIItem CreateIcon()
             {
-                GameObject obj = (GameObject)Instantiate(iconPrefab.gameObject);
+                GameObject obj = Instantiate(iconPrefab.gameObject);
                 obj.SetActive(true);
                 InventoryUIItem icon = obj.GetComponent<InventoryUIItem>();
                 // The clone would otherwise share the prefab's ItemData.
@@ -241,7 +241,7 @@ namespace Braroria
                 InventoryGroupHeading heading;
                 if (headingIndex < 0)
                 {
-                    heading = ((GameObject)Instantiate(headingPrefab.gameObject)).GetComponent<InventoryGroupHeading>();
+                    heading = Instantiate(headingPrefab.gameObject).GetComponent<InventoryGroupHeading>();
                     heading.gameObject.SetActive(true);
                     heading.transform.SetParent(itemList, false);
                     heading.headingLabel.text = group.ToString();
@@ -253,7 +253,7 @@ namespace Braroria
                     heading = headings[headingIndex];
                 }
 
-                DropGridItem row = ((GameObject)Instantiate(rowPrefab.gameObject)).GetComponent<DropGridItem>();
+                DropGridItem row = Instantiate(rowPrefab.gameObject).GetComponent<DropGridItem>();
                 row.slotType = DraggableGridItem.InventoryType.Inventory;
                 row.gridIndex = index;
                 row.gameObject.SetActive(true);
